@@ -1,0 +1,31 @@
+using Microsoft.Practices.EnterpriseLibrary.ExceptionHandling;
+using System;
+using System.Collections.Generic;
+
+namespace MelneTix.Core.ExceptionHandling
+{
+    /// <summary>
+    /// Sets up the Enterprise Library policy that sends every exception type to
+    /// AlneliaExceptionHandler.
+    /// </summary>
+    public class Configuration
+    {
+        public static void Configure()
+        {
+            List<ExceptionPolicyDefinition> exceptions = new List<ExceptionPolicyDefinition>();
+            IExceptionHandler[] handlers = { new AlneliaExceptionHandler() };
+            var allPolicyEntries = new List<ExceptionPolicyEntry>()
+                {
+                    new ExceptionPolicyEntry(typeof(Exception), PostHandlingAction.NotifyRethrow, handlers)
+                };
+            exceptions.Add(new ExceptionPolicyDefinition("ExceptionPolicy", allPolicyEntries));
+            
+
+            var exceptionManager = new ExceptionManager(exceptions);
+            // The second argument makes the manager throw if it is already set, so this should run
+            // once at startup.
+            ExceptionPolicy.SetExceptionManager(exceptionManager, true);
+
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using DataObject = Calnetro.Core.CommonBusiness.Contract.DataObject;
+
+namespace MelneTix.Core.Sales.Dto
+{
+    /// <summary>
+    /// Inactive is listed first, so it is 0 and the default value.
+    /// </summary>
+    public enum VehicleStatus
+    {
+        Inactive,
+        Active
+    }
+}

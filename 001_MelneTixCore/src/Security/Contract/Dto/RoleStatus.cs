@@ -1,0 +1,23 @@
+using Calnetro.Core.Core.Dto;
+using Realms;
+using Calnetro.Core.CommonBusiness.Dto;
+using DataObject = Calnetro.Core.CommonBusiness.Contract.DataObject;
+using Newtonsoft.Json;
+using MelneTix.Core.Security.Contract.Dto;
+using MelneTix.Core.CommonBusiness.Contract.DataObject;
+using Calnetro.Core.CommonBusiness.Contract;
+using MelneTix.Core.Security.Contract;
+using MelneTix.Core.Tenant.Contract.Dto;
+
+namespace MelneTix.Core.Security.Contract.Dto
+{
+    /// <summary>
+    /// The member is spelled Inacive and is 0; renaming it breaks code and any serialised names
+    /// that refer to it.
+    /// </summary>
+    public enum RoleStatus
+    {
+        Inacive,
+        Active
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using Android.Graphics;
+using Android.Media;
+using Android.Provider;
+using MelneTix.Core.CommonBusiness;
+using MelneTix.Core.FilePicker;
+using System.Threading.Tasks;
+using Xamarin.Essentials;
+using Xamarin.MP4Transcoder;
+
+namespace MelneTix.Droid.CommonBusiness
+{
+    public class ImageService : IImageService
+    {
+        public byte[] GenerateThumbnailImage(string url, long usecond = 500)
+        {
+            // The usecond argument is not used; the frame position is chosen by the platform.
+            Bitmap bmp = ThumbnailUtils.CreateVideoThumbnail(url, ThumbnailKind.FullScreenKind);
+            if (bmp != null)
+            {
+                System.IO.MemoryStream stream = new System.IO.MemoryStream();
+                // Quality 0 gives the smallest JPEG at the lowest visual quality.
+                bmp.Compress(Bitmap.CompressFormat.Jpeg, 0, stream);
+                byte[] bitmapdata = stream.ToArray();
+                return bitmapdata;
+            }
+            // Null when no frame could be extracted, for example for an unreadable path.
+            return null;
+        }
+    }
+    public class VideoHelper : IVideoHelper
+    {
+        public async Task<FileDto> CompressVideo(FileDto file, bool deleteOldFile = false)
+        {
+            // API level 19 is the minimum here; on older devices the input is returned unchanged.
+            if ((int) Android.OS.Build.VERSION.SdkInt >= 19)
+            {
+                try
+                {
+                    var oldFileJ = new Java.IO.File(file.FilePath);
+                    // Only the ".mp4" substring in the path is replaced; a path without it gives a
+                    // new path equal to the input.
+                    var newFilePath = oldFileJ.CanonicalPath.Replace( ".mp4", "_720p.mp4");
+                    var newVideo = new Java.IO.File(newFilePath);
+                    await Xamarin.MP4Transcoder.Transcoder.For720pFormat().ConvertAsync(oldFileJ, newVideo);
+
+                    var bytes = File.ReadAllBytes(newVideo.Path);
+                    // An empty output means the result is discarded and the original file is
+                    // returned, and the original is kept even when deleteOldFile is true.
+                    if (bytes == null || bytes.Length == 0)
+                    {
+                        return file;
+                    }
+
+                    if (deleteOldFile)
+                    {
+                        // Deletion happens only after the transcoded bytes have been read
+                        // successfully.
+                        File.Delete(file.FilePath);
+                    }
+
+                    var returnValue = new FileDto
+                    {
+                        Bytes = bytes,
+                        Extension = file.Extension,
+                        FilePath = newFilePath,
+                        FileName = DateTime.Now.ToString("yyyyMMddHHmmss") + file.Extension
+                    };
+                    return returnValue;
+                }
+                catch (Exception)
+                {
+                   return file;
+                }
+            }
+
+            return  file;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Calnetro.Core.Core
+{
+    public enum SortDirection
+    {
+        Ascending,
+        Descending
+    }
+}
