@@ -312,7 +312,7 @@ namespace MelneTix.Core
                 if (Xamarin.Essentials.DeviceInfo.Platform == Xamarin.Essentials.DevicePlatform.iOS)
                 {
                     // OsTypeEnum is only set for iOS; other platforms keep the default value.
-                    deviceDto.OsTypeEnum = Calnetro.Core.CommonBusiness.Contract.Dto.OsType.Ios;
+                    deviceDto.OsTypeEnum = Calnetro.Core.CommonBusiness.Contract.Dto.OsType.iOS;
                 }
                 var keydataService = Resolver.CurrentResolver.Resolve<CommonBusiness.IKeyDataService>();
                 var userDto = keydataService.Find<Security.Contract.Dto.UserDto>("CurrentUser");
@@ -473,7 +473,7 @@ namespace MelneTix.Core
         /// Joins server messages with no separator; with none, falls back to the localized
         /// connection error text.
         /// </summary>
-        public static string GetErrorMessage(List<string> errorMessages)
+        public static string GetErrorMessage(this List<string> errorMessages)
         {
             var errorMessageValue = "";
             if (errorMessages != null && errorMessages.Count > 0)

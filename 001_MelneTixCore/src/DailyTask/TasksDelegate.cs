@@ -21,7 +21,7 @@ namespace MelneTix.Core.DailyTask
             var result = await JsonClient.RequestAsync<ActionResultDto<List<DailyTaskDto>>>(
                 search,
                 "Tasks.GetTasks",
-                Method.Post);
+                Method.POST);
             // Any other status, including other 2xx codes, becomes a JsonClientException carrying
             // the raw response text.
             if (result.HttpStatusCode == HttpStatusCode.OK)
@@ -36,7 +36,7 @@ namespace MelneTix.Core.DailyTask
             var result = await JsonClient.RequestAsync<ActionResultDto<List<Security.Contract.Dto.UserDto>>>(
                 search,
                 "Tasks.GetTeamMembers",
-                Method.Post);
+                Method.POST);
             if (result.HttpStatusCode == HttpStatusCode.OK)
             {
                 return result.Data;
@@ -52,7 +52,7 @@ namespace MelneTix.Core.DailyTask
             var result = await JsonClient.RequestAsync<ActionResultDto<List<DailyTaskDto>>>(
                 search,
                 @"Tasks.GetTeamTasks",
-                Method.Post);
+                Method.POST);
             if (result.HttpStatusCode == HttpStatusCode.OK)
             {
                 return result.Data;
@@ -68,7 +68,7 @@ namespace MelneTix.Core.DailyTask
             var result = await JsonClient.RequestAsync<ActionResultDto<DailyTaskDto>>(
                 task,
                 @"Tasks.UpdateTask",
-                Method.Post);
+                Method.POST);
             if (result.HttpStatusCode == HttpStatusCode.OK)
             {
                 return result.Data;
@@ -81,7 +81,7 @@ namespace MelneTix.Core.DailyTask
             var result = await JsonClient.RequestAsync<ActionResultDto<List<DailyTaskDto>>>(
                 search,
                 @"Tasks.GetTasksHistory",
-                Method.Post);
+                Method.POST);
             if (result.HttpStatusCode == HttpStatusCode.OK)
             {
                 return result.Data;

@@ -17,3 +17,19 @@ namespace MelneTix.Core.Organization
         Client
     }
 }
+
+namespace MelneTix.Core.Organization
+{
+    /// <summary>
+    /// The employer. Latitude and Longitude are the office position (null when not set);
+    /// MinWorkingTime is the minimum working time of a day.
+    /// </summary>
+    public class OrganizationDto
+    {
+        public System.Guid Id { get; set; }
+        public double? Latitude { get; set; }
+        public double? Longitude { get; set; }
+        public int MinWorkingTime { get; set; }
+        public OrganizationPermissionDto Permissions { get; set; }
+    }
+}

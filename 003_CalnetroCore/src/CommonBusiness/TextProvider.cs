@@ -2,6 +2,7 @@ using System.IO;
 using MvvmCross.Plugin.JsonLocalization;
 using MvvmCross.Base;
 using MvvmCross.Logging;
+using Newtonsoft.Json;
 
 namespace Calnetro.Core.CommonBusiness
 {

@@ -8,6 +8,7 @@ namespace Calnetro.Core.Core
         /// Diagnostic is the default type in every Track overload.
         /// </summary>
         Diagnostic,
-        Error
+        Error,
+        Message
     }
 }

@@ -5,7 +5,7 @@ using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Localization;
 using MvvmCross.Navigation;
-using Calnetro.Core.Core.Resolver;
+using static Calnetro.Core.Core.Resolver;
 using Calnetro.Core.Localization;
 using Calnetro.Core.Session;
 using MvvmCross.ViewModels;

@@ -236,5 +236,50 @@ namespace MelneTix.Core.ViewModels.Common
                 FileStore.DeleteFolder(path, true);
             }
         }
+
+        /// <summary>
+        /// Makes root/directoryName/folderName, writes fileData there under fileName when it is
+        /// given, and returns the folder's path.
+        /// </summary>
+        public string CreateDirectory(string directoryName, string folderName, string fileName, byte[] fileData = null, string root = "Content")
+        {
+            var folder = FileStore.PathCombine(FileStore.PathCombine(root, directoryName), folderName);
+            FileStore.EnsureFolderExists(folder);
+            if (fileData != null)
+            {
+                FileStore.WriteFile(FileStore.PathCombine(folder, fileName), fileData);
+            }
+            return folder;
+        }
+
+        /// <summary>
+        /// As CreateDirectory, but returns the document's own path.
+        /// </summary>
+        public string CreateDocs(string directoryName, string folderName, string fileName, byte[] fileData = null, string root = "Content")
+        {
+            return FileStore.PathCombine(CreateDirectory(directoryName, folderName, fileName, fileData, root), fileName);
+        }
+
+        /// <summary>
+        /// Copies the files of one folder into another; false when the first folder is missing.
+        /// </summary>
+        public bool CloneDirectory(string from, string to)
+        {
+            if (!FileStore.FolderExists(from))
+            {
+                return false;
+            }
+            FileStore.EnsureFolderExists(to);
+            foreach (var file in FileStore.GetFilesIn(from))
+            {
+                FileStore.TryCopy(file, FileStore.PathCombine(to, System.IO.Path.GetFileName(file)), true);
+            }
+            return true;
+        }
+
+        public bool Movefile(string from, string to)
+        {
+            return FileStore.TryMove(from, to, true);
+        }
     }
 }

@@ -247,7 +247,7 @@ namespace MelneTix.Core.ViewModels.Contractor
                     // assigned Id.
                     NewUser = response.Data;
                     // Carries the user so the list can insert it locally instead of reloading.
-                    Messenger.Publish(new Core.Messages.ContractWorkerAddedMessage(this, NewUser));
+                    Messenger.Publish(new MelneTix.Core.Messages.ContractWorkerAddedMessage(this, NewUser));
 
                     var navParams = new Dictionary<string, object>();
                     navParams.Add("NewUser", NewUser);

@@ -120,7 +120,7 @@ namespace MelneTix.Core.ViewModels.Contractor
                     await Prompt.AlertAsync(TextSource.GetText("msgProfileSuccessful"), "", "OK");
                     // The null user tells the list screen to reload from the server rather than
                     // insert a copy.
-                    Messenger.Publish(new Core.Messages.ContractWorkerAddedMessage(this, null));
+                    Messenger.Publish(new MelneTix.Core.Messages.ContractWorkerAddedMessage(this, null));
                     await NavigationService.Navigate<ContractWorkersListViewModel>();
                 }
                 else

@@ -227,7 +227,7 @@ namespace MelneTix.Core.ViewModels.Employee
             }
 
             // Asks for an image capped at 1280. The FR request sends these bytes as they are.
-            var result = await FilePicker.TakeImage(true, maxSize: 1280);
+            var result = await FilePicker.TakeImage(true, maxWidhtHeight: 1280);
             if (result != null)
             {
                 Picture = result.Bytes;

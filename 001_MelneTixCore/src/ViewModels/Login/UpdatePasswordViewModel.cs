@@ -7,7 +7,7 @@ using Calnetro.Core.Core.Dto;
 using Calnetro.Core.ExceptionHandling;
 using Calnetro.Core.Messages;
 using Calnetro.Core.Security;
-using Calnetro.Core.Core.Resolver;
+using static Calnetro.Core.Core.Resolver;
 using MelneTix.Core.ViewModels.Common;
 using MelneTix.Core.Security.Contract.Dto;
 

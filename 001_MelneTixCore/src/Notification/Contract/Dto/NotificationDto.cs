@@ -31,3 +31,21 @@ namespace MelneTix.Core.Notification.Contract.Dto
         TaskCompleted
     }
 }
+
+namespace MelneTix.Core.Notification.Contract.Dto
+{
+    /// <summary>
+    /// One notification of a user. ObjectType and ObjectId name the request or task it is about.
+    /// </summary>
+    public class NotificationDto
+    {
+        public System.Guid Id { get; set; }
+        public System.Guid UserId { get; set; }
+        public string Title { get; set; }
+        public string Message { get; set; }
+        public NotificationObjectType ObjectType { get; set; }
+        public System.Guid ObjectId { get; set; }
+        public NotificationStatus Status { get; set; }
+        public System.DateTime CreatedDate { get; set; }
+    }
+}

@@ -183,8 +183,8 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
             try
             {
                 var dt = MelneTixHelper.Clone(task);
-                // Any status other than NOT_COMPLETED, not just COMPLETED, becomes NOT_COMPLETED.
-                dt.Status = (dt.Status == DailyTaskStatus.NOT_COMPLETED ? DailyTaskStatus.COMPLETED : DailyTaskStatus.NOT_COMPLETED);
+                // Any status other than Added, not just Completed, becomes Added.
+                dt.Status = (dt.Status == DailyTaskStatus.Added ? DailyTaskStatus.Completed : DailyTaskStatus.Added);
 
                 var result = await TasksDelegate.UpdateTask(dt);
                 if (result.IsValid)

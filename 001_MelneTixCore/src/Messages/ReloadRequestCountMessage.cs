@@ -1,0 +1,11 @@
+using MvvmCross.Plugin.Messenger;
+
+namespace MelneTix.Core.Messages
+{
+    public class ReloadRequestCountMessage : MvxMessage
+    {
+        public ReloadRequestCountMessage(object sender) : base(sender)
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Calnetro.Core.Files
+{
+    public interface IFileHelper
+    {
+        string FullPath(string fileName);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Calnetro.Core.Localization
+{
+    public interface ILanguageProvider
+    {
+    }
+
+    public class LanguageProvider : ILanguageProvider
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using MvvmCross.Plugin.Messenger;
+
+namespace Calnetro.Core.Messages
+{
+    public class NetworkStatusChangedMessage : MvxMessage
+    {
+        public NetworkStatusChangedMessage(object sender) : base(sender)
+        {
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Calnetro.Core.Network
+{
+    public interface INetworkStatus
+    {
+    }
+}

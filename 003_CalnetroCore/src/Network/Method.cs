@@ -1,0 +1,7 @@
+namespace Calnetro.Core.Network
+{
+    public enum Method
+    {
+        POST
+    }
+}

@@ -1,0 +1,7 @@
+namespace Calnetro.Core.Security
+{
+    public interface ICryptoProvider
+    {
+        string ComputeHash(string value);
+    }
+}

@@ -1,0 +1,251 @@
+// Stand-in for the Android OS's activity manager (no Android workload here): starts activities from intents and runs their lifecycle.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using Android.Content;
+using Android.OS;
+using Android.Widget;
+
+namespace Android.App
+{
+    public static class ActivityHost
+    {
+        static readonly object Gate = new object();
+        static readonly List<Activity> stack = new List<Activity>();
+        static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
+        static int depth;
+        static bool settling;
+        static Application application;
+
+        public static string ManifestPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
+        public static IDictionary<string, string> MetaDataOverrides { get; } = new Dictionary<string, string>();
+        public static string DataDirectory { get; set; } = Path.Combine(AppContext.BaseDirectory, "device-data");
+        public static List<Intent> ExternalIntents { get; } = new List<Intent>();
+        public static event Action<Activity, string> LifecycleChanged;
+
+        public static Application Application
+        {
+            get => application ??= new Application();
+            set => application = value;
+        }
+
+        public static Activity Current
+        {
+            get
+            {
+                lock (Gate)
+                {
+                    return stack.LastOrDefault(a => !a.IsFinishing);
+                }
+            }
+        }
+
+        public static IReadOnlyList<Activity> Stack
+        {
+            get
+            {
+                lock (Gate)
+                {
+                    return stack.ToArray();
+                }
+            }
+        }
+
+        static XElement Manifest => File.Exists(ManifestPath) ? XDocument.Load(ManifestPath).Root : null;
+
+        public static string PackageName => (string)Manifest?.Attribute("package") ?? Assembly.GetEntryAssembly()?.GetName().Name?.ToLowerInvariant() ?? "app";
+
+        public static T Start<T>(Intent intent = null) where T : Activity => (T)Start(typeof(T), intent);
+
+        public static Activity Start(Type activityType, Intent intent = null)
+        {
+            intent ??= new Intent();
+            intent.ComponentType = activityType;
+            return Launch(null, intent, -1);
+        }
+
+        public static void StartActivity(Context from, Intent intent, int requestCode)
+        {
+            if (from != null && !(from is Activity) && !intent.Flags.HasFlag(ActivityFlags.NewTask))
+            {
+                throw new InvalidOperationException("Calling StartActivity from outside of an activity needs the NewTask flag.");
+            }
+            Launch(from as Activity, intent, requestCode);
+        }
+
+        public static void Back() => Current?.OnBackPressed();
+
+        public static void Reset()
+        {
+            lock (Gate)
+            {
+                stack.Clear();
+                ExternalIntents.Clear();
+                (depth, settling) = (0, false);
+            }
+            lock (Toast.Shown)
+            {
+                Toast.Shown.Clear();
+            }
+            lock (Dialog.Shown)
+            {
+                Dialog.Shown.Clear();
+            }
+            NotificationManager.Shared.Clear();
+        }
+
+        public static Bundle ReadApplicationMetaData()
+        {
+            var bundle = new Bundle();
+            foreach (var item in Manifest?.Element("application")?.Elements("meta-data") ?? Enumerable.Empty<XElement>())
+            {
+                bundle.PutString((string)item.Attribute(AndroidNs + "name"), (string)item.Attribute(AndroidNs + "value"));
+            }
+            foreach (var pair in MetaDataOverrides)
+            {
+                bundle.PutString(pair.Key, pair.Value);
+            }
+            return bundle;
+        }
+
+        internal static void Finish(Activity activity)
+        {
+            lock (Gate)
+            {
+                activity.IsFinishing = true;
+                Settle();
+            }
+        }
+
+        static Activity Launch(Activity caller, Intent intent, int requestCode)
+        {
+            lock (Gate)
+            {
+                var type = intent.ComponentType ?? FindByAction(intent.Action);
+                if (type == null)
+                {
+                    ExternalIntents.Add(intent);
+                    return null;
+                }
+                var flags = intent.Flags;
+                if (flags.HasFlag(ActivityFlags.NewTask) && flags.HasFlag(ActivityFlags.ClearTask))
+                {
+                    stack.ForEach(a => a.IsFinishing = true);
+                }
+                else if (flags.HasFlag(ActivityFlags.ClearTop) || flags.HasFlag(ActivityFlags.SingleTop))
+                {
+                    var index = stack.FindLastIndex(a => a.GetType() == type && !a.IsFinishing);
+                    if (index >= 0 && (flags.HasFlag(ActivityFlags.ClearTop) || stack.Skip(index + 1).All(a => a.IsFinishing)))
+                    {
+                        stack.Skip(index + 1).ToList().ForEach(a => a.IsFinishing = true);
+                        if (flags.HasFlag(ActivityFlags.SingleTop))
+                        {
+                            Call(stack[index], "OnNewIntent", intent);
+                            Settle();
+                            return stack[index];
+                        }
+                        stack[index].IsFinishing = true;
+                    }
+                }
+                var activity = (Activity)Activator.CreateInstance(type);
+                activity.Intent = intent;
+                activity.NoHistory = flags.HasFlag(ActivityFlags.NoHistory) || type.GetCustomAttribute<ActivityAttribute>()?.NoHistory == true;
+                (activity.ResultTo, activity.RequestCode) = requestCode >= 0 ? (caller, requestCode) : (null, -1);
+                depth++;
+                try
+                {
+                    stack.Where(a => a.State == LifecycleState.Resumed).ToList().ForEach(a => Do(a, LifecycleState.Paused));
+                    stack.Add(activity);
+                    Do(activity, LifecycleState.Created);
+                }
+                finally
+                {
+                    depth--;
+                }
+                Settle();
+                return activity;
+            }
+        }
+
+        static Type FindByAction(string action) => action == null ? null : AppDomain.CurrentDomain.GetAssemblies()
+            .Where(a => !a.IsDynamic && a != typeof(Activity).Assembly && !Runtime.ResourceIdManager.IsFramework(a.GetName().Name))
+            .SelectMany(Views.LayoutInflater.Types)
+            .FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(action)));
+
+        static void Settle()
+        {
+            if (settling || depth > 0)
+            {
+                return;
+            }
+            settling = true;
+            try
+            {
+                while (Step())
+                {
+                }
+            }
+            finally
+            {
+                settling = false;
+            }
+        }
+
+        static bool Step()
+        {
+            var top = stack.LastOrDefault(a => !a.IsFinishing);
+            return Do(stack.FirstOrDefault(a => a != top && a.State == LifecycleState.Resumed), LifecycleState.Paused)
+                || Do(top?.State == LifecycleState.Resumed ? null : top, top?.State is LifecycleState.Created or LifecycleState.Stopped ? LifecycleState.Started : LifecycleState.Resumed)
+                || Do(stack.FirstOrDefault(a => a != top && a.State is LifecycleState.Started or LifecycleState.Paused), LifecycleState.Stopped)
+                || Do(stack.FirstOrDefault(a => a != top && (a.IsFinishing || a.NoHistory)), LifecycleState.Destroyed);
+        }
+
+        static bool Do(Activity activity, LifecycleState state)
+        {
+            if (activity == null)
+            {
+                return false;
+            }
+            var from = activity.State;
+            activity.State = state;
+            if (state == LifecycleState.Started && from == LifecycleState.Stopped)
+            {
+                Call(activity, "OnRestart");
+            }
+            foreach (var done in stack.Where(a => state == LifecycleState.Resumed && a.ResultTo == activity && a.IsFinishing).ToList())
+            {
+                activity.DeliverResult(done);
+                done.ResultTo = null;
+            }
+            if (state == LifecycleState.Destroyed)
+            {
+                activity.IsFinishing = true;
+                stack.Remove(activity);
+            }
+            Call(activity, "On" + (state == LifecycleState.Created ? "Create" : state == LifecycleState.Started ? "Start" : state == LifecycleState.Resumed ? "Resume"
+                : state == LifecycleState.Paused ? "Pause" : state == LifecycleState.Stopped ? "Stop" : "Destroy"));
+            if (state == LifecycleState.Destroyed && activity.ResultTo?.IsDestroyed == false)
+            {
+                activity.ResultTo.DeliverResult(activity);
+            }
+            return true;
+        }
+
+        static void Call(Activity activity, string stage, Intent intent = null)
+        {
+            depth++;
+            try
+            {
+                activity.Stage(stage, intent)();
+                LifecycleChanged?.Invoke(activity, stage);
+            }
+            finally
+            {
+                depth--;
+            }
+        }
+    }
+}

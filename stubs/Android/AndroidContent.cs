@@ -1,0 +1,242 @@
+// Stand-in for Android.Content / .Res / .PM (no Android workload here): contexts, intents, resources, assets, package info; only the members MelneTix calls.
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Android.App;
+using Android.Content.PM;
+using Android.Content.Res;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.Locations;
+using Android.OS;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+
+namespace Android.Content
+{
+    public abstract class Context : Java.Lang.Object
+    {
+        public const string LayoutInflaterService = "layout_inflater";
+        public const string NotificationService = "notification";
+        public const string LocationService = "location";
+
+        public virtual Context ApplicationContext => Application.Context;
+        public virtual AssetManager Assets => AssetManager.Shared;
+        public virtual Resources Resources => Resources.Shared;
+        public virtual string PackageName => ActivityHost.PackageName;
+        public virtual PackageManager PackageManager => PackageManager.Shared;
+        public virtual Java.IO.File FilesDir => Dir("files");
+        public virtual Java.IO.File CacheDir => Dir("cache");
+
+        public virtual Java.IO.File GetExternalFilesDir(string type) => Dir(System.IO.Path.Combine("external", "files", type ?? ""));
+
+        public string GetString(int resId) => Resources.GetString(resId);
+
+        public virtual Java.Lang.Object GetSystemService(string name) => name switch
+        {
+            LayoutInflaterService => LayoutInflater.From(this),
+            NotificationService => NotificationManager.FromContext(this),
+            LocationService => LocationManager.FromContext(this),
+            _ => null
+        };
+
+        public virtual void StartActivity(Intent intent) => ActivityHost.StartActivity(this, intent, -1);
+
+        static Java.IO.File Dir(string relative) => new Java.IO.File(Directory.CreateDirectory(System.IO.Path.Combine(ActivityHost.DataDirectory, relative)).FullName);
+    }
+
+    public class ContextWrapper : Context
+    {
+    }
+
+    [Flags]
+    public enum ActivityFlags
+    {
+        ClearTask = 0x8000, ClearTop = 0x4000000, NewTask = 0x10000000, SingleTop = 0x20000000, NoHistory = 0x40000000
+    }
+
+    public class Intent : Java.Lang.Object
+    {
+        public const string ActionView = "android.intent.action.VIEW";
+
+        public Intent()
+        {
+        }
+
+        public Intent(Context packageContext, System.Type type) => ComponentType = type;
+
+        public Intent(string action, Android.Net.Uri uri = null) => (Action, Data) = (action, uri);
+
+        public string Action { get; set; }
+        public Android.Net.Uri Data { get; set; }
+        public string Type { get; set; }
+        public ActivityFlags Flags { get; set; }
+        public System.Type ComponentType { get; set; }
+        public Bundle Extras { get; private set; }
+
+        Intent Set(System.Action change)
+        {
+            change();
+            return this;
+        }
+
+        public Intent SetClass(Context packageContext, System.Type type) => Set(() => ComponentType = type);
+
+        public Intent AddFlags(ActivityFlags flags) => Set(() => Flags |= flags);
+
+        public Intent SetDataAndType(Android.Net.Uri data, string type) => Set(() => (Data, Type) = (data, type));
+
+        public Intent PutExtra(string name, string value) => Set(() => (Extras ??= new Bundle()).PutString(name, value));
+
+        public Intent PutExtra(string name, bool value) => Set(() => (Extras ??= new Bundle()).PutBoolean(name, value));
+
+        public Intent PutExtra(string name, int value) => Set(() => (Extras ??= new Bundle()).PutInt(name, value));
+
+        public Intent PutExtras(Bundle extras) => Set(() => (Extras ??= new Bundle()).PutAll(extras));
+
+        public bool HasExtra(string name) => Extras?.ContainsKey(name) == true;
+
+        public string GetStringExtra(string name) => Extras?.GetString(name);
+
+        public bool GetBooleanExtra(string name, bool defaultValue) => Extras?.GetBoolean(name, defaultValue) ?? defaultValue;
+
+        public int GetIntExtra(string name, int defaultValue) => Extras?.GetInt(name, defaultValue) ?? defaultValue;
+
+        public override string ToString() => $"Intent {{ act={Action} dat={Data} typ={Type} cmp={ComponentType?.FullName} flg={Flags} {Extras} }}";
+    }
+
+    public abstract class BroadcastReceiver : Java.Lang.Object
+    {
+        public abstract void OnReceive(Context context, Intent intent);
+    }
+
+    public enum DialogButtonType
+    {
+        Neutral = -3, Negative = -2, Positive = -1
+    }
+
+    public class DialogClickEventArgs(int which) : EventArgs
+    {
+        public int Which { get; } = which;
+    }
+}
+
+namespace Android.Content.Res
+{
+    public class Resources : Java.Lang.Object
+    {
+        internal static readonly Resources Shared = new Resources();
+
+        public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();
+        public Configuration Configuration { get; } = new Configuration();
+
+        public int GetIdentifier(string name, string defType, string defPackage) => ResourceIdManager.GetId(defType, name);
+
+        public string GetString(int resId) => ResourceIdManager.GetValue(ResourceIdManager.GetKind(resId), ResourceIdManager.GetName(resId)) ?? throw new NotFoundException(resId);
+
+        public Color GetColor(int resId) => ResourceIdManager.GetColor(resId) ?? throw new NotFoundException(resId);
+
+        public ColorStateList GetColorStateList(int resId) => ColorStateList.ValueOf(GetColor(resId));
+
+        public Drawable GetDrawable(int resId) => ResourceIdManager.GetName(resId) is string name ? new Drawable { ResourceId = resId, Name = name } : throw new NotFoundException(resId);
+
+        public class NotFoundException(int resId) : Exception($"Resource ID #0x{resId:x} not found.");
+    }
+
+    [Flags]
+    public enum ScreenLayout
+    {
+        SizeSmall = 1, SizeNormal = 2, SizeLarge = 3, SizeXlarge = 4, SizeMask = 15
+    }
+
+    public class Configuration : Java.Lang.Object
+    {
+        public ScreenLayout ScreenLayout { get; set; } = ScreenLayout.SizeNormal;
+        public int SmallestScreenWidthDp { get; set; } = 360;
+    }
+
+    public class ColorStateList : Java.Lang.Object
+    {
+        public int DefaultColor { get; private set; }
+
+        public static ColorStateList ValueOf(Color color) => new ColorStateList { DefaultColor = color.ToArgb() };
+    }
+
+    public class AssetManager : Java.Lang.Object
+    {
+        internal static readonly AssetManager Shared = new AssetManager();
+
+        public static string Root { get; set; } = System.IO.Path.Combine(AppContext.BaseDirectory, "Assets");
+
+        public Stream Open(string fileName) => File.OpenRead(System.IO.Path.Combine(Root, fileName));
+
+        public string[] List(string path)
+        {
+            var dir = System.IO.Path.Combine(Root, path ?? "");
+            return Directory.Exists(dir) ? Directory.EnumerateFileSystemEntries(dir).Select(System.IO.Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal).ToArray() : new string[0];
+        }
+    }
+}
+
+namespace Android.Content.PM
+{
+    [Flags]
+    public enum PackageInfoFlags
+    {
+        Activities = 1, MetaData = 128
+    }
+
+    public enum ScreenOrientation
+    {
+        Unspecified = -1, Landscape = 0, Portrait = 1, Sensor = 4
+    }
+
+    public enum LaunchMode
+    {
+        Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3
+    }
+
+    [Flags]
+    public enum ConfigChanges
+    {
+        KeyboardHidden = 32, Orientation = 128, ScreenSize = 1024
+    }
+
+    public class ApplicationInfo : Java.Lang.Object
+    {
+        public string PackageName { get; set; }
+        public Bundle MetaData { get; set; }
+    }
+
+    public class PackageInfo : Java.Lang.Object
+    {
+        public string PackageName { get; set; }
+        public string VersionName { get; set; }
+        public int VersionCode { get; set; }
+    }
+
+    public class PackageManager : Java.Lang.Object
+    {
+        internal static readonly PackageManager Shared = new PackageManager();
+
+        public ApplicationInfo GetApplicationInfo(string packageName, PackageInfoFlags flags) => new ApplicationInfo
+        {
+            PackageName = packageName,
+            MetaData = flags.HasFlag(PackageInfoFlags.MetaData) ? ActivityHost.ReadApplicationMetaData() : null
+        };
+
+        public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
+        {
+            XNamespace android = "http://schemas.android.com/apk/res/android";
+            var manifest = File.Exists(ActivityHost.ManifestPath) ? XDocument.Load(ActivityHost.ManifestPath).Root : null;
+            return new PackageInfo
+            {
+                PackageName = packageName,
+                VersionName = (string)manifest?.Attribute(android + "versionName") ?? "1.0",
+                VersionCode = int.TryParse((string)manifest?.Attribute(android + "versionCode"), out var code) ? code : 1
+            };
+        }
+    }
+}

@@ -1,0 +1,287 @@
+// Stand-in for the AndroidX and Material libraries (no Android workload here): AppCompat, Core, RecyclerView, CoordinatorLayout, CardView, FloatingActionButton; only the members MelneTix calls.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Content.Res;
+using Android.Graphics.Drawables;
+using Android.Util;
+using Android.Views;
+using Android.Widget;
+
+namespace AndroidX.AppCompat.App
+{
+    public class ActionBar : Java.Lang.Object
+    {
+        public string Title { get; set; }
+        public bool DisplayHomeAsUpEnabled { get; private set; }
+
+        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => DisplayHomeAsUpEnabled = showHomeAsUp;
+    }
+
+    public class AppCompatActivity : Activity
+    {
+        public ActionBar SupportActionBar { get; private set; }
+
+        public void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) => SupportActionBar = toolbar == null ? null : new ActionBar { Title = toolbar.Title ?? Title };
+    }
+
+    public class AlertDialog(Context context) : Dialog(context)
+    {
+        readonly Dictionary<int, Button> buttons = new Dictionary<int, Button>();
+
+        public string Title { get; private set; }
+        public string Message { get; private set; }
+        public View View { get; private set; }
+        public bool Cancelable { get; private set; } = true;
+
+        public Button GetButton(int whichButton) => buttons.TryGetValue(whichButton, out var button) ? button : null;
+
+        public class Builder(Context context) : Java.Lang.Object
+        {
+            readonly AlertDialog dialog = new AlertDialog(context);
+            readonly Dictionary<int, (string Text, EventHandler<DialogClickEventArgs> Handler)> buttons = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
+
+            Builder Set(Action change)
+            {
+                change();
+                return this;
+            }
+
+            public Builder SetTitle(string title) => Set(() => dialog.Title = title);
+
+            public Builder SetMessage(string message) => Set(() => dialog.Message = message);
+
+            public Builder SetCancelable(bool cancelable) => Set(() => dialog.Cancelable = cancelable);
+
+            public Builder SetView(View view) => Set(() => dialog.View = view);
+
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Set(() => buttons[(int)DialogButtonType.Positive] = (text, handler));
+
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Set(() => buttons[(int)DialogButtonType.Negative] = (text, handler));
+
+            public AlertDialog Create()
+            {
+                var created = new AlertDialog(context) { Title = dialog.Title, Message = dialog.Message, View = dialog.View, Cancelable = dialog.Cancelable };
+                foreach (var pair in buttons)
+                {
+                    var button = new Button(context) { Text = pair.Value.Text };
+                    button.Click += (s, e) =>
+                    {
+                        pair.Value.Handler?.Invoke(created, new DialogClickEventArgs(pair.Key));
+                        created.Dismiss();
+                    };
+                    created.buttons[pair.Key] = button;
+                }
+                return created;
+            }
+
+            public AlertDialog Show()
+            {
+                var shown = Create();
+                shown.Show();
+                return shown;
+            }
+        }
+    }
+}
+
+namespace AndroidX.AppCompat.Widget
+{
+    public class Toolbar(Context context, IAttributeSet attrs = null) : ViewGroup(context, attrs)
+    {
+        public string Title { get; set; }
+    }
+}
+
+namespace AndroidX.Core.Content
+{
+    public static class ContextCompat
+    {
+        public static int GetColor(Context context, int id) => context.Resources.GetColor(id).ToArgb();
+
+        public static ColorStateList GetColorStateList(Context context, int id) => context.Resources.GetColorStateList(id);
+
+        public static Drawable GetDrawable(Context context, int id) => context.Resources.GetDrawable(id);
+    }
+}
+
+namespace AndroidX.Core.App
+{
+    public static class NotificationCompat
+    {
+        public class Builder(Context context, string channelId) : Java.Lang.Object
+        {
+            readonly Notification notification = new Notification { ChannelId = channelId };
+
+            Builder Set(Action change)
+            {
+                change();
+                return this;
+            }
+
+            public Builder SetContentTitle(string title) => Set(() => notification.Title = title);
+
+            public Builder SetContentText(string text) => Set(() => notification.Text = text);
+
+            public Builder SetAutoCancel(bool autoCancel) => Set(() => notification.AutoCancel = autoCancel);
+
+            public Builder SetSound(Android.Net.Uri sound) => Set(() => notification.Sound = sound);
+
+            public Builder SetContentIntent(PendingIntent intent) => Set(() => notification.ContentIntent = intent);
+
+            public Builder SetSmallIcon(int icon) => Set(() => notification.SmallIcon = icon);
+
+            public Notification Build() => new Notification
+            {
+                ChannelId = notification.ChannelId, Title = notification.Title, Text = notification.Text, AutoCancel = notification.AutoCancel,
+                Sound = notification.Sound, ContentIntent = notification.ContentIntent, SmallIcon = notification.SmallIcon
+            };
+        }
+    }
+}
+
+namespace AndroidX.Core.View
+{
+    public static class ViewCompat
+    {
+        public const int ScrollAxisHorizontal = 1;
+        public const int ScrollAxisVertical = 2;
+    }
+}
+
+namespace AndroidX.RecyclerView.Widget
+{
+    public class RecyclerView(Context context, IAttributeSet attrs = null) : ViewGroup(context, attrs)
+    {
+        readonly List<ViewHolder> holders = new List<ViewHolder>();
+        Adapter adapter;
+        LayoutManager layoutManager;
+        ItemAnimator itemAnimator;
+
+        public bool HasFixedSize { get; set; }
+
+        public virtual Adapter GetAdapter() => adapter;
+
+        public virtual void SetAdapter(Adapter value)
+        {
+            adapter?.Views.Remove(this);
+            adapter = value;
+            adapter?.Views.Add(this);
+            holders.Clear();
+            Rebuild();
+        }
+
+        public LayoutManager GetLayoutManager() => layoutManager;
+
+        public void SetLayoutManager(LayoutManager value) => layoutManager = value;
+
+        public ItemAnimator GetItemAnimator() => itemAnimator;
+
+        public void SetItemAnimator(ItemAnimator value) => itemAnimator = value;
+
+        public ViewHolder FindViewHolderForAdapterPosition(int position) => holders.FirstOrDefault(h => h.AdapterPosition == position);
+
+        internal void Rebuild()
+        {
+            var pool = holders.ToList();
+            holders.Clear();
+            RemoveAllViews();
+            for (var position = 0; adapter != null && position < adapter.ItemCount; position++)
+            {
+                var viewType = adapter.GetItemViewType(position);
+                var holder = pool.FirstOrDefault(h => h.ItemViewType == viewType);
+                if (!pool.Remove(holder))
+                {
+                    holder = adapter.OnCreateViewHolder(this, viewType);
+                    holder.ItemViewType = viewType;
+                }
+                holder.Position = position;
+                adapter.OnBindViewHolder(holder, position);
+                holders.Add(holder);
+                AddView(holder.ItemView);
+            }
+            pool.ForEach(h => h.Position = -1);
+        }
+
+        public abstract class Adapter : Java.Lang.Object
+        {
+            internal List<RecyclerView> Views { get; } = new List<RecyclerView>();
+
+            public abstract int ItemCount { get; }
+
+            public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
+
+            public abstract void OnBindViewHolder(ViewHolder holder, int position);
+
+            public virtual int GetItemViewType(int position) => 0;
+
+            public void NotifyDataSetChanged() => Views.ToList().ForEach(v => v.Rebuild());
+
+            public void NotifyItemChanged(int position) => NotifyDataSetChanged();
+
+            public void NotifyItemInserted(int position) => NotifyDataSetChanged();
+
+            public void NotifyItemRemoved(int position) => NotifyDataSetChanged();
+        }
+
+        public abstract class ViewHolder(View itemView) : Java.Lang.Object
+        {
+            public View ItemView { get; } = itemView ?? throw new ArgumentNullException(nameof(itemView));
+            public int ItemViewType { get; internal set; }
+            internal int Position { get; set; } = -1;
+            public int AdapterPosition => Position;
+            public int BindingAdapterPosition => Position;
+            public int LayoutPosition => Position;
+        }
+
+        public abstract class LayoutManager : Java.Lang.Object
+        {
+        }
+
+        public abstract class ItemAnimator : Java.Lang.Object
+        {
+        }
+    }
+
+    public class LinearLayoutManager(Context context, int orientation = 1, bool reverseLayout = false) : RecyclerView.LayoutManager
+    {
+        public int Orientation { get; set; } = orientation;
+    }
+
+    public class DefaultItemAnimator : RecyclerView.ItemAnimator
+    {
+    }
+}
+
+namespace AndroidX.CoordinatorLayout.Widget
+{
+    public class CoordinatorLayout(Context context, IAttributeSet attrs = null) : ViewGroup(context, attrs)
+    {
+        public abstract class Behavior : Java.Lang.Object
+        {
+            protected Behavior(Context context = null, IAttributeSet attrs = null)
+            {
+            }
+
+            public virtual bool LayoutDependsOn(CoordinatorLayout parent, Java.Lang.Object child, View dependency) => false;
+
+            public virtual bool OnStartNestedScroll(CoordinatorLayout coordinatorLayout, Java.Lang.Object child, View directTargetChild, View target, int axes, int type) => false;
+
+            public virtual void OnNestedScroll(CoordinatorLayout coordinatorLayout, Java.Lang.Object child, View target, int dxConsumed, int dyConsumed, int dxUnconsumed, int dyUnconsumed, int type)
+            {
+            }
+        }
+    }
+}
+
+namespace AndroidX.CardView.Widget
+{
+    public class CardView(Context context, IAttributeSet attrs = null) : FrameLayout(context, attrs);
+}
+
+namespace Google.Android.Material.FloatingActionButton
+{
+    public class FloatingActionButton(Context context, IAttributeSet attrs = null) : ImageButton(context, attrs);
+}

@@ -1,0 +1,76 @@
+// Stand-in for the phone behind the package stand-ins (Plugin.*, Xamarin.Essentials): only a test or the launcher sets it.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using Plugin.Permissions.Abstractions;
+
+namespace StandIn
+{
+    public record MediaItem(string Path, byte[] Bytes);
+
+    public static class Device
+    {
+        private static bool _isConnected = true;
+
+        public static double Latitude { get; set; }
+        public static double Longitude { get; set; }
+        public static bool GpsEnabled { get; set; } = true;
+        public static DateTimeOffset? LastFix { get; set; }
+        public static Dictionary<Permission, PermissionStatus> Permissions { get; } = new Dictionary<Permission, PermissionStatus>();
+        public static ConcurrentQueue<MediaItem> Photos { get; } = new ConcurrentQueue<MediaItem>();
+        public static ConcurrentQueue<MediaItem> Videos { get; } = new ConcurrentQueue<MediaItem>();
+        public static ConcurrentQueue<MediaItem> Files { get; } = new ConcurrentQueue<MediaItem>();
+        public static List<string> OpenedUrls { get; } = new List<string>();
+        public static string AppVersion { get; set; } = "1.0";
+        public static string Platform { get; set; } = "Android";
+        public static string Model { get; set; } = "StandIn";
+        public static string Manufacturer { get; set; } = "StandIn";
+        public static string OsVersion { get; set; } = "10";
+        public static string Idiom { get; set; } = "Phone";
+
+        public static bool IsConnected
+        {
+            get { return _isConnected; }
+            set
+            {
+                var changed = _isConnected != value;
+                _isConnected = value;
+                if (changed)
+                {
+                    Plugin.Connectivity.CrossConnectivity.Current.Raise(value);
+                }
+            }
+        }
+
+        public static PermissionStatus StatusOf(Permission permission)
+        {
+            lock (Permissions)
+            {
+                return Permissions.TryGetValue(permission, out var status) ? status : PermissionStatus.Granted;
+            }
+        }
+
+        public static void OpenUrl(string url)
+        {
+            lock (OpenedUrls)
+            {
+                OpenedUrls.Add(url);
+            }
+        }
+
+        public static void Reset()
+        {
+            Latitude = Longitude = 0;
+            GpsEnabled = true;
+            LastFix = null;
+            Permissions.Clear();
+            Photos.Clear();
+            Videos.Clear();
+            Files.Clear();
+            OpenedUrls.Clear();
+            AppVersion = "1.0";
+            Platform = "Android";
+            IsConnected = true;
+        }
+    }
+}
