@@ -6,7 +6,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using MvvmCross.Localization;
 using Newtonsoft.Json;
-using MelneTix.Core.Entities;
 using Calnetro.Core;
 using Calnetro.Core.CommonBusiness;
 using Calnetro.Core.CommonBusiness.Contract.Dto;

@@ -1,5 +1,4 @@
 using System;
-using MvvmCross.Navigation.EventArguments;
 using Calnetro.Core.CommonBusiness.Contract.Dto;
 
 namespace MelneTix.Core.CommonBusiness.DataObject

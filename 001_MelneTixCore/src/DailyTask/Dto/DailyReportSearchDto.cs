@@ -1,5 +1,4 @@
 using System;
-using MvvmCross.Navigation.EventArguments;
 using Newtonsoft.Json;
 using MelneTix.Core.Security.Contract.Dto;
 

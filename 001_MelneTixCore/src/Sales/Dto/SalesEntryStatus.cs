@@ -3,8 +3,6 @@ using Realms;
 using Newtonsoft.Json;
 using MelneTix.Core.Security.Contract.Dto;
 using Calnetro.Core.CommonBusiness.Contract.Dto;
-using Calnetro.Core.CommonBusiness.Contract.DataObject;
-using MelneTix.Core.Job.Contract.Dto;
 using MelneTix.Core.Sales.Contract;
 using Calnetro.Core.CommonBusiness.Contract;
 using MelneTix.Core.Security.Contract;

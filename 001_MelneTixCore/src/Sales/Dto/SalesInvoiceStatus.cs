@@ -2,14 +2,12 @@ using Calnetro.Core.Core.Dto;
 using Realms;
 using Newtonsoft.Json;
 using Calnetro.Core.CommonBusiness.Contract.Dto;
-using Calnetro.Core.CommonBusiness.Contract.DataObject;
 using MelneTix.Core.Sales.Contract;
 using Calnetro.Core.CommonBusiness.Contract;
 using MelneTix.Core.Security.Contract;
 using Calnetro.Core.CommonBusiness.Dto;
 using MelneTix.Core.Security.Contract.Dto;
 using MelneTix.Core.Tenant.Contract.Dto;
-using MelneTix.Core.CommonBusiness.Contract.DataObject;
 
 namespace MelneTix.Core.Sales.Dto
 {

@@ -1,4 +1,3 @@
-using DataObject = Calnetro.Core.CommonBusiness.Contract.DataObject;
 
 namespace MelneTix.Core.Sales.Dto
 {

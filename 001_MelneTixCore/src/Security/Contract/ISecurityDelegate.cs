@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Calnetro.Core.Core.Dto;
 using MelneTix.Core.Security.Contract.Dto;
-using MelneTix.Core.Job.Contract.Dto;
 using Calnetro.Core.CommonBusiness.Contract.Dto;
 using MelneTix.Core.Contractor.Contract.Dto;
 using MelneTix.Core.Notification.Contract.Dto;

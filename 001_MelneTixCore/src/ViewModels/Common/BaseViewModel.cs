@@ -13,7 +13,6 @@ using Calnetro.Core.Network;
 using Calnetro.Core.Messages;
 using MvvmCross.Plugin.Messenger;
 using Plugin.Connectivity;
-using CoreHelper = Calnetro.Core.Helpers.CoreHelper;
 using Calnetro.Core.Core.Dto;
 using Calnetro.Core.ExceptionHandling;
 using Plugin.Connectivity.Abstractions;
@@ -33,7 +32,6 @@ using MelneTix.Core.Security.Contract;
 using MelneTix.Core.CommonBusiness;
 using MelneTix.Core.FilePicker;
 using Calnetro.Core.CommonBusiness.Contract.Dto;
-using MelneTix.Core.ViewModels.Employee.Feedback;
 using MelneTix.Core.CommonBusiness.DataObject;
 
 namespace MelneTix.Core.ViewModels.Common

@@ -6,7 +6,6 @@ using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using MelneTix.Core.Contractor.Contract;
 using MelneTix.Core.Contractor.Contract.Dto;
-using MelneTix.Core.Localization;
 using MelneTix.Core.Security.Contract.Dto;
 using MelneTix.Core.ViewModels.Common;
 using MelneTix.Core.ViewModels.Login;

@@ -6,7 +6,6 @@ using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using MelneTix.Core.Contractor.Contract;
-using MelneTix.Core.Localization;
 using MelneTix.Core.Messages;
 using MelneTix.Core.Security.Contract.Dto;
 using MelneTix.Core.ViewModels.Common;

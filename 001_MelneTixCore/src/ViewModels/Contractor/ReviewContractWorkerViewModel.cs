@@ -7,8 +7,6 @@ using MelneTix.Core.Messages;
 using MelneTix.Core.ViewModels.Common;
 using Calnetro.Core.Messages;
 using Calnetro.Core.ExceptionHandling;
-using MelneTix.Core.Permission.Contract.Dto;
-using MelneTix.Core.Localization;
 
 namespace MelneTix.Core.ViewModels.Contractor
 {

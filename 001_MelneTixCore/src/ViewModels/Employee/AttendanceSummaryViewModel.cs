@@ -1,9 +1,7 @@
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using MelneTix.Core.Attendance.Contract;
-using MelneTix.Core.Attendance.Contract.Dto;
 using MelneTix.Core.Attendance.Dto;
-using MelneTix.Core.Attendance.Dto.Enum;
 using MelneTix.Core.Messages;
 using MelneTix.Core.Security;
 using MelneTix.Core.Security.Contract;
@@ -13,7 +11,6 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Calnetro.Core.Core;
-using Calnetro.Core.Core.Common;
 using Calnetro.Core.Core.Dto;
 using Calnetro.Core.ExceptionHandling;
 using Calnetro.Core.Messages;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using MelneTix.Core.ViewModels.Common;
 using System.Linq;
 using MelneTix.Core.Messages;
-using MelneTix.Core.Map.Dto;
 using Calnetro.Core.ExceptionHandling;
 using Calnetro.Core.Messages;
 

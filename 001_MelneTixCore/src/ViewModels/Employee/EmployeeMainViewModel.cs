@@ -3,7 +3,6 @@ using MvvmCross.Commands;
 using MelneTix.Core.ViewModels.Common;
 using System.Windows.Input;
 using MvvmCross.Plugin.Messenger;
-using Calnetro.Core.Helpers;
 using MelneTix.Core.Messages;
 
 namespace MelneTix.Core.ViewModels.Employee

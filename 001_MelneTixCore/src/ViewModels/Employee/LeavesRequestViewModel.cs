@@ -10,7 +10,6 @@ namespace MelneTix.Core.ViewModels.Employee
     using System.Linq;
     using System.Threading.Tasks;
     using System.Windows.Input;
-    using Calnetro.Core.Extension;
     using Messages;
     using Calnetro.Core.ExceptionHandling;
     using Calnetro.Core.Messages;

@@ -1,5 +1,4 @@
 using MvvmCross.Commands;
-using MvvmCross.Plugin.Json;
 using MvvmCross.Plugin.JsonLocalization;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,8 +16,6 @@ using MelneTix.Core.Security.Contract;
 using MelneTix.Core.Security.Contract.Dto;
 using MelneTix.Core.Organization;
 using MelneTix.Core.ViewModels.Common;
-using Calnetro.Core.Core.Common;
-using MelneTix.Core.Organization.Dto;
 
 
 namespace MelneTix.Core.ViewModels.Login

@@ -1,10 +1,8 @@
 using Calnetro.Core.Core.Dto;
 using Realms;
 using Calnetro.Core.CommonBusiness.Dto;
-using DataObject = Calnetro.Core.CommonBusiness.Contract.DataObject;
 using Newtonsoft.Json;
 using MelneTix.Core.Security.Contract.Dto;
-using MelneTix.Core.CommonBusiness.Contract.DataObject;
 using Calnetro.Core.CommonBusiness.Contract;
 using MelneTix.Core.Security.Contract;
 using MelneTix.Core.Tenant.Contract.Dto;

@@ -3,11 +3,9 @@ using Realms;
 using Newtonsoft.Json;
 using MelneTix.Core.Security.Contract.Dto;
 using Calnetro.Core.CommonBusiness.Contract.Dto;
-using Calnetro.Core.CommonBusiness.Contract.DataObject;
 using Calnetro.Core.CommonBusiness.Contract;
 using MelneTix.Core.Security.Contract;
 using Calnetro.Core.CommonBusiness.Dto;
-using MelneTix.Core.CommonBusiness.Contract.DataObject;
 
 
 namespace MelneTix.Core.Tenant.Contract.Dto

@@ -2,12 +2,10 @@ using Acr.UserDialogs;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.JsonLocalization;
 using MvvmCross.Plugin.Messenger;
-using MelneTix.Core.Common.Dto;
 using MelneTix.Core.Expense.Contract;
 using MelneTix.Core.Expense.Dto;
 using MelneTix.Core.Messages;
 using MelneTix.Core.ViewModels.Common;
-using MelneTix.Core.ViewModels.Manager.Expense;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +14,6 @@ using System.Windows.Input;
 using Calnetro.Core.Core.Dto;
 using Calnetro.Core.ExceptionHandling;
 using Calnetro.Core.Messages;
-using Calnetro.Core.Plugin.JsonLocalization;
 
 namespace MelneTix.Core.ViewModels.Employee.Expense
 {

@@ -11,7 +11,6 @@ using System.Windows.Input;
 using Calnetro.Core.Core.Dto;
 using Calnetro.Core.ExceptionHandling;
 using Calnetro.Core.Messages;
-using Calnetro.Core.Plugin.JsonLocalization;
 
 namespace MelneTix.Core.ViewModels.Employee.Expense
 {

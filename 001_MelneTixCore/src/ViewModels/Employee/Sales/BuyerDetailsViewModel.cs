@@ -1,8 +1,6 @@
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MelneTix.Core.Messages;
-using MelneTix.Core.Employee.Region.Contract.Dto;
-using MelneTix.Core.Region.Dto;
 using MelneTix.Core.Sales.Contract;
 using MelneTix.Core.Sales.Dto;
 using MelneTix.Core.ViewModels.Common;
@@ -11,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using Calnetro.Core.ExceptionHandling;
-using Calnetro.Core.MvvmCross.Navigation;
 
 namespace MelneTix.Core.ViewModels.Employee.Sales
 {

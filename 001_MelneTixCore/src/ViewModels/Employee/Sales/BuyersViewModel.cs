@@ -2,13 +2,10 @@ using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using MelneTix.Core.Messages;
-using MelneTix.Core.Common.Contract;
-using MelneTix.Core.Employee.Region.Contract.Dto;
 using MelneTix.Core.Sales.Contract;
 using MelneTix.Core.Sales.Dto;
 using MelneTix.Core.Security.Contract.Dto;
 using MelneTix.Core.ViewModels.Common;
-using MelneTix.Core.ViewModels.SuperUser.Region;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +13,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Calnetro.Core.ExceptionHandling;
 using Calnetro.Core.Messages;
-using Calnetro.Core.MvvmCross.Navigation;
 
 namespace MelneTix.Core.ViewModels.Employee.Sales
 {

@@ -5,7 +5,6 @@ using MelneTix.Core.Messages;
 using MelneTix.Core.Sales.Contract;
 using MelneTix.Core.Sales.Dto;
 using MelneTix.Core.Security.Contract.Dto;
-using MelneTix.Core.Vehicle.Dto;
 using MelneTix.Core.ViewModels.Common;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using MvvmCross.ViewModels;
 using MelneTix.Core.Security.Contract.Dto;
 using MelneTix.Core.ViewModels.Common;
 using MelneTix.Core.ViewModels.Employee.User;
-using MelneTix.Core.ViewModels.Organization.Payrun;
 using Calnetro.Core.Core.Dto;
 using System.Linq;
 using System.Windows.Input;

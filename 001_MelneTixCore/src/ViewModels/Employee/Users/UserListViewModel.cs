@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Calnetro.Core.Messages;
 using System.Linq;
 using MelneTix.Core.ViewModels.Employee.User;
-using MelneTix.Core.ViewModels.Approvals;
 using Calnetro.Core.ExceptionHandling;
 using Calnetro.Core.Core.Dto;
 using System.Threading.Tasks;
