@@ -36,7 +36,7 @@ namespace Android.App
         {
             get
             {
-                lock (Gate)
+                lock (stack)
                 {
                     return stack.LastOrDefault(a => !a.IsFinishing);
                 }
@@ -47,7 +47,7 @@ namespace Android.App
         {
             get
             {
-                lock (Gate)
+                lock (stack)
                 {
                     return stack.ToArray();
                 }
@@ -82,7 +82,10 @@ namespace Android.App
         {
             lock (Gate)
             {
-                stack.Clear();
+                lock (stack)
+                {
+                    stack.Clear();
+                }
                 ExternalIntents.Clear();
                 (depth, settling) = (0, false);
             }
@@ -158,7 +161,10 @@ namespace Android.App
                 try
                 {
                     stack.Where(a => a.State == LifecycleState.Resumed).ToList().ForEach(a => Do(a, LifecycleState.Paused));
-                    stack.Add(activity);
+                    lock (stack)
+                    {
+                        stack.Add(activity);
+                    }
                     Do(activity, LifecycleState.Created);
                 }
                 finally
@@ -223,7 +229,10 @@ namespace Android.App
             if (state == LifecycleState.Destroyed)
             {
                 activity.IsFinishing = true;
-                stack.Remove(activity);
+                lock (stack)
+                {
+                    stack.Remove(activity);
+                }
             }
             Call(activity, "On" + (state == LifecycleState.Created ? "Create" : state == LifecycleState.Started ? "Start" : state == LifecycleState.Resumed ? "Resume"
                 : state == LifecycleState.Paused ? "Pause" : state == LifecycleState.Stopped ? "Stop" : "Destroy"));

@@ -66,6 +66,7 @@ namespace Android.Graphics
     public class Typeface : Java.Lang.Object
     {
         public static Typeface Default { get; } = new Typeface();
+        public static Typeface DefaultBold { get; } = new Typeface();
         public string AssetPath { get; private set; }
 
         public static Typeface CreateFromAsset(AssetManager mgr, string path)

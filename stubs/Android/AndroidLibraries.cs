@@ -116,12 +116,6 @@ namespace FFImageLoading.Cache
     }
 }
 
-namespace FFImageLoading.Transformations
-{
-    internal static class Marker
-    {
-    }
-}
 
 namespace AndroidHUD
 {
@@ -210,12 +204,6 @@ namespace ImageViews.Photo
     public class PhotoView(Context context, IAttributeSet attrs = null) : ImageView(context, attrs);
 }
 
-namespace ImageViews.Rotation
-{
-    internal static class Marker
-    {
-    }
-}
 
 namespace Com.Github.Chrisbanes.PhotoView
 {
@@ -227,9 +215,3 @@ namespace Refractored.Controls
     public class CircleImageView(Context context, IAttributeSet attrs = null) : ImageView(context, attrs);
 }
 
-namespace VAlertDialogDroid
-{
-    internal static class Marker
-    {
-    }
-}

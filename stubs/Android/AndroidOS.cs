@@ -211,9 +211,3 @@ namespace Android.Views.Animations
     }
 }
 
-namespace Android.App.Usage
-{
-    internal static class Marker
-    {
-    }
-}

@@ -55,19 +55,7 @@ namespace Java.Util
     }
 }
 
-namespace Java.Sql
-{
-    internal static class Marker
-    {
-    }
-}
 
-namespace Javax.Security.Auth
-{
-    internal static class Marker
-    {
-    }
-}
 
 namespace Android.Runtime
 {

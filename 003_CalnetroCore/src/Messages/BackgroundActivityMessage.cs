@@ -41,7 +41,7 @@ namespace Calnetro.Core.Messages
     /// </summary>
     public enum MaskType
     {
-        None,
+        None = 1,
         Clear,
         Black
     }

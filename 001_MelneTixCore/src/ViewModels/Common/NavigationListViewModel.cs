@@ -6,6 +6,7 @@ using MvvmCross.Plugin.Messenger;
 using MelneTix.Core.Home.Dto;
 using Calnetro.Core.CommonBusiness;
 using Calnetro.Core.Core;
+using MelneTix.Core.ViewModels.Login;
 
 namespace MelneTix.Core.ViewModels.Common
 {
@@ -226,7 +227,7 @@ namespace MelneTix.Core.ViewModels.Common
 
         public async void DoChangePasswordCommand()
         {
-            
+            await NavigationService.Navigate<UpdatePasswordViewModel>();
         }
 
         public ICommand HelpCommand

@@ -82,14 +82,14 @@ namespace MelneTix.Droid.Controls.Common
                     // whatever its type.
                     if (string.IsNullOrEmpty(message.Message))
                     {
-                        AndHUD.Shared.Show(Helper.CurrentActivity, TextSource.GetText("msgLoading"), -1, message.MaskType);
+                        AndHUD.Shared.Show(Helper.CurrentActivity, TextSource.GetText("msgLoading"), -1, (AndroidHUD.MaskType)message.MaskType);
                         return;
                     }
 
                     switch (message.MessageType)
                     {
                         case MessageType.None:
-                            AndHUD.Shared.Show(Helper.CurrentActivity, message.Message, -1, message.MaskType);
+                            AndHUD.Shared.Show(Helper.CurrentActivity, message.Message, -1, (AndroidHUD.MaskType)message.MaskType);
                             break;
                         case MessageType.Dialog:
 
@@ -117,11 +117,11 @@ namespace MelneTix.Droid.Controls.Common
                             ShowCount--;
                             break;
                         case MessageType.Error:
-                            AndHUD.Shared.Show(Helper.CurrentActivity, message.Message, -1, message.MaskType);
+                            AndHUD.Shared.Show(Helper.CurrentActivity, message.Message, -1, (AndroidHUD.MaskType)message.MaskType);
                             ShowCount--;
                             break;
                         default:
-                            AndHUD.Shared.Show(Helper.CurrentActivity, TextSource.GetText("msgLoading"), -1, message.MaskType);
+                            AndHUD.Shared.Show(Helper.CurrentActivity, TextSource.GetText("msgLoading"), -1, (AndroidHUD.MaskType)message.MaskType);
                             break;
                     }
                 }
@@ -182,7 +182,7 @@ namespace MelneTix.Droid.Controls.Common
                     else
                         msg = TextSource.GetText("msgLoading");
 
-                    AndHUD.Shared.Show(Helper.CurrentActivity, msg, -1, _lastMessage.MaskType);
+                    AndHUD.Shared.Show(Helper.CurrentActivity, msg, -1, (AndroidHUD.MaskType)_lastMessage.MaskType);
                 }
             }
         }

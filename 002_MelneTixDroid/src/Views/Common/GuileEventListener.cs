@@ -18,19 +18,15 @@ using MvvmCross.Navigation;
 using MelneTix.Core.CommonBusiness;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using Environment = System.Environment;
-using MvvmCross.Presenters.Hints;
 using FFImageLoading;
 using MvvmCross;
 using MvvmCross.Exceptions;
-using FFImageLoading.Transformations;
 using FFImageLoading.Work;
 using ImageViews.Photo;
-using ImageViews.Rotation;
 using Calnetro.Core.Core;
 using Calnetro.Core.Messages;
 using MvvmCross.WeakSubscription;
 using CircleImageView = Refractored.Controls.CircleImageView;
-using VAlertDialogDroid;
 using MelneTix.Core.Notification.Contract.Dto;
 using Android.App;
 
@@ -105,7 +101,7 @@ namespace MelneTix.Droid.Views.Common
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(melnetix.ui.Droid.Resource.Layout.LayoutImageFullScreenView);
+            SetContentView(Resource.Layout.LayoutImageFullScreenView);
             GetRefs();
 
             // Bytes from the view model win over the URL; the URL is only loaded when no bytes
@@ -224,59 +220,59 @@ namespace MelneTix.Droid.Views.Common
                 {                   
                     // click_action must equal the enum member name exactly; comparison is ordinal
                     // and case-sensitive. Several actions share a target screen.
-                    if (action == NotificationObjectType.RegularizationManagerRequest.ToString())
+                    if (action == NotificationObjectType.RegularizationRequest.ToString())
                     {
                         CreateNewIntent(action, objectId, typeof(Views.Employee.TeamRegularizationRequestsView));
                     }
-                    else if (action == NotificationObjectType.RegularizationEmployeeApproval.ToString())
+                    else if (action == NotificationObjectType.RegularizationApproved.ToString())
                     {
                         CreateNewIntent(action, objectId, typeof(Views.Employee.AttendanceMainView));
                     }
-                    else if (action == NotificationObjectType.RegularizationEmployeeRejection.ToString())
+                    else if (action == NotificationObjectType.RegularizationRejected.ToString())
                     {
                         CreateNewIntent(action, objectId, typeof(Views.Employee.AttendanceMainView));
                     }
-                    else if (action == NotificationObjectType.RegularizationEmployeeCancellation.ToString())
+                    else if (action == NotificationObjectType.RegularizationCancelled.ToString())
                     {
                         CreateNewIntent(action, objectId, typeof(Views.Employee.TeamRegularizationRequestsView));
                     }
-                    else if (action == NotificationObjectType.LeaveManagerLeaveRequest.ToString())
+                    else if (action == NotificationObjectType.LeaveRequest.ToString())
                     {
                         CreateNewIntent(action, objectId, typeof(Views.Employee.TeamLeaveRequestsView));
                     }
-                    else if (action == NotificationObjectType.LeaveEmployeeLeaveApproval.ToString())
+                    else if (action == NotificationObjectType.LeaveApproved.ToString())
                     {
                         CreateNewIntent(action, objectId, typeof(Views.Employee.LeavesMainView));
                     }
-                    else if (action == NotificationObjectType.LeaveEmployeeLeaveRejection.ToString())
+                    else if (action == NotificationObjectType.LeaveRejected.ToString())
                     {
                         CreateNewIntent(action, objectId, typeof(Views.Employee.LeavesMainView));
                     }
-                    else if (action == NotificationObjectType.LeaveEmployeeLeaveCancellation.ToString())
+                    else if (action == NotificationObjectType.LeaveCancelled.ToString())
                     {
                         CreateNewIntent(action, objectId, typeof(Views.Employee.TeamLeaveRequestsView));
                     }
-                    else if (action == NotificationObjectType.AttendanceReminder.ToString())
+                    else if (action == NotificationObjectType.CheckInReminder.ToString())
                     {
                         CreateNewIntent(action, objectId, typeof(Views.Employee.EmployeeMainView));
                     }
-                    else if (action == NotificationObjectType.AttendanceCheckOutReminder.ToString())
+                    else if (action == NotificationObjectType.CheckOutReminder.ToString())
                     {
                         CreateNewIntent(action, objectId, typeof(Views.Employee.EmployeeMainView));
                     }
-                    else if (action == NotificationObjectType.ExpenseManagerExpenseRequest.ToString())
+                    else if (action == NotificationObjectType.ExpenseRequest.ToString())
                     {
                         CreateNewIntent(action, objectId, typeof(Views.Employee.TeamExpenseRequestsView));
                     }
-                    else if (action == NotificationObjectType.ExpenseEmployeeExpenseCancellation.ToString())
+                    else if (action == NotificationObjectType.ExpenseCancelled.ToString())
                     {
                         CreateNewIntent(action, objectId, typeof(Views.Employee.TeamExpenseRequestsView));
                     }
-                    else if (action == NotificationObjectType.ExpenseEmployeeExpenseApproval.ToString())
+                    else if (action == NotificationObjectType.ExpenseApproved.ToString())
                     {
                         CreateNewIntent(action, objectId, typeof(Views.Employee.Expense.ExpensesMainView));
                     }
-                    else if (action == NotificationObjectType.ExpenseEmployeeExpenseRejection.ToString())
+                    else if (action == NotificationObjectType.ExpenseRejected.ToString())
                     {
                         CreateNewIntent(action, objectId, typeof(Views.Employee.Expense.ExpensesMainView));
                     }

@@ -5,7 +5,6 @@ using Android.Widget;
 using MvvmCross.Platforms.Android.Views;
 using System;
 using MvvmCross.ViewModels;
-using Javax.Security.Auth;
 using Java.Util;
 using Syncfusion.SfPdfViewer.Android;
 using System.Net;
@@ -36,7 +35,7 @@ namespace MelneTix.Droid.Views.Common
             //  Register license
             Syncfusion.Licensing.SyncfusionLicenseProvider.RegisterLicense((MelneTix.Droid.Utilities.Helper.SyncfusionKey));
 
-            SetContentView(melnetix.ui.Droid.Resource.Layout.PdfContentLayout);
+            SetContentView(Resource.Layout.PdfContentLayout);
 
             // Cache file name is everything after the last '/', e.g. ".../docs/a.pdf" gives
             // "a.pdf", so different URLs ending in the same name share one cached file.
@@ -50,8 +49,8 @@ namespace MelneTix.Droid.Views.Common
 
         private void GetReferences()
         {
-            _llMain = FindViewById<LinearLayout>(melnetix.ui.Droid.Resource.Id.llMain);
-            _pdfViewer = FindViewById<SfPdfViewer>(melnetix.ui.Droid.Resource.Id.pdfviewer);
+            _llMain = FindViewById<LinearLayout>(Resource.Id.llMain);
+            _pdfViewer = FindViewById<SfPdfViewer>(Resource.Id.pdfviewer);
         }
 
         private void DownloadPdfDocument(string Url)

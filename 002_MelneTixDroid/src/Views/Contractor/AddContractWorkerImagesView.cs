@@ -12,9 +12,7 @@ using MvvmCross;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.WeakSubscription;
 using MelneTix.Core.Home.Dto;
-using MelneTix.Core.MelneTixInstance;
 using MelneTix.Core.ViewModels.Contractor;
-using MelneTix.Core.ViewModels.Contractor.Dto;
 using MelneTix.Droid.Utilities;
 using MelneTix.Droid.Views.Common;
 using MelneTix.Droid.Views.Contractor.Adapters;
@@ -100,7 +98,7 @@ namespace MelneTix.Droid.Views.Contractor
             // Proceed is handled entirely by the view model command.
             _llProceed.Click += (sender, e) =>
             {
-                ViewModel.ProceedCommand.Execute();
+                ViewModel.ProceedCommand.Execute(null);
             };
 
             _ivPerson.Click += (sender, e) =>

@@ -13,7 +13,6 @@ using MelneTix.Core;
 using MelneTix.Core.Expense.Dto;
 using MelneTix.Core.ViewModels.Employee;
 using MelneTix.Core.ViewModels.Employee.Expense;
-using MelneTix.Droid.Helper;
 
 namespace MelneTix.Droid.Views.Employee.Adapters
 {

@@ -57,7 +57,7 @@ namespace MelneTix.Droid.Views.Employee.Adapters
 
             // Optional holidays show the holiday name; other types show their type followed by
             // half or full day.
-            if (request.LeaveType == LeaveType.OptionalHoliday)
+            if (request.LeaveType == LeaveType.Optional)
             {
                 _txtAppliedFor.Text = "Optional - " + request.HolidayName;
             }

@@ -9,7 +9,6 @@ using MelneTix.Core.Attendance.Dto;
 using MelneTix.Core.ViewModels.Employee;
 using MelneTix.Core.ViewModels.Employee.DailyTask;
 using MelneTix.Core.ViewModels.Employee.Expense;
-using Android.App.Usage;
 using Android.Content;
 using Android.Text;
 using Android.Widget;
@@ -17,7 +16,6 @@ using AndroidX.AppCompat.App;
 using Com.Github.Chrisbanes.PhotoView;
 using MelneTix.Core.DailyTask.Dto;
 using MelneTix.Core.Expense.Dto;
-using MelneTix.Droid.Helper;
 using MelneTix.Droid.Views.Employee.ViewHolders;
 
 namespace MelneTix.Droid.Views.Employee.Adapters
@@ -94,11 +92,11 @@ namespace MelneTix.Droid.Views.Employee.Adapters
 
             // Leave and optional-holiday rows show the leave label and hide the mark-absent
             // button; all other types keep the button.
-            _txtLeave.Visibility = log.Type == AttendanceLogType.OnLeave || log.Type == AttendanceLogType.OnOptionalHoliday ? ViewStates.Visible : ViewStates.Gone;
+            _txtLeave.Visibility = log.Type == AttendanceLogType.LeaveRequested || log.Type == AttendanceLogType.OptionalLeave ? ViewStates.Visible : ViewStates.Gone;
 
             // Times are shown only for Present logs.
-            _llTime.Visibility = log.Type == AttendanceLogType.Present ? ViewStates.Visible : ViewStates.Gone;
-            _btnMarkAbsent.Visibility = log.Type == AttendanceLogType.OnLeave || log.Type == AttendanceLogType.OnOptionalHoliday ? ViewStates.Gone : ViewStates.Visible;
+            _llTime.Visibility = log.Type == AttendanceLogType.Normal ? ViewStates.Visible : ViewStates.Gone;
+            _btnMarkAbsent.Visibility = log.Type == AttendanceLogType.LeaveRequested || log.Type == AttendanceLogType.OptionalLeave ? ViewStates.Gone : ViewStates.Visible;
         }
     }
 }

@@ -8,7 +8,6 @@ using MelneTix.Core.DailyTask.Dto;
 using MelneTix.Core.ViewModels.Employee.DailyTask;
 using MelneTix.Core.ViewModels.Employee;
 using MelneTix.Core.ViewModels.Employee.Expense;
-using Android.App.Usage;
 using Android.Content;
 using Android.Text;
 using Android.Widget;
@@ -17,7 +16,6 @@ using AndroidX.Core.Content;
 using Com.Github.Chrisbanes.PhotoView;
 using MelneTix.Core.Attendance.Dto;
 using MelneTix.Core.Expense.Dto;
-using MelneTix.Droid.Helper;
 using MelneTix.Droid.Views.Employee.ViewHolders;
 
 namespace MelneTix.Droid.Views.Employee.Adapters

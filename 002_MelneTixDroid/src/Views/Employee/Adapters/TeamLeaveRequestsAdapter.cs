@@ -10,7 +10,6 @@ using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MelneTix.Core;
 using MelneTix.Core.Attendance.Dto;
-using MelneTix.Core.MelneTixInstance;
 using MelneTix.Core.ViewModels.Employee;
 using MelneTix.Droid.Utilities;
 
@@ -115,7 +114,7 @@ namespace MelneTix.Droid.Views.Employee.Adapters
 
             // An optional holiday shows the holiday name and ignores duration. Other types show
             // the type name plus "Half day" or "Full day".
-            if(request.LeaveType == LeaveType.OptionalHoliday)
+            if(request.LeaveType == LeaveType.Optional)
                 _txtAppliedFor.Text = $"Optional - {request.HolidayName}";
             else if (request.DurationType == DurationType.HalfDay)
                 _txtAppliedFor.Text = $"{request.LeaveType.ToString()} - Half day";

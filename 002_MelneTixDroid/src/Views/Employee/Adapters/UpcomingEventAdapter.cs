@@ -80,7 +80,7 @@ namespace MelneTix.Droid.Views.Employee.Adapters
                 _txtEventTime.Text = "Holiday";
                 _ivEventType.BackgroundTintList = ContextCompat.GetColorStateList(_activity, Resource.Color.colorGreen);
             }
-            else if(item.Type == CalendarItemType.OptionalHoliday)
+            else if(item.Type == CalendarItemType.OptionalLeave)
             {
                 _txtEventTime.Text = "Optional Holiday";
                 _ivEventType.BackgroundTintList = ContextCompat.GetColorStateList(_activity, Resource.Color.colorOrange);

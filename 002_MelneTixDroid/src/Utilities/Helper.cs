@@ -1,0 +1,56 @@
+using Android.App;
+using Android.Content.Res;
+using Android.Graphics;
+using Android.Util;
+using Plugin.CurrentActivity;
+using MelneTix.Droid.Controls.Common;
+
+namespace MelneTix.Droid.Utilities
+{
+    /// <summary>
+    /// Android helpers shared by the views, controls and services.
+    /// </summary>
+    public static class Helper
+    {
+
+        /// <summary>
+        /// Set once in Setup; it shows the busy overlay and messages for the whole app.
+        /// </summary>
+        public static CalnetroProgress Progress { get; set; }
+
+        /// <summary>
+        /// There is no licence key for the PDF viewer in this app, so none is registered and the
+        /// viewer stays unlicensed.
+        /// </summary>
+        public static string SyncfusionKey => null;
+
+        /// <summary>
+        /// The activity last created or resumed; each activity registers itself (BaseActivity,
+        /// IntentFilterActivity). Null until the first one does.
+        /// </summary>
+        public static Activity CurrentActivity => CrossCurrentActivity.Current.Activity;
+
+        public static int ConvertDpToPx(int dp)
+        {
+            return (int)(TypedValue.ApplyDimension(ComplexUnitType.Dip, dp, Application.Context.Resources.DisplayMetrics) + 0.5f);
+        }
+
+        /// <summary>
+        /// Large and extra-large screens count as tablets.
+        /// </summary>
+        public static bool IsTabletDevice()
+        {
+            return (Application.Context.Resources.Configuration.ScreenLayout & ScreenLayout.SizeMask) >= ScreenLayout.SizeLarge;
+        }
+
+        public static Typeface GetCustomBoldFont()
+        {
+            return Typeface.DefaultBold;
+        }
+
+        public static Typeface GetCustomRegularFont()
+        {
+            return Typeface.Default;
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using Android.OS;
+using AndroidX.AppCompat.Widget;
+using MvvmCross.Platforms.Android.Views.AppCompat;
+using MvvmCross.ViewModels;
+using MelneTix.Droid.Utilities;
+using Plugin.CurrentActivity;
+
+namespace MelneTix.Droid.Views.Common
+{
+    /// <summary>
+    /// Base of the app's activities: holds the toolbar and a first-load flag that subclasses clear
+    /// on their first resume.
+    /// </summary>
+    public class BaseActivity<TViewModel> : MvxAppCompatActivity<TViewModel> where TViewModel : class, IMvxViewModel
+    {
+        protected Toolbar _toolbar;
+        protected bool _isFirstLoad = true;
+
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+            CrossCurrentActivity.Current.Activity = this;
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            CrossCurrentActivity.Current.Activity = this;
+            // A busy overlay still running for this screen's work is shown again on return.
+            Helper.Progress?.RestoreDialog();
+        }
+
+        /// <summary>
+        /// Finds the toolbar of the layout, when it has one, and makes it the action bar.
+        /// </summary>
+        protected virtual void GetRefs()
+        {
+            _toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);
+            if (_toolbar != null)
+            {
+                SetSupportActionBar(_toolbar);
+            }
+        }
+    }
+}

@@ -1,0 +1,77 @@
+// Stand-in for MvvmCross.Platforms.Android.Presenters (not served here): shows a view model by starting its activity through the activity host.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using MvvmCross.Platforms.Android.Core;
+using MvvmCross.Platforms.Android.Views;
+using MvvmCross.Presenters;
+using MvvmCross.ViewModels;
+
+namespace MvvmCross.Platforms.Android.Presenters
+{
+    public interface IMvxAndroidViewPresenter : IMvxViewPresenter
+    {
+    }
+
+    public class MvxAndroidViewPresenter : IMvxAndroidViewPresenter
+    {
+        public const string ViewModelRequestKey = "MvxViewModelRequest";
+        static readonly ConcurrentDictionary<string, MvxViewModelRequest> Pending = new ConcurrentDictionary<string, MvxViewModelRequest>();
+
+        public MvxAndroidViewPresenter(IEnumerable<Assembly> androidViewAssemblies) => AndroidViewAssemblies = androidViewAssemblies.ToList();
+
+        protected IReadOnlyList<Assembly> AndroidViewAssemblies { get; }
+
+        public virtual Activity CurrentActivity => ActivityHost.Current;
+
+        public virtual Task<bool> Show(MvxViewModelRequest request)
+        {
+            var intent = CreateIntentForRequest(request);
+            var activity = CurrentActivity;
+            if (activity == null)
+            {
+                Application.Context.StartActivity(intent.AddFlags(ActivityFlags.NewTask));
+            }
+            else
+            {
+                activity.StartActivity(intent);
+            }
+            return Task.FromResult(true);
+        }
+
+        // The started activity takes request.ViewModelInstance as its ViewModel (found again through the intent's extra).
+        public virtual Intent CreateIntentForRequest(MvxViewModelRequest request)
+        {
+            var viewType = MvxViewLookup.ViewTypeOf(request.ViewModelType)
+                ?? throw new KeyNotFoundException($"No view (activity) is known for view model {request.ViewModelType?.FullName}.");
+            var key = Guid.NewGuid().ToString("N");
+            Pending[key] = request;
+            return new Intent(Application.Context, viewType).PutExtra(ViewModelRequestKey, key);
+        }
+
+        public virtual Task<bool> Close(IMvxViewModel viewModel)
+        {
+            var activity = ActivityHost.Stack.LastOrDefault(a => !a.IsFinishing && a is IMvxAndroidView view && ReferenceEquals(view.ViewModel, viewModel));
+            activity?.Finish();
+            return Task.FromResult(activity != null);
+        }
+
+        internal static MvxViewModelRequest TakeRequest(Intent intent) =>
+            intent?.GetStringExtra(ViewModelRequestKey) is string key && Pending.TryRemove(key, out var request) ? request : null;
+
+        internal static void ClearPendingRequests() => Pending.Clear();
+    }
+}
+
+namespace MvvmCross.Platforms.Android.Presenters.Attributes
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class MvxActivityPresentationAttribute : Attribute
+    {
+    }
+}
