@@ -72,6 +72,17 @@ namespace MelneTix.Tests
             return (T)ActivityHost.Current;
         }
 
+        /// <summary>
+        /// The message of the last alert the app showed.
+        /// </summary>
+        public static string LastAlert()
+        {
+            lock (Dialog.Shown)
+            {
+                return (Dialog.Shown.LastOrDefault() as AndroidX.AppCompat.App.AlertDialog)?.Message;
+            }
+        }
+
         private static void Assert(bool condition, string message)
         {
             if (!condition)
