@@ -90,7 +90,7 @@ namespace Android.App
         {
         }
 
-        internal Action Stage(string stage, Intent intent) => stage switch
+        internal virtual Action Stage(string stage, Intent intent) => stage switch
         {
             "OnCreate" => () => OnCreate(null),
             "OnStart" => OnStart,

@@ -1,4 +1,4 @@
-// Stand-in for the AndroidX and Material libraries (no Android workload here): AppCompat, Core, RecyclerView, CoordinatorLayout, CardView, FloatingActionButton; only the members MelneTix calls.
+// Stand-in for the AndroidX and Material libraries (no Android workload here): AppCompat, Fragment, Core, RecyclerView, CoordinatorLayout, CardView, FloatingActionButton; only the members MelneTix calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,6 +6,8 @@ using Android.App;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics.Drawables;
+using Android.OS;
+using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
@@ -20,7 +22,7 @@ namespace AndroidX.AppCompat.App
         public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => DisplayHomeAsUpEnabled = showHomeAsUp;
     }
 
-    public class AppCompatActivity : Activity
+    public class AppCompatActivity : AndroidX.Fragment.App.FragmentActivity
     {
         public ActionBar SupportActionBar { get; private set; }
 
@@ -92,6 +94,150 @@ namespace AndroidX.AppCompat.Widget
     public class Toolbar(Context context, IAttributeSet attrs = null) : ViewGroup(context, attrs)
     {
         public string Title { get; set; }
+    }
+}
+
+namespace AndroidX.Fragment.App
+{
+    public class Fragment : Java.Lang.Object
+    {
+        public FragmentActivity Activity { get; internal set; }
+        public View View { get; internal set; }
+        public int Id { get; internal set; }
+        public bool IsResumed { get; internal set; }
+        public LayoutInflater LayoutInflater => Activity?.LayoutInflater;
+
+        public virtual void OnCreate(Bundle savedInstanceState)
+        {
+        }
+
+        public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
+
+        public virtual void OnViewCreated(View view, Bundle savedInstanceState)
+        {
+        }
+
+        public virtual void OnResume()
+        {
+        }
+
+        public virtual void OnPause()
+        {
+        }
+
+        public virtual void OnDestroyView()
+        {
+        }
+
+        public virtual void OnDestroy()
+        {
+        }
+    }
+
+    // Its fragments follow its lifecycle: each stage the host runs is passed on to them after the host's own callback.
+    public class FragmentActivity : Activity
+    {
+        FragmentManager fragments;
+
+        public FragmentManager SupportFragmentManager => fragments ??= new FragmentManager(this);
+
+        internal override Action Stage(string stage, Intent intent)
+        {
+            var run = base.Stage(stage, intent);
+            return () =>
+            {
+                run();
+                fragments?.Dispatch(stage);
+            };
+        }
+    }
+
+    // A fragment added to a container is created and its view put in that container at once; it resumes, pauses and is destroyed with its host.
+    public class FragmentManager : Java.Lang.Object
+    {
+        readonly FragmentActivity host;
+        readonly List<Fragment> added = new List<Fragment>();
+
+        internal FragmentManager(FragmentActivity host) => this.host = host;
+
+        public IList<Fragment> Fragments => added.ToList();
+
+        public Fragment FindFragmentById(int id) => added.LastOrDefault(f => f.Id == id);
+
+        public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
+
+        internal void Replace(int containerViewId, Fragment fragment)
+        {
+            var container = host.FindViewById(containerViewId) as ViewGroup
+                ?? throw new InvalidOperationException($"No view group found for id 0x{containerViewId:x} ({ResourceIdManager.GetName(containerViewId)}) for fragment {fragment.GetType().Name}.");
+            added.Where(f => f.Id == containerViewId).ToList().ForEach(Remove);
+            (fragment.Activity, fragment.Id) = (host, containerViewId);
+            added.Add(fragment);
+            fragment.OnCreate(null);
+            fragment.View = fragment.OnCreateView(host.LayoutInflater, container, null);
+            if (fragment.View != null)
+            {
+                container.AddView(fragment.View);
+                fragment.OnViewCreated(fragment.View, null);
+            }
+            if (host.State == LifecycleState.Resumed)
+            {
+                Dispatch(fragment, "OnResume");
+            }
+        }
+
+        internal void Dispatch(string stage) => added.ToList().ForEach(f => Dispatch(f, stage));
+
+        void Dispatch(Fragment fragment, string stage)
+        {
+            if (stage == "OnResume" && !fragment.IsResumed)
+            {
+                fragment.IsResumed = true;
+                fragment.OnResume();
+            }
+            else if (stage == "OnPause" && fragment.IsResumed)
+            {
+                fragment.IsResumed = false;
+                fragment.OnPause();
+            }
+            else if (stage == "OnDestroy")
+            {
+                Remove(fragment);
+            }
+        }
+
+        void Remove(Fragment fragment)
+        {
+            if (fragment.IsResumed)
+            {
+                Dispatch(fragment, "OnPause");
+            }
+            added.Remove(fragment);
+            fragment.OnDestroyView();
+            (fragment.View?.Parent as ViewGroup)?.RemoveView(fragment.View);
+            fragment.View = null;
+            fragment.OnDestroy();
+        }
+    }
+
+    public class FragmentTransaction : Java.Lang.Object
+    {
+        readonly FragmentManager manager;
+        readonly List<Action> operations = new List<Action>();
+
+        internal FragmentTransaction(FragmentManager manager) => this.manager = manager;
+
+        public FragmentTransaction Replace(int containerViewId, Fragment fragment)
+        {
+            operations.Add(() => manager.Replace(containerViewId, fragment));
+            return this;
+        }
+
+        public int Commit()
+        {
+            operations.ForEach(o => o());
+            return 0;
+        }
     }
 }
 

@@ -15,6 +15,7 @@ using MvvmCross.Platforms.Android.Binding;
 using MvvmCross.Platforms.Android.Presenters;
 using MvvmCross.Platforms.Android.Views;
 using MvvmCross.Platforms.Android.Views.AppCompat;
+using MvvmCross.Platforms.Android.Views.Fragments;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.Presenters;
 using MvvmCross.ViewModels;
@@ -202,7 +203,7 @@ namespace MvvmCross.Platforms.Android.Core
             }
         }
 
-        // The T of MvxActivity<T> / MvxAppCompatActivity<T>, else XViewModel for a view named XView.
+        // The T of MvxActivity<T> / MvxAppCompatActivity<T> / MvxFragment<T>, else XViewModel for a view named XView.
         public static Type ViewModelTypeOf(Type view)
         {
             if (view.IsAbstract || view.ContainsGenericParameters || !typeof(IMvxAndroidView).IsAssignableFrom(view))
@@ -211,7 +212,7 @@ namespace MvvmCross.Platforms.Android.Core
             }
             for (var type = view; type != null; type = type.BaseType)
             {
-                if (type.IsGenericType && (type.GetGenericTypeDefinition() == typeof(MvxActivity<>) || type.GetGenericTypeDefinition() == typeof(MvxAppCompatActivity<>)))
+                if (type.IsGenericType && new[] { typeof(MvxActivity<>), typeof(MvxAppCompatActivity<>), typeof(MvxFragment<>) }.Contains(type.GetGenericTypeDefinition()))
                 {
                     return type.GetGenericArguments()[0];
                 }

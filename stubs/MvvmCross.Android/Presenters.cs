@@ -1,4 +1,4 @@
-// Stand-in for MvvmCross.Platforms.Android.Presenters (not served here): shows a view model by starting its activity through the activity host.
+// Stand-in for MvvmCross.Platforms.Android.Presenters (not served here): shows a view model by starting its activity through the activity host, or its fragment in its host activity.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -7,8 +7,11 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
+using AndroidX.Fragment.App;
 using MvvmCross.Platforms.Android.Core;
+using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Views;
+using MvvmCross.Platforms.Android.Views.Fragments;
 using MvvmCross.Presenters;
 using MvvmCross.ViewModels;
 
@@ -31,6 +34,11 @@ namespace MvvmCross.Platforms.Android.Presenters
 
         public virtual Task<bool> Show(MvxViewModelRequest request)
         {
+            var viewType = MvxViewLookup.ViewTypeOf(request.ViewModelType);
+            if (typeof(MvxFragment).IsAssignableFrom(viewType) && viewType.GetCustomAttribute<MvxFragmentPresentationAttribute>() is { } fragmentPresentation)
+            {
+                return Task.FromResult(ShowFragment(viewType, fragmentPresentation, request));
+            }
             var intent = CreateIntentForRequest(request);
             var activity = CurrentActivity;
             if (activity == null)
@@ -54,6 +62,18 @@ namespace MvvmCross.Platforms.Android.Presenters
             return new Intent(Application.Context, viewType).PutExtra(ViewModelRequestKey, key);
         }
 
+        // The fragment, given the request's view model, replaces the one in the FragmentContentId view of the newest activity showing a view model of the host type (any, when none is given).
+        protected virtual bool ShowFragment(Type fragmentType, MvxFragmentPresentationAttribute attribute, MvxViewModelRequest request)
+        {
+            var host = ActivityHost.Stack.LastOrDefault(a => !a.IsFinishing && a is FragmentActivity && a is IMvxAndroidView view
+                && (attribute.ActivityHostViewModelType == null || view.ViewModel?.GetType() == attribute.ActivityHostViewModelType)) as FragmentActivity
+                ?? throw new InvalidOperationException($"No activity showing {attribute.ActivityHostViewModelType?.Name} is open to host {fragmentType.Name}.");
+            var fragment = (MvxFragment)Activator.CreateInstance(fragmentType);
+            fragment.ViewModel = request.ViewModelInstance;
+            host.SupportFragmentManager.BeginTransaction().Replace(attribute.FragmentContentId, fragment).Commit();
+            return true;
+        }
+
         public virtual Task<bool> Close(IMvxViewModel viewModel)
         {
             var activity = ActivityHost.Stack.LastOrDefault(a => !a.IsFinishing && a is IMvxAndroidView view && ReferenceEquals(view.ViewModel, viewModel));
@@ -73,5 +93,14 @@ namespace MvvmCross.Platforms.Android.Presenters.Attributes
     [AttributeUsage(AttributeTargets.Class)]
     public class MvxActivityPresentationAttribute : Attribute
     {
+    }
+
+    // AddToBackStack is kept but not acted on: no view of the app asks for it.
+    [AttributeUsage(AttributeTargets.Class)]
+    public class MvxFragmentPresentationAttribute(Type activityHostViewModelType = null, int fragmentContentId = 0, bool addToBackStack = false) : Attribute
+    {
+        public Type ActivityHostViewModelType { get; set; } = activityHostViewModelType;
+        public int FragmentContentId { get; set; } = fragmentContentId;
+        public bool AddToBackStack { get; set; } = addToBackStack;
     }
 }
