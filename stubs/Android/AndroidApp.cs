@@ -23,6 +23,7 @@ namespace Android.App
         LayoutInflater inflater;
 
         internal LifecycleState State { get; set; }
+        public bool IsResumed => State == LifecycleState.Resumed;
         internal Activity ResultTo { get; set; }
         internal int RequestCode { get; set; } = -1;
         internal bool NoHistory { get; set; }

@@ -6,6 +6,7 @@ using Android.App;
 using Calnetro.Core.Session;
 using MelneTix.Core.CommonBusiness;
 using MelneTix.Core.Security.Contract.Dto;
+using MelneTix.Core.ViewModels.Common;
 using MelneTix.Droid;
 using MelneTix.Server;
 using Microsoft.AspNetCore.Builder;
@@ -27,14 +28,32 @@ namespace MelneTix.Tests
         public AppRun()
         {
             Server = ServerHost.Start();
+            StandIn.Device.Reset();
+            RealmConfiguration.DefaultDirectory = Path.Combine(Path.GetTempPath(), "melnetix-tests", Guid.NewGuid().ToString());
+            ActivityHost.MetaDataOverrides["BaseUrl"] = ServerHost.BaseUrl(Server);
+            Restart();
+        }
+
+        /// <summary>
+        /// A new process of the app: what it kept in memory is gone, what it stored stays.
+        /// </summary>
+        public void Restart()
+        {
             ActivityHost.Reset();
             MvxAndroidSetupSingleton.Reset();
             ExceptionPolicy.Reset();
             BaseAppSession.Current.Clear();
-            StandIn.Device.Reset();
+            BaseViewModel.CheckAppVersion = true;
             Realm.Reset();
-            RealmConfiguration.DefaultDirectory = Path.Combine(Path.GetTempPath(), "melnetix-tests", Guid.NewGuid().ToString());
-            ActivityHost.MetaDataOverrides["BaseUrl"] = ServerHost.BaseUrl(Server);
+            lock (AndroidHUD.AndHUD.Shared.History)
+            {
+                AndroidHUD.AndHUD.Shared.History.Clear();
+            }
+        }
+
+        public JObject ServerUser(string email)
+        {
+            return ServerHost.GetStore(Server).Table("Users").First(u => (string)u["Email"] == email);
         }
 
         /// <summary>
@@ -42,8 +61,7 @@ namespace MelneTix.Tests
         /// </summary>
         public UserDto SeededUser(string email)
         {
-            var row = ServerHost.GetStore(Server).Table("Users").First(u => (string)u["Email"] == email);
-            return ServerHost.GetStore(Server).UserOut(row).ToObject<UserDto>();
+            return ServerHost.GetStore(Server).UserOut(ServerUser(email)).ToObject<UserDto>();
         }
 
         public void StoreOnDevice(string key, object value)
@@ -63,13 +81,61 @@ namespace MelneTix.Tests
         /// </summary>
         public static async Task<T> Screen<T>(int seconds = 10) where T : Activity
         {
+            await Until(() => ActivityHost.Current is T screen && screen.IsResumed, seconds);
+            return (T)ActivityHost.Current;
+        }
+
+        public static T View<T>(int id) where T : Android.Views.View
+        {
+            return ActivityHost.Current.FindViewById<T>(id);
+        }
+
+        public static void Type(int id, string text)
+        {
+            View<Android.Widget.EditText>(id).Text = text;
+        }
+
+        public static void Click(int id)
+        {
+            View<Android.Views.View>(id).PerformClick();
+        }
+
+        /// <summary>
+        /// Presses the positive button of the alert on top.
+        /// </summary>
+        public static void Ok()
+        {
+            AndroidX.AppCompat.App.AlertDialog dialog;
+            lock (Dialog.Shown)
+            {
+                dialog = Dialog.Shown.OfType<AndroidX.AppCompat.App.AlertDialog>().Last(d => d.IsShowing);
+            }
+            dialog.GetButton((int)Android.Content.DialogButtonType.Positive).PerformClick();
+        }
+
+        /// <summary>
+        /// Waits until the condition holds, as a screen does after a call to the server.
+        /// </summary>
+        public static async Task Until(Func<bool> condition, int seconds = 10)
+        {
             var watch = System.Diagnostics.Stopwatch.StartNew();
-            while (!(ActivityHost.Current is T) && watch.Elapsed < TimeSpan.FromSeconds(seconds))
+            while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(seconds))
             {
                 await Task.Delay(20);
             }
-            Assert(ActivityHost.Current is T, "expected " + typeof(T).Name + ", on " + ActivityHost.Current?.GetType().Name);
-            return (T)ActivityHost.Current;
+            if (!condition())
+            {
+                throw new Xunit.Sdk.XunitException("not in time; on " + ActivityHost.Current?.GetType().Name);
+            }
+        }
+
+        /// <summary>
+        /// A text of the app in its default language, or in hi-IN.
+        /// </summary>
+        public static string Text(string key, string language = "")
+        {
+            var path = Path.Combine(AppContext.BaseDirectory, "Assets", "MelneTixAppRes", "text", language, "strings.json");
+            return (string)JObject.Parse(File.ReadAllText(path))[key];
         }
 
         /// <summary>
@@ -83,18 +149,15 @@ namespace MelneTix.Tests
             }
         }
 
-        private static void Assert(bool condition, string message)
-        {
-            if (!condition)
-            {
-                throw new Xunit.Sdk.XunitException(message);
-            }
-        }
-
+        /// <summary>
+        /// The server goes first, so no reply can reach the app after this run; the screens' last
+        /// replies are given a moment to land before the next run lays a new store.
+        /// </summary>
         public void Dispose()
         {
-            ActivityHost.Reset();
             ServerHost.Stop(Server);
+            System.Threading.Thread.Sleep(200);
+            ActivityHost.Reset();
         }
     }
 }
