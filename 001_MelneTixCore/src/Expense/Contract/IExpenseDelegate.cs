@@ -1,6 +1,5 @@
 using MelneTix.Core.Expense.Dto;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using Calnetro.Core.Core.Dto;
 
 namespace MelneTix.Core.Expense.Contract
@@ -11,20 +10,20 @@ namespace MelneTix.Core.Expense.Contract
     /// </summary>
     public interface IExpenseDelegate
     {     
-        Task<ActionResultDto<ExpenseRequestDto>> CreateExpenseRequest(ExpenseRequestDto request);
+        System.Threading.Tasks.Task<ActionResultDto<ExpenseRequestDto>> CreateExpenseRequest(ExpenseRequestDto request);
 
-        Task<ActionResultDto<List<ExpenseRequestDto>>> GetUserExpenseRequests(ExpenseSearchDto request);
+        System.Threading.Tasks.Task<ActionResultDto<List<ExpenseRequestDto>>> GetUserExpenseRequests(ExpenseSearchDto request);
 
-        Task<ActionResultDto<List<ExpenseRequestDto>>> GetManagerExpenseRequests(ExpenseSearchDto request);
+        System.Threading.Tasks.Task<ActionResultDto<List<ExpenseRequestDto>>> GetManagerExpenseRequests(ExpenseSearchDto request);
  
-        Task<ActionResultDto> UpdateExpenseRequest(ExpenseRequestDto request);
+        System.Threading.Tasks.Task<ActionResultDto> UpdateExpenseRequest(ExpenseRequestDto request);
 
         /// <summary>
         /// Approves the requests that match the search filter in one call rather than one at a
         /// time.
         /// </summary>
-        Task<ActionResultDto> ApproveAllExpenseRequests(ExpenseSearchDto search);
+        System.Threading.Tasks.Task<ActionResultDto> ApproveAllExpenseRequests(ExpenseSearchDto search);
 
-        Task<ActionResultDto<ExpenseSummaryDto>> GetExpenseSummary(ExpenseSearchDto search);
+        System.Threading.Tasks.Task<ActionResultDto<ExpenseSummaryDto>> GetExpenseSummary(ExpenseSearchDto search);
     }
 }
