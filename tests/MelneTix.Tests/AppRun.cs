@@ -69,6 +69,15 @@ namespace MelneTix.Tests
             new KeyDataService().Save(key, value);
         }
 
+        /// <summary>
+        /// Starts the app with that seeded user stored as signed in.
+        /// </summary>
+        public Task<Activity> StartSignedIn(string email)
+        {
+            StoreOnDevice("CurrentUser", SeededUser(email));
+            return Start();
+        }
+
         public async Task<Activity> Start()
         {
             var splash = ActivityHost.Start<SplashScreen>();

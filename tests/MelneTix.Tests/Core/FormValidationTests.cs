@@ -18,8 +18,7 @@ namespace MelneTix.Tests.Core
         private static async Task<AppRun> SignedIn()
         {
             var app = new AppRun();
-            app.StoreOnDevice("CurrentUser", app.SeededUser("admin@melnetix.test"));
-            await app.Start();
+            await app.StartSignedIn("admin@melnetix.test");
             return app;
         }
 

@@ -137,8 +137,7 @@ namespace MelneTix.Tests.Droid
         {
             using (var app = new AppRun())
             {
-                app.StoreOnDevice("CurrentUser", app.SeededUser("admin@melnetix.test"));
-                await app.Start();
+                await app.StartSignedIn("admin@melnetix.test");
                 await Screen<EmployeeMainView>();
                 var menu = View<MvxRecyclerView>(Resource.Id.rvNavigationOptions);
                 Enumerable.Range(0, menu.ChildCount).Select(menu.GetChildAt)
@@ -185,8 +184,7 @@ namespace MelneTix.Tests.Droid
         {
             using (var app = new AppRun())
             {
-                app.StoreOnDevice("CurrentUser", app.SeededUser("admin@melnetix.test"));
-                await app.Start();
+                await app.StartSignedIn("admin@melnetix.test");
                 await Until(() => ServerHost.GetStore(app.Server).Table("LoginHistory").Count == 1);
                 await Until(() => View<Android.Widget.TextView>(Resource.Id.txtHomeUserName)?.Text == "Admin Manager");
             }
@@ -195,8 +193,7 @@ namespace MelneTix.Tests.Droid
         private static async Task<UpdateAppView> OutdatedStart(AppRun app)
         {
             StandIn.Device.AppVersion = "0.9";
-            app.StoreOnDevice("CurrentUser", app.SeededUser("admin@melnetix.test"));
-            await app.Start();
+            await app.StartSignedIn("admin@melnetix.test");
             return await Screen<UpdateAppView>();
         }
 
