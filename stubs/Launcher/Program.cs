@@ -1,9 +1,12 @@
 // Stand-in for the host's part: starts the backend stand-in and the app's MainLauncher activity, as
-// Android would, and prints the screen that comes up.
+// Android would, and prints the screen that comes up; lines typed on its input then tap and type on
+// the screen as a user would, and each prints the screen again.
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using Android.App;
+using Android.Content;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
@@ -25,10 +28,63 @@ namespace MelneTix.Launcher
                 Thread.Sleep(50);
             }
             var screen = ActivityHost.Current;
-            Console.WriteLine("Screen: " + screen?.GetType().Name);
-            Print(screen?.ContentView, "  ");
+            PrintScreen();
+            // What a user does on the screen, one line each: click <id>, type <id> <text>, row <id> <n>, ok, cancel, back.
+            string line;
+            while (screen != null && screen != splash && (line = Console.ReadLine()) != null && line != "quit")
+            {
+                var words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+                try
+                {
+                    Act(words);
+                }
+                catch (Exception e) when (e is IndexOutOfRangeException or NullReferenceException or FormatException or ArgumentException)
+                {
+                    Console.WriteLine("? click <id> | type <id> <text> | row <id> <n> | ok | cancel | back | quit");
+                }
+                Thread.Sleep(1000);
+                PrintScreen();
+            }
             ServerHost.Stop(server);
             return screen == null || screen == splash ? 1 : 0;
+        }
+
+        private static void Act(string[] words)
+        {
+            var view = words.Length > 1 ? ActivityHost.Current.FindViewById<View>(ResourceIdManager.GetId("id", words[1])) : null;
+            switch (words[0])
+            {
+                case "click": view.PerformClick(); break;
+                case "type": ((EditText)view).Text = words.Length > 2 ? words[2] : ""; break;
+                case "row": ((ViewGroup)view).GetChildAt(int.Parse(words[2])).PerformClick(); break;
+                case "ok": case "cancel": TopDialog().GetButton((int)(words[0] == "ok" ? DialogButtonType.Positive : DialogButtonType.Negative)).PerformClick(); break;
+                case "back": ActivityHost.Back(); break;
+                default: throw new ArgumentException(words[0]);
+            }
+        }
+
+        private static AndroidX.AppCompat.App.AlertDialog TopDialog()
+        {
+            lock (Dialog.Shown)
+            {
+                return Dialog.Shown.OfType<AndroidX.AppCompat.App.AlertDialog>().LastOrDefault(d => d.IsShowing);
+            }
+        }
+
+        private static void PrintScreen()
+        {
+            var screen = ActivityHost.Current;
+            Console.WriteLine("Screen: " + screen?.GetType().Name);
+            Print(screen?.ContentView, "  ");
+            var dialog = TopDialog();
+            if (dialog != null)
+            {
+                Console.WriteLine("Dialog: " + dialog.Title + " " + dialog.Message);
+            }
+            if (AndroidHUD.AndHUD.Shared.IsShowing)
+            {
+                Console.WriteLine("Overlay: " + AndroidHUD.AndHUD.Shared.CurrentStatus);
+            }
         }
 
         private static void Print(View view, string indent)
@@ -38,6 +94,7 @@ namespace MelneTix.Launcher
                 return;
             }
             var text = (view as TextView)?.Text;
+            text = string.IsNullOrEmpty(text) && view is EditText field ? "(" + field.Hint + ")" : text;
             var name = view.Id != 0 ? ResourceIdManager.GetName(view.Id) : null;
             if (!string.IsNullOrEmpty(text) || name != null)
             {

@@ -77,10 +77,11 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
         // Rows inside a RecyclerView belong to their view holders' contexts, so the walk stops there.
         void Register(View view)
         {
-            var text = view.XmlAttributes.FirstOrDefault(p => p.Key == "MvxBind" || p.Key.EndsWith(":MvxBind")).Value;
-            if (text != null && !views.Any(v => v.View == view))
+            var text = Attribute(view, "MvxBind");
+            var lang = Attribute(view, "MvxLang");
+            if ((text != null || lang != null) && !views.Any(v => v.View == view))
             {
-                var descriptions = MvxBindingDescription.Parse(text);
+                var descriptions = MvxBindingDescription.Parse(text ?? "").Concat(MvxBindingDescription.ParseLang(lang ?? "")).ToList();
                 views.Add((view, descriptions));
                 Bind(view, descriptions);
             }
@@ -90,13 +91,19 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
             }
         }
 
+        static string Attribute(View view, string name) => view.XmlAttributes.FirstOrDefault(p => p.Key == name || p.Key.EndsWith(":" + name)).Value;
+
         void Bind(View view, IEnumerable<MvxBindingDescription> descriptions)
         {
             if (dataContext != null)
             {
-                bindings.AddRange(descriptions.Select(d => new MvxViewBinding(view, d, dataContext)));
+                bindings.AddRange(descriptions.Select(d => new MvxViewBinding(view, d, d.IsLanguage ? LanguageSource(view) : dataContext)));
             }
         }
+
+        // A row's item has no TextSource of its own, so its labels take the screen's view model's.
+        object LanguageSource(View view) => dataContext.GetType().GetProperty("TextSource") != null
+            ? dataContext : (view.Context as MvvmCross.Platforms.Android.Views.IMvxAndroidView)?.ViewModel ?? dataContext;
 
         void Unbind()
         {
@@ -117,6 +124,13 @@ namespace MvvmCross.Platforms.Android.Binding
         public object ConverterParameter { get; private set; }
         public object CommandParameter { get; private set; }
         public string Mode { get; private set; }
+        public bool IsLanguage { get; private set; }
+
+        // "Target Key[; Target Key]" of an MvxLang text: the target shows TextSource's text for the key, redrawn when TextSource changes.
+        public static IReadOnlyList<MvxBindingDescription> ParseLang(string text) => Split(text, ';').Select(p => p.Trim()).Where(p => p.Length > 0)
+            .Select(p => p.Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries))
+            .Select(p => new MvxBindingDescription { Target = p[0], Path = "TextSource", Converter = "Language", ConverterParameter = p[1].Trim(), Mode = "OneWay", IsLanguage = true })
+            .ToList();
 
         public static IReadOnlyList<MvxBindingDescription> Parse(string text)
         {
@@ -466,8 +480,15 @@ namespace MvvmCross.Platforms.Android.Binding
         static Dictionary<string, IMvxValueConverter> BuiltIns() => new Dictionary<string, IMvxValueConverter>
         {
             ["Visibility"] = new VisibilityConverter(false),
-            ["InvertedVisibility"] = new VisibilityConverter(true)
+            ["InvertedVisibility"] = new VisibilityConverter(true),
+            ["Language"] = new LanguageConverter()
         };
+
+        sealed class LanguageConverter : MvxValueConverter
+        {
+            public override object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
+                value is MvvmCross.Localization.IMvxLanguageBinder binder ? binder.GetText(parameter as string) : parameter;
+        }
 
         sealed class VisibilityConverter(bool inverted) : MvxValueConverter
         {

@@ -36,16 +36,26 @@ namespace MelneTix.Tests.Droid
             using (var app = new AppRun())
             {
                 await app.Start();
+                Assert.Equal(Text("msgLogin"), View<Android.Widget.Button>(Resource.Id.btnLogin).Text);
                 View<MvxRecyclerView>(Resource.Id.rvLanguages).GetChildAt(1).PerformClick();
+                AssertHindiLabels();
                 Click(Resource.Id.btnLogin);
                 Assert.Equal(Text("msgUserPassEmpty", "hi-IN"), LastAlert());
 
                 app.Restart();
                 await app.Start();
+                AssertHindiLabels();
                 Type(Resource.Id.txtUsername, "admin@melnetix.test");
                 Click(Resource.Id.btnLogin);
                 Assert.Equal(Text("msgUserPassEmpty", "hi-IN"), LastAlert());
             }
+        }
+
+        private static void AssertHindiLabels()
+        {
+            Assert.Equal(Text("msgLogin", "hi-IN"), View<Android.Widget.Button>(Resource.Id.btnLogin).Text);
+            Assert.Equal(Text("msgForgotPassword", "hi-IN"), View<Android.Widget.Button>(Resource.Id.btnForgotPassword).Text);
+            Assert.Equal(Text("msgUsername", "hi-IN"), View<Android.Widget.EditText>(Resource.Id.txtUsername).Hint);
         }
 
         [Theory]
@@ -90,6 +100,24 @@ namespace MelneTix.Tests.Droid
                 Ok();
                 await Screen<LoginView>();
                 Assert.Single(ServerHost.GetStore(app.Server).Table("PasswordResetCodes"));
+            }
+        }
+
+        [Fact]
+        public async Task ForgotPasswordChecksShowTheirMessageAndLeaveNoOverlay()
+        {
+            using (var app = new AppRun())
+            {
+                await app.Start();
+                Click(Resource.Id.btnForgotPassword);
+                await Screen<ForgotPasswordView>();
+                Click(Resource.Id.btnSendEmail);
+                await Until(() => Acr.UserDialogs.UserDialogs.Instance is Acr.UserDialogs.RecordingUserDialogs d && d.LastToast == Text("msgEnterDetails"));
+                Type(Resource.Id.txtEmail, "field.employee@melnetix");
+                Click(Resource.Id.btnSendEmail);
+                await Until(() => ((Acr.UserDialogs.RecordingUserDialogs)Acr.UserDialogs.UserDialogs.Instance).LastToast == Text("msgEmailInvalid"));
+                Assert.False(AndroidHUD.AndHUD.Shared.IsShowing);
+                Assert.Empty(ServerHost.GetStore(app.Server).Table("PasswordResetCodes"));
             }
         }
 

@@ -113,6 +113,7 @@ namespace MelneTix.Droid.Controls.Common
                             ShowCount--;
                             break;
                         case MessageType.Toast:
+                        case MessageType.Warning:
                             UserDialogs.Instance.Toast(message.Message,Timeout);
                             ShowCount--;
                             break;

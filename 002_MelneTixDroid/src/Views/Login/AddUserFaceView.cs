@@ -25,8 +25,6 @@ namespace MelneTix.Droid.Views.Login
             SetContentView(Resource.Layout.add_user_face_view);
             GetRefs();
             _ivFace = FindViewById<ImageView>(Resource.Id.ivFace);
-            FindViewById<Button>(Resource.Id.btnTakeVideo).Text = ViewModel.TextSource.GetText("msgRecordVideo");
-            FindViewById<Button>(Resource.Id.btnProceed).Text = ViewModel.TextSource.GetText("msgProceed");
             // The token is kept in a field so that the weak subscription stays alive.
             _token = ViewModel.WeakSubscribe(ViewModelPropertyChanged);
         }
