@@ -45,6 +45,9 @@ namespace MelneTix.Tests
             BaseAppSession.Current.Clear();
             BaseViewModel.CheckAppVersion = true;
             Realm.Reset();
+            // The overlay and its count live in the process's memory too.
+            typeof(MelneTix.Droid.Controls.Common.CalnetroProgress).GetField("ShowCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
+            AndroidHUD.AndHUD.Shared.Dismiss();
             lock (AndroidHUD.AndHUD.Shared.History)
             {
                 AndroidHUD.AndHUD.Shared.History.Clear();
