@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Xml.Linq;
 using Android.Content;
 using Android.OS;
+using Android.Views;
 using Android.Widget;
 
 namespace Android.App
@@ -77,6 +78,32 @@ namespace Android.App
         }
 
         public static void Back() => Current?.OnBackPressed();
+
+        /// <summary>
+        /// A finger on the first shown text of the screen on top: the nearest view around it that
+        /// handles clicks gets the click. False when no such text or view is there.
+        /// </summary>
+        public static bool Tap(string text) => Tap(Current?.ContentView, text);
+
+        static bool Tap(View view, string text)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible)
+            {
+                return false;
+            }
+            if ((view as TextView)?.Text == text)
+            {
+                for (var target = view; target != null; target = target.Parent as View)
+                {
+                    if (target.PerformClick())
+                    {
+                        return true;
+                    }
+                }
+            }
+            var group = view as ViewGroup;
+            return Enumerable.Range(0, group?.ChildCount ?? 0).Any(i => Tap(group.GetChildAt(i), text));
+        }
 
         public static void Reset()
         {

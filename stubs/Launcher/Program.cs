@@ -28,8 +28,10 @@ namespace MelneTix.Launcher
                 Thread.Sleep(50);
             }
             var screen = ActivityHost.Current;
+            // The first screen's own loads are let land before it is shown.
+            Thread.Sleep(1000);
             PrintScreen();
-            // What a user does on the screen, one line each: click <id>, type <id> <text>, row <id> <n>, ok, cancel, back.
+            // What a user does on the screen, one line each: click <id>, tap <text>, type <id> <text>, row <id> <n>, ok, cancel, back.
             string line;
             while (screen != null && screen != splash && (line = Console.ReadLine()) != null && line != "quit")
             {
@@ -40,7 +42,7 @@ namespace MelneTix.Launcher
                 }
                 catch (Exception e) when (e is IndexOutOfRangeException or NullReferenceException or FormatException or ArgumentException)
                 {
-                    Console.WriteLine("? click <id> | type <id> <text> | row <id> <n> | ok | cancel | back | quit");
+                    Console.WriteLine("? click <id> | tap <text> | type <id> <text> | row <id> <n> | ok | cancel | back | quit");
                 }
                 Thread.Sleep(1000);
                 PrintScreen();
@@ -58,6 +60,7 @@ namespace MelneTix.Launcher
                 case "type": ((EditText)view).Text = words.Length > 2 ? words[2] : ""; break;
                 case "row": ((ViewGroup)view).GetChildAt(int.Parse(words[2])).PerformClick(); break;
                 case "ok": case "cancel": TopDialog().GetButton((int)(words[0] == "ok" ? DialogButtonType.Positive : DialogButtonType.Negative)).PerformClick(); break;
+                case "tap": ActivityHost.Tap(string.Join(" ", words.Skip(1))); break;
                 case "back": ActivityHost.Back(); break;
                 default: throw new ArgumentException(words[0]);
             }
