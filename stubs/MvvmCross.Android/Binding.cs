@@ -275,6 +275,15 @@ namespace MvvmCross.Platforms.Android.Binding
                     targetType = typeof(string);
                     setTarget = v => text.Hint = v?.ToString();
                     break;
+                case "SelectedItem" when view is MvvmCross.Platforms.Android.Binding.Views.MvxSpinner spinner:
+                    setTarget = v => spinner.SelectedItem = v;
+                    if (twoWay || description.Mode == null)
+                    {
+                        EventHandler<Spinner.ItemSelectedEventArgs> selected = (s, e) => PushBack(spinner.SelectedItem);
+                        spinner.ItemSelected += selected;
+                        detach = () => spinner.ItemSelected -= selected;
+                    }
+                    break;
                 case "Checked" when view is CompoundButton button:
                     targetType = typeof(bool);
                     setTarget = v => button.Checked = MvxConverters.IsTrue(v);
