@@ -12,6 +12,39 @@ namespace MelneTix.Server
         public static void Register(Dictionary<string, Func<Call, JObject>> routes)
         {
             routes["Attendance.GetEmployeeHomeData"] = GetEmployeeHomeData;
+            routes["Attendance.GetTeamRequestsCount"] = GetTeamRequestsCount;
+            routes["Attendance.GetUpcomingEvents"] = GetUpcomingEvents;
+        }
+
+        /// <summary>The cycle asked for, or the user's current one when none is sent.</summary>
+        public static Guid CycleOf(Call c)
+        {
+            var cycleId = c.Body.Guid("CycleId");
+            return cycleId != Guid.Empty ? cycleId : c.Store.User(c.Body.Guid("UserId")).Guid("CurrentCycleId");
+        }
+
+        /// <summary>Pending (Status 0) leave, regularization and expense requests that the user manages.</summary>
+        static JObject GetTeamRequestsCount(Call c)
+        {
+            var managerId = c.Body.Guid("UserId");
+            int Pending(string table) => c.Store.Table(table).Count(r => r.Guid("ManagerId") == managerId && r.Num("Status") == 0);
+            return Reply.Ok(new JObject
+            {
+                ["LeavesCount"] = Pending("LeaveRequests"),
+                ["RegularizationCount"] = Pending("RegularizationRequests"),
+                ["ExpensesCount"] = Pending("ExpenseRequests")
+            });
+        }
+
+        /// <summary>The cycle's holidays (Regular as Holiday 0, Optional as OptionalLeave 1) and events (2), by date.</summary>
+        static JObject GetUpcomingEvents(Call c)
+        {
+            var cycleId = CycleOf(c);
+            var holidays = c.Store.Table("Holidays").Where(h => h.Guid("CycleId") == cycleId)
+                .Select(h => new JObject { ["Id"] = h["Id"], ["Date"] = h["Date"], ["Name"] = h["Name"], ["Type"] = h.Num("Type") == 1 ? 1 : 0 });
+            var events = c.Store.Table("Events").Where(e => e.Guid("CycleId") == cycleId)
+                .Select(e => new JObject { ["Id"] = e["Id"], ["Date"] = e["Date"], ["Name"] = e["Name"], ["Type"] = 2 });
+            return Reply.Ok(new JArray(holidays.Concat(events).OrderBy(e => e.Date("Date"))));
         }
 
         /// <summary>HasPunchedInToday, LastEntry and TotalDuration (seconds of today's closed entries, UTC day) of a user.</summary>

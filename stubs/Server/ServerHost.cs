@@ -34,6 +34,7 @@ namespace MelneTix.Server
             var routes = new Dictionary<string, Func<Call, JObject>>(StringComparer.OrdinalIgnoreCase);
             UserEndpoints.Register(routes);
             AttendanceEndpoints.Register(routes);
+            LeaveEndpoints.Register(routes);
 
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions
             {

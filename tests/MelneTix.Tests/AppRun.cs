@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -100,6 +101,40 @@ namespace MelneTix.Tests
         public static T View<T>(int id) where T : Android.Views.View
         {
             return ActivityHost.Current.FindViewById<T>(id);
+        }
+
+        /// <summary>
+        /// Every shown view with that id on the screen, as list rows and grids repeat their ids.
+        /// </summary>
+        public static List<T> Views<T>(int id) where T : Android.Views.View
+        {
+            var found = new List<T>();
+            void Walk(Android.Views.View view)
+            {
+                if (view == null || view.Visibility != Android.Views.ViewStates.Visible)
+                {
+                    return;
+                }
+                if (view.Id == id && view is T match)
+                {
+                    found.Add(match);
+                }
+                for (var i = 0; view is Android.Views.ViewGroup group && i < group.ChildCount; i++)
+                {
+                    Walk(group.GetChildAt(i));
+                }
+            }
+            Walk(ActivityHost.Current?.ContentView);
+            return found;
+        }
+
+        /// <summary>
+        /// Taps the text once it shows, as a user taps a module button or a list row.
+        /// </summary>
+        public static Task Tap(string text)
+        {
+            var tapped = false;
+            return Until(() => tapped = tapped || ActivityHost.Tap(text));
         }
 
         public static void Type(int id, string text)

@@ -1,0 +1,42 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.Widget;
+using MelneTix.Droid;
+using MelneTix.Droid.Views.Employee;
+using MelneTix.Server;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using static MelneTix.Tests.AppRun;
+
+namespace MelneTix.Tests.Droid
+{
+    /// <summary>
+    /// The manager's team button and team hub, from the home screen.
+    /// </summary>
+    public class TeamHubTests
+    {
+        [Fact]
+        public async Task TheTeamButtonCountsPendingRequestsAndOpensTheHub()
+        {
+            using (var app = new AppRun())
+            {
+                ServerHost.GetStore(app.Server).Table("LeaveRequests").Add(new JObject
+                {
+                    ["Id"] = Guid.NewGuid(), ["UserId"] = app.ServerUser("employee@melnetix.test")["Id"],
+                    ["ManagerId"] = app.ServerUser("admin@melnetix.test")["Id"], ["Status"] = 0, ["NoOfDays"] = 1
+                });
+                await app.StartSignedIn("admin@melnetix.test");
+                await Screen<EmployeeMainView>();
+                await Until(() => Views<TextView>(Resource.Id.tvCount).Any(badge => badge.Text == "1"));
+
+                await Tap("Team");
+                await Screen<TeamRequestsView>();
+                await Until(() => View<TextView>(Resource.Id.txtLeavesCount).Text == "1");
+                Assert.Equal("0", View<TextView>(Resource.Id.txtExpenseCount).Text);
+                Click(Resource.Id.btnTeamLeaves);
+                await Screen<TeamLeaveRequestsView>();
+            }
+        }
+    }
+}
