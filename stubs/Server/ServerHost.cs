@@ -35,6 +35,8 @@ namespace MelneTix.Server
             UserEndpoints.Register(routes);
             AttendanceEndpoints.Register(routes);
             LeaveEndpoints.Register(routes);
+            TaskEndpoints.Register(routes);
+            ExpenseEndpoints.Register(routes);
 
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions
             {
@@ -88,6 +90,8 @@ namespace MelneTix.Server
                     return store.Files.TryGetValue(name, out var f) ? Results.Bytes(f.Bytes, f.ContentType) : Results.NotFound();
                 }
             });
+
+            ExpenseEndpoints.MapBucket(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
             return app;

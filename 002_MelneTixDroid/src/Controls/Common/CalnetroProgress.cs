@@ -114,6 +114,8 @@ namespace MelneTix.Droid.Controls.Common
                             break;
                         case MessageType.Toast:
                         case MessageType.Warning:
+                        case MessageType.Notify:
+                        case MessageType.ToastMessage:
                             UserDialogs.Instance.Toast(message.Message,Timeout);
                             ShowCount--;
                             break;

@@ -1,12 +1,15 @@
 using Android.App;
 using Android.OS;
+using MvvmCross.DroidX.RecyclerView;
 using MelneTix.Core.ViewModels.Employee.Expense;
 using MelneTix.Droid.Views.Common;
+using MelneTix.Droid.Views.Employee.Adapters;
 
 namespace MelneTix.Droid.Views.Employee
 {
     /// <summary>
-    /// The manager's pending team expense requests.
+    /// The manager's pending team expense requests, each to approve or reject; a tap on a row
+    /// opens its attachment.
     /// </summary>
     [Activity(Label = "")]
     public class TeamExpenseRequestsView : BaseActivity<TeamExpenseRequestsViewModel>
@@ -16,6 +19,8 @@ namespace MelneTix.Droid.Views.Employee
             base.OnCreate(bundle);
             SetContentView(Resource.Layout.team_expense_requests_view);
             GetRefs();
+            FindViewById<MvxRecyclerView>(Resource.Id.rvRequests).Adapter = new RowCommandsAdapter(BindingContext,
+                (Resource.Id.btnApprove, ViewModel.ApproveCommand), (Resource.Id.btnReject, ViewModel.RejectCommand));
         }
 
         protected override void OnResume()

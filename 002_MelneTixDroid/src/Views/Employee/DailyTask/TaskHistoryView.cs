@@ -1,12 +1,14 @@
 using Android.App;
 using Android.OS;
+using MvvmCross.DroidX.RecyclerView;
 using MelneTix.Core.ViewModels.Employee.DailyTask;
 using MelneTix.Droid.Views.Common;
+using MelneTix.Droid.Views.Employee.Adapters;
 
 namespace MelneTix.Droid.Views.Employee.DailyTask
 {
     /// <summary>
-    /// Completed tasks; the view model loads them itself.
+    /// Completed tasks; the view model loads them itself. A row's box marks the task not done.
     /// </summary>
     [Activity(Label = "")]
     public class TaskHistoryView : BaseActivity<TaskHistoryViewModel>
@@ -16,6 +18,7 @@ namespace MelneTix.Droid.Views.Employee.DailyTask
             base.OnCreate(bundle);
             SetContentView(Resource.Layout.task_history_view);
             GetRefs();
+            FindViewById<MvxRecyclerView>(Resource.Id.rvTasks).Adapter = new RowCommandsAdapter(BindingContext, (Resource.Id.checkBox, ViewModel.UpdateStatusCommand));
         }
     }
 }

@@ -1,0 +1,21 @@
+using Android.App;
+using Android.OS;
+using MelneTix.Core.ViewModels.Employee.Expense;
+using MelneTix.Droid.Views.Common;
+
+namespace MelneTix.Droid.Views.Employee.Expense
+{
+    /// <summary>
+    /// A new expense request, with a picture or file as its supporting document.
+    /// </summary>
+    [Activity(Label = "")]
+    public class CreateExpenseRequestView : BaseActivity<CreateExpenseRequestViewModel>
+    {
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+            SetContentView(Resource.Layout.create_expense_request_view);
+            GetRefs();
+        }
+    }
+}
