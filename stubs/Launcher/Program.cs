@@ -3,6 +3,7 @@
 // the screen as a user would, and each prints the screen again.
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Android.App;
@@ -10,6 +11,7 @@ using Android.Content;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
+using Acr.UserDialogs;
 using MelneTix.Droid;
 using MelneTix.Server;
 
@@ -17,6 +19,11 @@ namespace MelneTix.Launcher
 {
     public static class Program
     {
+        static ActionSheetConfig closedSheet;
+
+        // The action sheet the app shows, until the next line typed chooses from it or does something else.
+        static ActionSheetConfig OpenSheet => (UserDialogs.Instance as RecordingUserDialogs)?.LastActionSheet is { } sheet && sheet != closedSheet ? sheet : null;
+
         public static int Main(string[] args)
         {
             var server = ServerHost.Start();
@@ -31,13 +38,14 @@ namespace MelneTix.Launcher
             // The first screen's own loads are let land before it is shown.
             Thread.Sleep(1000);
             PrintScreen();
-            // What a user does on the screen, one line each: click <id>, tap <text>, type <id> <text>, row <id> <n>, ok, cancel, back.
+            // What a user does on the screen, one line each: click <id>, tap <text> (also an action sheet's option), type <id> <text>, row <id> <n>, ok, cancel, back.
             string line;
             while (screen != null && screen != splash && (line = Console.ReadLine()) != null && line != "quit")
             {
                 var words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
                 try
                 {
+                    Stock();
                     Act(words);
                 }
                 catch (Exception e) when (e is IndexOutOfRangeException or NullReferenceException or FormatException or ArgumentException)
@@ -53,6 +61,13 @@ namespace MelneTix.Launcher
 
         private static void Act(string[] words)
         {
+            var sheet = OpenSheet;
+            closedSheet = (UserDialogs.Instance as RecordingUserDialogs)?.LastActionSheet;
+            if (words[0] == "tap" && sheet?.Options.FirstOrDefault(o => o.Text == string.Join(" ", words.Skip(1))) is { } option)
+            {
+                option.Action?.Invoke();
+                return;
+            }
             var view = words.Length > 1 ? ActivityHost.Current.FindViewById<View>(ResourceIdManager.GetId("id", words[1])) : null;
             switch (words[0])
             {
@@ -63,6 +78,22 @@ namespace MelneTix.Launcher
                 case "tap": ActivityHost.Tap(string.Join(" ", words.Skip(1))); break;
                 case "back": ActivityHost.Back(); break;
                 default: throw new ArgumentException(words[0]);
+            }
+        }
+
+        // The phone's camera and files always have a picture and a PDF to give (e.g. an expense's supporting document).
+        private static void Stock()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(ActivityHost.DataDirectory, "media")).FullName;
+            if (StandIn.Device.Photos.IsEmpty)
+            {
+                File.WriteAllBytes(Path.Combine(folder, "receipt.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 0, 0x10, 0x4A, 0x46, 0x49, 0x46, 0, 0xFF, 0xD9 });
+                StandIn.Device.Photos.Enqueue(new StandIn.MediaItem(Path.Combine(folder, "receipt.jpg"), null));
+            }
+            if (StandIn.Device.Files.IsEmpty)
+            {
+                File.WriteAllText(Path.Combine(folder, "bill.pdf"), "%PDF-1.4\n1 0 obj << /Type /Page >> endobj\n%%EOF\n");
+                StandIn.Device.Files.Enqueue(new StandIn.MediaItem(Path.Combine(folder, "bill.pdf"), null));
             }
         }
 
@@ -83,6 +114,10 @@ namespace MelneTix.Launcher
             if (dialog != null)
             {
                 Console.WriteLine("Dialog: " + dialog.Title + " " + dialog.Message);
+            }
+            if (OpenSheet != null)
+            {
+                Console.WriteLine("Action sheet: " + string.Join(" | ", OpenSheet.Options.Select(o => o.Text)));
             }
             if (AndroidHUD.AndHUD.Shared.IsShowing)
             {

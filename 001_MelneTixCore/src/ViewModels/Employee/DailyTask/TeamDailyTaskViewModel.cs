@@ -169,7 +169,7 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
             }
         }
         /// <summary>
-        /// Flips a task between NOT_COMPLETED and COMPLETED on a clone. The list only changes once
+        /// Flips a task between Added and Completed on a clone. The list only changes once
         /// the server accepts the update, through the DailyTaskUpdatedMessage reload.
         /// </summary>
         private async void DoUpdateStatusCommand(DailyTaskDto task)
