@@ -445,10 +445,16 @@ namespace MelneTix.Tests.Droid
         {
             using (var app = new AppRun())
             {
-                var hotel = AddExpense(app, "Hotel", 90);
+                StoreOf(app).Files["expenses/Expense/hotel.png"] = (new byte[] { 0x89, 0x50 }, "image/png");
+                var hotel = AddExpense(app, "Hotel", 90, 0, "Expense/hotel.png");
                 var taxi = AddExpense(app, "Taxi", 40, 0, "", 1);
                 var lunch = AddExpense(app, "Lunch", 15, 0, "", 2);
                 await OpenTeamScreen<TeamExpenseRequestsView>(app, Resource.Id.btnTeamExpenses);
+                await Tap("Hotel");
+                await Screen<ImageFullScreenView>();
+                await Until(() => View<ImageViews.Photo.PhotoView>(Resource.Id.photo_view).ImageBitmap != null);
+                ActivityHost.Back();
+                await Screen<TeamExpenseRequestsView>();
                 await Until(() => Texts(Resource.Id.txtMerchant).SequenceEqual(new[] { "Hotel", "Taxi", "Lunch" }));
                 Views<Button>(Resource.Id.btnApprove)[0].PerformClick();
                 await Confirm("Are you sure you want to approve this expense request?");
