@@ -14,7 +14,13 @@ namespace StandIn
 
         public static double Latitude { get; set; }
         public static double Longitude { get; set; }
-        public static bool GpsEnabled { get; set; } = true;
+
+        // The one switch of GPS, which the Android location manager's provider follows too.
+        public static bool GpsEnabled
+        {
+            get => Android.Locations.LocationManager.FromContext(null).IsProviderEnabled(Android.Locations.LocationManager.GpsProvider);
+            set => Android.Locations.LocationManager.FromContext(null).SetTestProviderEnabled(Android.Locations.LocationManager.GpsProvider, value);
+        }
         public static DateTimeOffset? LastFix { get; set; }
         public static Dictionary<Permission, PermissionStatus> Permissions { get; } = new Dictionary<Permission, PermissionStatus>();
         public static ConcurrentQueue<MediaItem> Photos { get; } = new ConcurrentQueue<MediaItem>();

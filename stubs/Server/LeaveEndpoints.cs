@@ -15,6 +15,31 @@ namespace MelneTix.Server
         public static void Register(Dictionary<string, Func<Call, JObject>> routes)
         {
             routes["Attendance.GetUserLeavesSummary"] = c => Reply.Ok(Summary(c.Store, c.Body.Guid("UserId"), AttendanceEndpoints.CycleOf(c)));
+            routes["Attendance.MarkAbsent"] = MarkAbsent;
+        }
+
+        /// <summary>
+        /// A manager's record of a member's absence on a day: an approved full-day leave of that day,
+        /// when the member has a whole day of its type (PL or LoP) left.
+        /// </summary>
+        static JObject MarkAbsent(Call c)
+        {
+            var userId = c.Body.Guid("UserId");
+            var isPL = c.Body.Num("LeaveType") == 1;
+            if (Summary(c.Store, userId, AttendanceEndpoints.CycleOf(c)).Num(isPL ? "RemainingPL" : "RemainingLoP") < 1)
+            {
+                return Reply.Fail(isPL ? "No remaining PL's" : "No remaining LoP's");
+            }
+            var row = (JObject)c.Body.DeepClone();
+            row["EndDate"] = row["StartDate"];
+            row["NoOfDays"] = 1;
+            row["DurationType"] = 0;
+            row["Status"] = 1;
+            row["ActionBy"] = row["ManagerId"];
+            row["ActionDate"] = row["CreatedDate"] = DateTime.UtcNow;
+            c.Store.Insert("LeaveRequests", row);
+            c.Store.Notify(userId, 4, row.Guid("Id"), "Marked absent", "You were marked absent on " + row.Date("StartDate")?.ToString("dd MMM yyyy") + ".");
+            return Reply.Ok(row);
         }
 
         /// <summary>

@@ -39,7 +39,8 @@ namespace MelneTix.Server
 
         /// <summary>
         /// Top-level arrays become tables and objects become settings. A string "today", "today+N"
-        /// or "today-N" anywhere becomes that UTC date, so the seed never goes stale.
+        /// or "today-N" anywhere becomes that UTC date (at a time of day with "THH:mm" after it, as in
+        /// "today-1T09:30"), so the seed never goes stale.
         /// </summary>
         public static Store Load(string seedPath = null)
         {
@@ -59,10 +60,11 @@ namespace MelneTix.Server
             var seed = JsonConvert.DeserializeObject<JObject>(text);
             foreach (var value in seed.Descendants().OfType<JValue>().Where(v => v.Type == JTokenType.String).ToList())
             {
-                var m = Regex.Match((string)value, @"^today([+-]\d+)?$");
+                var m = Regex.Match((string)value, @"^today([+-]\d+)?(?:T(\d\d:\d\d))?$");
                 if (m.Success)
                 {
-                    value.Value = DateTime.SpecifyKind(DateTime.UtcNow.Date.AddDays(m.Groups[1].Success ? int.Parse(m.Groups[1].Value) : 0), DateTimeKind.Utc);
+                    var time = m.Groups[2].Success ? TimeSpan.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture) : TimeSpan.Zero;
+                    value.Value = DateTime.SpecifyKind(DateTime.UtcNow.Date.AddDays(m.Groups[1].Success ? int.Parse(m.Groups[1].Value) : 0) + time, DateTimeKind.Utc);
                 }
             }
             var store = new Store();

@@ -1,0 +1,18 @@
+using MvvmCross.Platforms.Android.Presenters.Attributes;
+using MelneTix.Core.ViewModels.Employee;
+using MelneTix.Droid.Views.Common;
+
+namespace MelneTix.Droid.Views.Employee
+{
+    /// <summary>
+    /// The attendance section's tab of the user's summary: last and average times, and the
+    /// regularizations left this month.
+    /// </summary>
+    [MvxFragmentPresentation(typeof(AttendanceMainViewModel), Resource.Id.tabFrame)]
+    public class AttendanceSummaryView : TabFragment<AttendanceSummaryViewModel>
+    {
+        protected override int LayoutId => Resource.Layout.attendance_summary_view;
+
+        protected override void Load() => ViewModel.LoadCommand.Execute(true);
+    }
+}

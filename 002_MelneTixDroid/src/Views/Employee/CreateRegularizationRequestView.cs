@@ -1,0 +1,21 @@
+using Android.App;
+using Android.OS;
+using MelneTix.Core.ViewModels.Employee;
+using MelneTix.Droid.Views.Common;
+
+namespace MelneTix.Droid.Views.Employee
+{
+    /// <summary>
+    /// Asks to regularize a logged day: its date, the check-in and check-out times and a reason.
+    /// </summary>
+    [Activity(Label = "")]
+    public class CreateRegularizationRequestView : BaseActivity<CreateRegularizationRequestViewModel>
+    {
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+            SetContentView(Resource.Layout.create_regularization_request_view);
+            GetRefs();
+        }
+    }
+}
