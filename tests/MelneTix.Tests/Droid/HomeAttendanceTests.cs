@@ -216,6 +216,14 @@ namespace MelneTix.Tests.Droid
                 await Until(() => Views<Button>(Resource.Id.btnApprove).Count == 4);
 
                 Views<Button>(Resource.Id.btnApprove)[0].PerformClick();
+                AndroidX.AppCompat.App.AlertDialog confirm;
+                lock (Dialog.Shown)
+                {
+                    confirm = Dialog.Shown.OfType<AndroidX.AppCompat.App.AlertDialog>().Last();
+                }
+                confirm.GetButton((int)Android.Content.DialogButtonType.Negative).PerformClick();
+                Assert.Equal(0, first.Num("Status"));
+                Views<Button>(Resource.Id.btnApprove)[0].PerformClick();
                 Ok();
                 await Until(() => Views<Button>(Resource.Id.btnApprove).Count == 3);
                 Assert.Equal(1, first.Num("Status"));
