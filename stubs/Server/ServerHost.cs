@@ -37,6 +37,7 @@ namespace MelneTix.Server
             LeaveEndpoints.Register(routes);
             TaskEndpoints.Register(routes);
             ExpenseEndpoints.Register(routes);
+            RegularizationEndpoints.Register(routes);
 
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions
             {
