@@ -28,6 +28,8 @@ namespace MelneTix.Launcher
         {
             var server = ServerHost.Start();
             ActivityHost.MetaDataOverrides["BaseUrl"] = ServerHost.BaseUrl(server);
+            // The app's store lives with the device's data, so removing that folder starts the phone afresh.
+            Realms.RealmConfiguration.DefaultDirectory = Path.Combine(ActivityHost.DataDirectory, "realm");
             var splash = ActivityHost.Start<SplashScreen>();
             var watch = Stopwatch.StartNew();
             while (ActivityHost.Current == splash && watch.Elapsed < TimeSpan.FromSeconds(30))
