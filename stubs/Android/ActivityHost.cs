@@ -80,10 +80,22 @@ namespace Android.App
         public static void Back() => Current?.OnBackPressed();
 
         /// <summary>
-        /// A finger on the first shown text of the screen on top: the nearest view around it that
-        /// handles clicks gets the click. False when no such text or view is there.
+        /// A finger on the first shown text of the dialog on top, or else of the screen on top: the
+        /// nearest view around it that handles clicks gets the click. False when no such text or view is there.
         /// </summary>
-        public static bool Tap(string text) => Tap(Current?.ContentView, text);
+        public static bool Tap(string text) => Tap(TopDialogView, text) || Tap(Current?.ContentView, text);
+
+        /// <summary>The view of the last shown dialog that is still showing and has one, else null.</summary>
+        public static View TopDialogView
+        {
+            get
+            {
+                lock (Dialog.Shown)
+                {
+                    return Dialog.Shown.OfType<AndroidX.AppCompat.App.AlertDialog>().LastOrDefault(d => d.IsShowing && d.View != null)?.View;
+                }
+            }
+        }
 
         static bool Tap(View view, string text)
         {

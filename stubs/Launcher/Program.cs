@@ -20,6 +20,11 @@ namespace MelneTix.Launcher
         public static int Main(string[] args)
         {
             var server = ServerHost.Start();
+            // The phone's camera: each photo taken is the next of these.
+            for (byte i = 1; i <= 9; i++)
+            {
+                StandIn.Device.Photos.Enqueue(new StandIn.MediaItem("photo" + i + ".jpg", new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, i }));
+            }
             ActivityHost.MetaDataOverrides["BaseUrl"] = ServerHost.BaseUrl(server);
             var splash = ActivityHost.Start<SplashScreen>();
             var watch = Stopwatch.StartNew();
@@ -83,6 +88,7 @@ namespace MelneTix.Launcher
             if (dialog != null)
             {
                 Console.WriteLine("Dialog: " + dialog.Title + " " + dialog.Message);
+                Print(dialog.View, "  ");
             }
             if (AndroidHUD.AndHUD.Shared.IsShowing)
             {

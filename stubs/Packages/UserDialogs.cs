@@ -1,6 +1,7 @@
 // Stand-in for Acr.UserDialogs (not served here): only the members MelneTix calls; it records what was shown.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Acr.UserDialogs
 {
@@ -27,10 +28,32 @@ namespace Acr.UserDialogs
         public string LastToast { get; private set; }
         public TimeSpan? LastToastDuration { get; private set; }
 
+        // Shown, as on a phone, as a dialog with a button for each option and cancel; a tap on one closes it and runs its action.
         public IDisposable ActionSheet(ActionSheetConfig config)
         {
             LastActionSheet = config;
-            return new Closer(() => LastActionSheet = LastActionSheet == config ? null : LastActionSheet);
+            var activity = UserDialogs.TopActivity?.Invoke();
+            AndroidX.AppCompat.App.AlertDialog dialog = null;
+            if (activity != null)
+            {
+                var options = new Android.Widget.LinearLayout(activity);
+                foreach (var option in config.Options.Append(config.Cancel).Where(o => o != null))
+                {
+                    var button = new Android.Widget.Button(activity) { Text = option.Text };
+                    button.Click += (s, e) =>
+                    {
+                        dialog.Dismiss();
+                        option.Action?.Invoke();
+                    };
+                    options.AddView(button);
+                }
+                dialog = new AndroidX.AppCompat.App.AlertDialog.Builder(activity).SetTitle(config.Title).SetView(options).Show();
+            }
+            return new Closer(() =>
+            {
+                dialog?.Dismiss();
+                LastActionSheet = LastActionSheet == config ? null : LastActionSheet;
+            });
         }
 
         public IDisposable Toast(string title, TimeSpan? dismissTimer = null)

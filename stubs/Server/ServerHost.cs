@@ -35,6 +35,7 @@ namespace MelneTix.Server
             UserEndpoints.Register(routes);
             AttendanceEndpoints.Register(routes);
             LeaveEndpoints.Register(routes);
+            SalesEndpoints.Register(routes);
 
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions
             {

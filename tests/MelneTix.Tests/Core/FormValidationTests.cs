@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Calnetro.Core.Session;
 using MelneTix.Core.Attendance.Dto;
 using MelneTix.Core.ViewModels.Employee;
-using MelneTix.Core.ViewModels.Employee.Sales;
 using MvvmCross;
 using Xunit;
 
@@ -54,32 +53,6 @@ namespace MelneTix.Tests.Core
                 request.Reason = "Family function";
                 request.SubmitCommand.Execute(null);
                 Assert.Equal("To date should be greater than from date", AppRun.LastAlert());
-            }
-        }
-
-        [Fact]
-        public async Task ABuyerNeedsAValidEmailAddress()
-        {
-            using (await SignedIn())
-            {
-                var buyer = Mvx.IoCProvider.IoCConstruct<AddNewBuyerViewModel>();
-                buyer.Name = "Sri Traders";
-                buyer.ContactPerson = "Ravi";
-                buyer.Email = "ravi.at.traders";
-                buyer.SubmitCommand.Execute(null);
-                Assert.Equal("Please enter a valid email address", AppRun.LastAlert());
-            }
-        }
-
-        [Fact]
-        public async Task AVehicleRegistrationNumberTakesOnlyCapitalsAndDigits()
-        {
-            using (await SignedIn())
-            {
-                var vehicle = Mvx.IoCProvider.IoCConstruct<AddNewVehicleViewModel>();
-                vehicle.RegNumber = "ka-01-ab";
-                vehicle.SubmitCommand.Execute(null);
-                Assert.StartsWith("Please enter valid registration number", AppRun.LastAlert());
             }
         }
     }

@@ -114,6 +114,9 @@ namespace MelneTix.Droid.Controls.Common
                             break;
                         case MessageType.Toast:
                         case MessageType.Warning:
+                        case MessageType.OK:
+                        case MessageType.Info:
+                        case MessageType.ToastSuccess:
                             UserDialogs.Instance.Toast(message.Message,Timeout);
                             ShowCount--;
                             break;

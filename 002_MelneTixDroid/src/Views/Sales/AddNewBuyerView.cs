@@ -1,0 +1,16 @@
+using Android.App;
+using MelneTix.Core.ViewModels.Employee.Sales;
+
+namespace MelneTix.Droid.Views.Sales
+{
+    /// <summary>
+    /// The form of a new buyer, or of one being edited.
+    /// </summary>
+    [Activity(Label = "")]
+    public class AddNewBuyerView : SalesBaseView<AddNewBuyerViewModel>
+    {
+        public AddNewBuyerView() : base(Resource.Layout.add_new_buyer_view, vm => vm.LoadCommand)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Android.App;
+using MelneTix.Core.ViewModels.Employee.Sales;
+
+namespace MelneTix.Droid.Views.Sales
+{
+    /// <summary>
+    /// The form of a new vehicle, or of one being edited, with its buyer from the active buyers.
+    /// </summary>
+    [Activity(Label = "")]
+    public class AddNewVehicleView : SalesBaseView<AddNewVehicleViewModel>
+    {
+        public AddNewVehicleView() : base(Resource.Layout.add_new_vehicle_view, vm => vm.LoadCommand)
+        {
+        }
+    }
+}

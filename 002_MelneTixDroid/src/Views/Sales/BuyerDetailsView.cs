@@ -1,0 +1,16 @@
+using Android.App;
+using MelneTix.Core.ViewModels.Employee.Sales;
+
+namespace MelneTix.Droid.Views.Sales
+{
+    /// <summary>
+    /// One buyer, to edit, with links to the vehicles and the sales.
+    /// </summary>
+    [Activity(Label = "")]
+    public class BuyerDetailsView : SalesBaseView<BuyerDetailsViewModel>
+    {
+        public BuyerDetailsView() : base(Resource.Layout.buyer_details_view)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Android.App;
+using MelneTix.Core.ViewModels.Employee.Sales;
+
+namespace MelneTix.Droid.Views.Sales
+{
+    /// <summary>
+    /// The sales figures between two dates.
+    /// </summary>
+    [Activity(Label = "")]
+    public class SalesReportView : SalesBaseView<SalesReportViewModel>
+    {
+        public SalesReportView() : base(Resource.Layout.sales_report_view, vm => vm.LoadCommand)
+        {
+        }
+    }
+}
