@@ -1,4 +1,4 @@
-// Stand-in for Acr.UserDialogs (not served here): only the members MelneTix calls; it records what was shown.
+// Stand-in for Acr.UserDialogs (not served here): only the members MelneTix calls; it records what was shown, and shows an action sheet as a dialog.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -133,7 +133,7 @@ namespace MelneTix.Server
         {
             var types = new Dictionary<string, string>
             {
-                [".jpg"] = "image/jpeg", [".jpeg"] = "image/jpeg", [".png"] = "image/png", [".pdf"] = "application/pdf", [".mp4"] = "video/mp4", [".html"] = "text/html"
+                [".jpg"] = "image/jpeg", [".jpeg"] = "image/jpeg", [".png"] = "image/png", [".pdf"] = "application/pdf", [".mp4"] = "video/mp4", [".html"] = "text/html; charset=utf-8"
             };
             Files[name] = (bytes, types.TryGetValue(Path.GetExtension(name).ToLowerInvariant(), out var t) ? t : "application/octet-stream");
             return baseUrl + "/Files/" + name;
