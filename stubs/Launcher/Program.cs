@@ -11,7 +11,6 @@ using Android.Content;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Acr.UserDialogs;
 using MelneTix.Droid;
 using MelneTix.Server;
 
@@ -19,11 +18,6 @@ namespace MelneTix.Launcher
 {
     public static class Program
     {
-        static ActionSheetConfig closedSheet;
-
-        // The action sheet the app shows, until the next line typed chooses from it or does something else.
-        static ActionSheetConfig OpenSheet => (UserDialogs.Instance as RecordingUserDialogs)?.LastActionSheet is { } sheet && sheet != closedSheet ? sheet : null;
-
         public static int Main(string[] args)
         {
             var server = ServerHost.Start();
@@ -40,7 +34,7 @@ namespace MelneTix.Launcher
             // The first screen's own loads are let land before it is shown.
             Thread.Sleep(1000);
             PrintScreen();
-            // What a user does on the screen, one line each: click <id>, tap <text> (also an action sheet's option), type <id> <text>, row <id> <n>, ok, cancel, back.
+            // What a user does on the screen, one line each: click <id>, tap <text>, type <id> <text>, row <id> <n>, ok, cancel, back.
             string line;
             while (screen != null && screen != splash && (line = Console.ReadLine()) != null && line != "quit")
             {
@@ -63,13 +57,6 @@ namespace MelneTix.Launcher
 
         private static void Act(string[] words)
         {
-            var sheet = OpenSheet;
-            closedSheet = (UserDialogs.Instance as RecordingUserDialogs)?.LastActionSheet;
-            if (words[0] == "tap" && sheet?.Options.FirstOrDefault(o => o.Text == string.Join(" ", words.Skip(1))) is { } option)
-            {
-                option.Action?.Invoke();
-                return;
-            }
             var view = words.Length > 1 ? ActivityHost.Current.FindViewById<View>(ResourceIdManager.GetId("id", words[1])) : null;
             switch (words[0])
             {
@@ -116,10 +103,7 @@ namespace MelneTix.Launcher
             if (dialog != null)
             {
                 Console.WriteLine("Dialog: " + dialog.Title + " " + dialog.Message);
-            }
-            if (OpenSheet != null)
-            {
-                Console.WriteLine("Action sheet: " + string.Join(" | ", OpenSheet.Options.Select(o => o.Text)));
+                Print(dialog.View, "  ");
             }
             if (AndroidHUD.AndHUD.Shared.IsShowing)
             {

@@ -38,6 +38,7 @@ namespace MelneTix.Server
             TaskEndpoints.Register(routes);
             ExpenseEndpoints.Register(routes);
             RegularizationEndpoints.Register(routes);
+            SalesEndpoints.Register(routes);
 
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions
             {

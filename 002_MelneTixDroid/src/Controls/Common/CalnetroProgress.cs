@@ -116,6 +116,9 @@ namespace MelneTix.Droid.Controls.Common
                         case MessageType.Warning:
                         case MessageType.Notify:
                         case MessageType.ToastMessage:
+                        case MessageType.OK:
+                        case MessageType.Info:
+                        case MessageType.ToastSuccess:
                             UserDialogs.Instance.Toast(message.Message,Timeout);
                             ShowCount--;
                             break;
