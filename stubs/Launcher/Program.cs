@@ -31,7 +31,8 @@ namespace MelneTix.Launcher
             // The first screen's own loads are let land before it is shown.
             Thread.Sleep(1000);
             PrintScreen();
-            // What a user does on the screen, one line each: click <id>, tap <text>, type <id> <text>, row <id> <n>, ok, cancel, back.
+            // What a user does on the screen, one line each: click <id>, tap <text>, type <id> <text>, row <id> <n>, ok, cancel, back;
+            // photo puts a photo before the camera (and in the gallery) for the next pick.
             string line;
             while (screen != null && screen != splash && (line = Console.ReadLine()) != null && line != "quit")
             {
@@ -42,7 +43,7 @@ namespace MelneTix.Launcher
                 }
                 catch (Exception e) when (e is IndexOutOfRangeException or NullReferenceException or FormatException or ArgumentException)
                 {
-                    Console.WriteLine("? click <id> | tap <text> | type <id> <text> | row <id> <n> | ok | cancel | back | quit");
+                    Console.WriteLine("? click <id> | tap <text> | type <id> <text> | row <id> <n> | ok | cancel | back | photo | quit");
                 }
                 Thread.Sleep(1000);
                 PrintScreen();
@@ -62,6 +63,7 @@ namespace MelneTix.Launcher
                 case "ok": case "cancel": TopDialog().GetButton((int)(words[0] == "ok" ? DialogButtonType.Positive : DialogButtonType.Negative)).PerformClick(); break;
                 case "tap": ActivityHost.Tap(string.Join(" ", words.Skip(1))); break;
                 case "back": ActivityHost.Back(); break;
+                case "photo": StandIn.Device.Photos.Enqueue(new StandIn.MediaItem("photo.jpg", new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3 })); break;
                 default: throw new ArgumentException(words[0]);
             }
         }

@@ -15,6 +15,133 @@ namespace MelneTix.Server
         public static void Register(Dictionary<string, Func<Call, JObject>> routes)
         {
             routes["Attendance.GetUserLeavesSummary"] = c => Reply.Ok(Summary(c.Store, c.Body.Guid("UserId"), AttendanceEndpoints.CycleOf(c)));
+            routes["Attendance.GetManagerLeaveRequests"] = c => Reply.Ok(Out(c.Store, c.Store.Table("LeaveRequests")
+                .Where(l => l.Guid("ManagerId") == c.Body.Guid("UserId") && l.Guid("CycleId") == AttendanceEndpoints.CycleOf(c))));
+            routes["Attendance.UpdateLeaveRequest"] = UpdateLeaveRequest;
+            routes["Attendance.GetUserLeaveRequests"] = GetUserLeaveRequests;
+            routes["Attendance.CreateLeaveRequest"] = CreateLeaveRequest;
+            routes["Attendance.GetOptionalLeaves"] = c => Reply.Ok(UserEndpoints.Rows(c.Store.Table("Holidays")
+                .Where(h => h.Guid("CycleId") == c.Body.Guid("CycleId") && h.Num("Type") == 1).OrderBy(h => h.Date("Date"))));
+            routes["Attendance.ApproveAllLeaveRequests"] = ApproveAllLeaveRequests;
+            routes["Attendance.GetTeamLeavesByDate"] = GetTeamLeavesByDate;
+            routes["Attendance.GetUserLeavesHistory"] = c => Reply.Ok(Out(c.Store, c.Store.Table("LeaveRequests").Where(l => l.Guid("UserId") == c.Body.Guid("UserId"))));
+        }
+
+        const int PageSize = 10;
+
+        /// <summary>Copies of leave rows, newest first, each with its User {Id, Name}.</summary>
+        static JArray Out(Store store, IEnumerable<JObject> rows, int count = int.MaxValue)
+        {
+            return new JArray(rows.OrderByDescending(l => l.Date("CreatedDate")).Take(count).Select(l =>
+            {
+                var copy = (JObject)l.DeepClone();
+                copy["User"] = new JObject { ["Id"] = l["UserId"], ["Name"] = store.User(l.Guid("UserId")).Str("Name") };
+                return copy;
+            }));
+        }
+
+        /// <summary>A page of the user's requests in the cycle created before LastDate (all when it is null).</summary>
+        static JObject GetUserLeaveRequests(Call c)
+        {
+            var (cycleId, last) = (AttendanceEndpoints.CycleOf(c), c.Body.Date("LastDate"));
+            return Reply.Ok(Out(c.Store, c.Store.Table("LeaveRequests")
+                .Where(l => l.Guid("UserId") == c.Body.Guid("UserId") && l.Guid("CycleId") == cycleId && (last == null || l.Date("CreatedDate") < last)), PageSize));
+        }
+
+        /// <summary>
+        /// A pending request of the sender for their manager. An optional leave takes the cycle's optional
+        /// holiday within a day of its date; the days must be left in the summary and no pending or approved
+        /// request of the user may share a day with it.
+        /// </summary>
+        static JObject CreateLeaveRequest(Call c)
+        {
+            var store = c.Store;
+            var user = store.User(c.Body.Obj("User").Guid("Id"));
+            if (user == null)
+            {
+                return Reply.Fail("User not found.");
+            }
+            var row = (JObject)c.Body.DeepClone();
+            var (userId, type, start, end) = (user.Guid("Id"), (int)row.Num("LeaveType"), row.Date("StartDate"), row.Date("EndDate"));
+            var cycleId = c.Body.Obj("Cycle").Guid("Id");
+            cycleId = cycleId != Guid.Empty ? cycleId : user.Guid("CurrentCycleId");
+            foreach (var name in new[] { "Id", "User", "Cycle", "CreatedDate" })
+            {
+                row.Remove(name);
+            }
+            (row["UserId"], row["ManagerId"], row["CycleId"], row["CreatedBy"], row["Status"]) = (userId, user.Guid("ManagerId"), cycleId, userId, 0);
+            if (type == 2)
+            {
+                var holiday = store.Table("Holidays").FirstOrDefault(h => h.Guid("CycleId") == cycleId && h.Num("Type") == 1 && Math.Abs((h.Date("Date") - start)?.TotalDays ?? 1) < 1);
+                if (holiday == null)
+                {
+                    return Reply.Fail("There is no optional holiday on that date.");
+                }
+                (row["HolidayId"], row["HolidayName"]) = (holiday["Id"], holiday["Name"]);
+            }
+            if (Summary(store, userId, cycleId).Num(new[] { "RemainingLoP", "RemainingPL", "RemainingOptional" }[type]) < row.Num("NoOfDays"))
+            {
+                return Reply.Fail("You don't have enough leaves of this type left.");
+            }
+            if (store.Table("LeaveRequests").Any(l => l.Guid("UserId") == userId && l.Num("Status") <= 1 && l.Date("StartDate")?.Date <= end?.Date && start?.Date <= l.Date("EndDate")?.Date))
+            {
+                return Reply.Fail("You already have a leave request for these dates.");
+            }
+            store.Insert("LeaveRequests", row);
+            store.Notify(user.Guid("ManagerId"), 3, row.Guid("Id"), "Leave request", user.Str("Name") + " has requested a leave.");
+            return Reply.Ok(row);
+        }
+
+        /// <summary>A pending request is approved or rejected by its manager, or cancelled by its owner.</summary>
+        static JObject UpdateLeaveRequest(Call c)
+        {
+            var row = c.Store.Find("LeaveRequests", c.Body.Guid("Id"));
+            if (row == null)
+            {
+                return Reply.Fail("Leave request not found.");
+            }
+            if (row.Num("Status") != 0)
+            {
+                return Reply.Fail("Only a pending leave request can be changed.");
+            }
+            var status = (int)c.Body.Num("Status");
+            var actor = c.Body.Obj(status == 3 ? "User" : "Manager").Guid("Id");
+            if (status < 1 || status > 3 || actor != row.Guid(status == 3 ? "UserId" : "ManagerId"))
+            {
+                return Reply.Fail("You cannot change this leave request.");
+            }
+            SetStatus(c.Store, row, status, actor);
+            return Reply.Ok();
+        }
+
+        /// <summary>Every pending request the sender manages is approved.</summary>
+        static JObject ApproveAllLeaveRequests(Call c)
+        {
+            var managerId = c.Body.Guid("UserId");
+            foreach (var row in c.Store.Table("LeaveRequests").Where(l => l.Guid("ManagerId") == managerId && l.Num("Status") == 0).ToList())
+            {
+                SetStatus(c.Store, row, 1, managerId);
+            }
+            return Reply.Ok();
+        }
+
+        /// <summary>Sets the status with its action date and actor, and tells the other side: the owner of an approval or rejection, the manager of a cancellation.</summary>
+        static void SetStatus(Store store, JObject row, int status, Guid actor)
+        {
+            (row["Status"], row["ActionBy"], row["ActionDate"], row["UpdatedDate"]) = (status, actor, DateTime.UtcNow, DateTime.UtcNow);
+            var name = store.User(actor)?.Str("Name");
+            var (to, type, title, message) = status == 1 ? (row.Guid("UserId"), 4, "Leave approved", "Your leave request was approved by " + name + ".")
+                : status == 2 ? (row.Guid("UserId"), 5, "Leave rejected", "Your leave request was rejected by " + name + ".")
+                : (row.Guid("ManagerId"), 7, "Leave cancelled", name + " cancelled a leave request.");
+            store.Notify(to, type, row.Guid("Id"), title, message);
+        }
+
+        /// <summary>The pending or approved requests of the sender's team that cover the day.</summary>
+        static JObject GetTeamLeavesByDate(Call c)
+        {
+            var day = c.Body.Date("DateTime")?.Date;
+            return Reply.Ok(Out(c.Store, c.Store.Table("LeaveRequests").Where(l => l.Guid("ManagerId") == c.Body.Guid("UserId") && l.Num("Status") <= 1
+                && l.Date("StartDate")?.Date <= day && day <= l.Date("EndDate")?.Date)));
         }
 
         /// <summary>

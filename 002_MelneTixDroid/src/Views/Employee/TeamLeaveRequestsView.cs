@@ -8,7 +8,8 @@ using MelneTix.Droid.Views.Employee.Adapters;
 namespace MelneTix.Droid.Views.Employee
 {
     /// <summary>
-    /// The manager's pending team leave requests, each to approve or reject.
+    /// The manager's team leave requests: the pending ones to approve or reject, then the approved,
+    /// rejected and cancelled ones.
     /// </summary>
     [Activity(Label = "")]
     public class TeamLeaveRequestsView : BaseActivity<TeamLeaveRequestsViewModel>
@@ -18,8 +19,12 @@ namespace MelneTix.Droid.Views.Employee
             base.OnCreate(bundle);
             SetContentView(Resource.Layout.team_leave_requests_view);
             GetRefs();
-            // The adapter wires each row's approve and reject buttons to the view model.
-            FindViewById<MvxRecyclerView>(Resource.Id.rvRequests).Adapter = new TeamLeaveRequestsAdapter(BindingContext, ViewModel, this);
+            // The adapter wires each row's approve and reject buttons to the view model (only pending
+            // rows show them), and its header to the member's leave history.
+            foreach (var id in new[] { Resource.Id.rvRequests, Resource.Id.rvApprovedRequests, Resource.Id.rvRejectedRequests })
+            {
+                FindViewById<MvxRecyclerView>(id).Adapter = new TeamLeaveRequestsAdapter(BindingContext, ViewModel, this);
+            }
         }
 
         protected override void OnResume()

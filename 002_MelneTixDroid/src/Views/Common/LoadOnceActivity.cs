@@ -1,0 +1,40 @@
+using System;
+using System.Windows.Input;
+using Android.OS;
+using MvvmCross.ViewModels;
+
+namespace MelneTix.Droid.Views.Common
+{
+    /// <summary>
+    /// A screen that shows its layout and runs its view model's load command once, on its first
+    /// resume.
+    /// </summary>
+    public class LoadOnceActivity<TViewModel> : BaseActivity<TViewModel> where TViewModel : class, IMvxViewModel
+    {
+        readonly int _layoutId;
+        readonly Func<TViewModel, ICommand> _load;
+
+        protected LoadOnceActivity(int layoutId, Func<TViewModel, ICommand> load)
+        {
+            _layoutId = layoutId;
+            _load = load;
+        }
+
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+            SetContentView(_layoutId);
+            GetRefs();
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            if (_isFirstLoad)
+            {
+                _isFirstLoad = false;
+                _load(ViewModel).Execute(null);
+            }
+        }
+    }
+}
