@@ -15,8 +15,7 @@ namespace MelneTix.Server
         public static void Register(Dictionary<string, Func<Call, JObject>> routes)
         {
             routes["Attendance.GetUserLeavesSummary"] = c => Reply.Ok(Summary(c.Store, c.Body.Guid("UserId"), AttendanceEndpoints.CycleOf(c)));
-            routes["Attendance.GetManagerLeaveRequests"] = c => Reply.Ok(Out(c.Store, c.Store.Table("LeaveRequests")
-                .Where(l => l.Guid("ManagerId") == c.Body.Guid("UserId") && l.Guid("CycleId") == AttendanceEndpoints.CycleOf(c))));
+            routes["Attendance.GetManagerLeaveRequests"] = GetManagerLeaveRequests;
             routes["Attendance.UpdateLeaveRequest"] = UpdateLeaveRequest;
             routes["Attendance.GetUserLeaveRequests"] = GetUserLeaveRequests;
             routes["Attendance.CreateLeaveRequest"] = CreateLeaveRequest;
@@ -38,6 +37,13 @@ namespace MelneTix.Server
                 copy["User"] = new JObject { ["Id"] = l["UserId"], ["Name"] = store.User(l.Guid("UserId")).Str("Name") };
                 return copy;
             }));
+        }
+
+        /// <summary>Every request in the cycle that the sender manages, whatever its status.</summary>
+        static JObject GetManagerLeaveRequests(Call c)
+        {
+            var (managerId, cycleId) = (c.Body.Guid("UserId"), AttendanceEndpoints.CycleOf(c));
+            return Reply.Ok(Out(c.Store, c.Store.Table("LeaveRequests").Where(l => l.Guid("ManagerId") == managerId && l.Guid("CycleId") == cycleId)));
         }
 
         /// <summary>A page of the user's requests in the cycle created before LastDate (all when it is null).</summary>
