@@ -4,6 +4,8 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Widget;
+using Calnetro.Core.Session;
+using MelneTix.Core.Attendance.Dto;
 using MelneTix.Droid;
 using MelneTix.Droid.Views.Employee;
 using MelneTix.Server;
@@ -44,6 +46,9 @@ namespace MelneTix.Tests.Droid
             await Screen<LeavesMainView>();
         }
 
+        /// <summary>Waits for the balance to show, and to be kept for the leave form, which reads it on opening.</summary>
+        private static Task Balance(int id, string text) => Until(() => View<TextView>(id)?.Text == text && BaseAppSession.Current.Get<LeavesSummaryDto>("LeavesSummary") != null);
+
         private static async Task OpenTeamLeaves(AppRun app)
         {
             await app.StartSignedIn("admin@melnetix.test");
@@ -83,7 +88,7 @@ namespace MelneTix.Tests.Droid
             using (var app = new AppRun())
             {
                 await OpenLeaves(app);
-                await Until(() => View<TextView>(Resource.Id.txtRemainingOptional)?.Text == "2");
+                await Balance(Resource.Id.txtRemainingOptional, "2");
                 Click(Resource.Id.btnApplyForLeave);
                 await Screen<CreateLeaveRequestView>();
                 View<MvxSpinner>(Resource.Id.spnLeaveType).SetSelection(2);
@@ -109,7 +114,7 @@ namespace MelneTix.Tests.Droid
                 app.ServerUser(Employee)["TotalOptionalLeaves"] = 0;
                 Leave(app, 0, new DateTime(2026, 12, 28));
                 await OpenLeaves(app);
-                await Until(() => View<TextView>(Resource.Id.txtRemainingPL)?.Text == "11");
+                await Balance(Resource.Id.txtRemainingPL, "11");
                 Click(Resource.Id.btnApplyForLeave);
                 await Screen<CreateLeaveRequestView>();
                 async Task Answers(string message)
@@ -250,8 +255,9 @@ namespace MelneTix.Tests.Droid
                 Leave(app, 3, new DateTime(2026, 12, 21));
                 await OpenTeamLeaves(app);
                 Click(Resource.Id.btnTeamCalendar);
-                await Screen<TeamCalendarView>();
-                await Until(() => Views<TextView>(Resource.Id.txtEventName).Select(e => e.Text).SequenceEqual(new[] { "Foundation Day", "Harvest Festival" }));
+                var calendar = await Screen<TeamCalendarView>();
+                // The first load asks for the leaves of no date after the events; its answer is let land first.
+                await Until(() => calendar.ViewModel.TeamLeaveRequests != null && Views<TextView>(Resource.Id.txtEventName).Select(e => e.Text).SequenceEqual(new[] { "Foundation Day", "Harvest Festival" }));
                 Type(Resource.Id.txtSelectedDate, "2026-12-21");
                 Click(Resource.Id.btnWhoIsOnLeave);
                 await Until(() => Views<TextView>(Resource.Id.txtUserName).Select(n => n.Text).SequenceEqual(new[] { "Field Employee" }));
