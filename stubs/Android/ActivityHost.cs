@@ -203,10 +203,11 @@ namespace Android.App
             }
         }
 
-        static Type FindByAction(string action) => action == null ? null : AppDomain.CurrentDomain.GetAssemblies()
+        // The app's activity (or, given a base type, its service) whose intent filter names the action.
+        internal static Type FindByAction(string action, Type baseType = null) => action == null ? null : AppDomain.CurrentDomain.GetAssemblies()
             .Where(a => !a.IsDynamic && a != typeof(Activity).Assembly && !Runtime.ResourceIdManager.IsFramework(a.GetName().Name))
             .SelectMany(Views.LayoutInflater.Types)
-            .FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(action)));
+            .FirstOrDefault(t => (baseType ?? typeof(Activity)).IsAssignableFrom(t) && t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(action)));
 
         static void Settle()
         {

@@ -1,4 +1,5 @@
-// Stand-in for Google Play Services location settings and Firebase Messaging (no Android workload here): only the members MelneTix calls.
+// Stand-in for Google Play Services location settings and Firebase Messaging (no Android workload here): only the members MelneTix calls,
+// and CloudMessaging, Firebase's delivery of a token or a message to this device, which a test or the launcher sends through.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Android.App;
@@ -125,6 +126,46 @@ namespace Android.Gms.Location
 
 namespace Firebase.Messaging
 {
+    /// <summary>
+    /// Firebase Cloud Messaging's part on the device: a token goes to the app's messaging service. A
+    /// message goes to that service while the app is in the foreground (and always when it has no
+    /// notification); otherwise Firebase shows its notification in the tray itself, and a tap on it
+    /// starts the activity whose intent filter names its click_action, with the message data as extras.
+    /// </summary>
+    public static class CloudMessaging
+    {
+        public const string TrayChannelId = "fcm_fallback_notification_channel";
+        public const int TrayId = 0;
+
+        public static void IssueToken(string token) => Service().OnNewToken(token);
+
+        public static void Send(RemoteMessage message)
+        {
+            var notification = message.GetNotification();
+            if (notification == null || ActivityHost.Current?.IsResumed == true)
+            {
+                Service().OnMessageReceived(message);
+                return;
+            }
+            var intent = new Intent(notification.ClickAction);
+            foreach (var pair in message.Data)
+            {
+                intent.PutExtra(pair.Key, pair.Value);
+            }
+            var manager = NotificationManager.FromContext(null);
+            manager.CreateNotificationChannel(new NotificationChannel(TrayChannelId, "Miscellaneous", NotificationImportance.Default));
+            manager.Notify(TrayId, new Notification
+            {
+                ChannelId = TrayChannelId, Title = notification.Title, Text = notification.Body, AutoCancel = true,
+                ContentIntent = PendingIntent.GetActivity(null, 0, intent, PendingIntentFlags.OneShot)
+            });
+        }
+
+        static FirebaseMessagingService Service() =>
+            (FirebaseMessagingService)System.Activator.CreateInstance(ActivityHost.FindByAction("com.google.firebase.MESSAGING_EVENT", typeof(FirebaseMessagingService))
+                ?? throw new System.InvalidOperationException("The app has no FirebaseMessagingService with the MESSAGING_EVENT intent filter."));
+    }
+
     public class FirebaseMessagingService : Service
     {
         public virtual void OnNewToken(string token)

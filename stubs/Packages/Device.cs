@@ -11,6 +11,7 @@ namespace StandIn
     public static class Device
     {
         private static bool _isConnected = true;
+        private static string _idiom = "Phone";
 
         public static double Latitude { get; set; }
         public static double Longitude { get; set; }
@@ -26,7 +27,20 @@ namespace StandIn
         public static string Model { get; set; } = "StandIn";
         public static string Manufacturer { get; set; } = "StandIn";
         public static string OsVersion { get; set; } = "10";
-        public static string Idiom { get; set; } = "Phone";
+
+        /// <summary>
+        /// A "Tablet" also has a large screen in the Android configuration, a "Phone" a normal one.
+        /// </summary>
+        public static string Idiom
+        {
+            get { return _idiom; }
+            set
+            {
+                _idiom = value;
+                Android.App.Application.Context.Resources.Configuration.ScreenLayout =
+                    value == "Tablet" ? Android.Content.Res.ScreenLayout.SizeLarge : Android.Content.Res.ScreenLayout.SizeNormal;
+            }
+        }
 
         public static bool IsConnected
         {
@@ -70,6 +84,7 @@ namespace StandIn
             OpenedUrls.Clear();
             AppVersion = "1.0";
             Platform = "Android";
+            Idiom = "Phone";
             IsConnected = true;
         }
     }

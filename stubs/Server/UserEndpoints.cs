@@ -181,13 +181,18 @@ namespace MelneTix.Server
             return Reply.Ok(store.UserOut(user));
         }
 
-        /// <summary>Saves the profile fields; Bytes with Extension become the picture behind ProfileImageUrl.</summary>
+        /// <summary>Saves the profile fields (an email or phone number another user has is refused); Bytes with Extension become the picture behind ProfileImageUrl.</summary>
         static JObject UpdateUserProfile(Call c)
         {
             var user = c.Store.User(c.Body.Guid("Id"));
             if (user == null)
             {
                 return Reply.Fail("User not found.");
+            }
+            var error = Taken(c.Store, c.Body);
+            if (error != null)
+            {
+                return Reply.Fail(error);
             }
             Merge(user, c.Body);
             var bytes = c.Body.Bytes("Bytes");

@@ -2,6 +2,7 @@ using Android.App;
 using Android.Content.Res;
 using Android.Graphics;
 using Android.Util;
+using FFImageLoading;
 using Plugin.CurrentActivity;
 using MelneTix.Droid.Controls.Common;
 
@@ -41,6 +42,19 @@ namespace MelneTix.Droid.Utilities
         public static bool IsTabletDevice()
         {
             return (Application.Context.Resources.Configuration.ScreenLayout & ScreenLayout.SizeMask) >= ScreenLayout.SizeLarge;
+        }
+
+        /// <summary>
+        /// Loads a picture by its URL into the view, with the placeholder while it loads or when it
+        /// cannot; no URL leaves the view as it is.
+        /// </summary>
+        public static void LoadImage(Android.Widget.ImageView view, string url)
+        {
+            if (!string.IsNullOrEmpty(url))
+            {
+                ImageService.Instance.LoadUrl(url).LoadingPlaceholder("ic_placeholder.jpg", FFImageLoading.Work.ImageSource.CompiledResource)
+                    .ErrorPlaceholder("ic_placeholder.jpg", FFImageLoading.Work.ImageSource.CompiledResource).Into(view);
+            }
         }
 
         public static Typeface GetCustomBoldFont()

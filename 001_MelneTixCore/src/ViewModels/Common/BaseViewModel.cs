@@ -342,6 +342,7 @@ namespace MelneTix.Core.ViewModels.Common
         }
         public async void DoNotificationCommand()
         {
+            await NavigationService.Navigate<NotificationViewModel>();
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using MelneTix.Core.Home.Dto;
 using Calnetro.Core.CommonBusiness;
 using Calnetro.Core.Core;
 using MelneTix.Core.ViewModels.Login;
+using MelneTix.Core.ViewModels.Employee;
 
 namespace MelneTix.Core.ViewModels.Common
 {
@@ -157,7 +158,7 @@ namespace MelneTix.Core.ViewModels.Common
 
         public async void DoProfileCommand()
         {
-
+            await NavigationService.Navigate<MyProfileViewModel>();
         }
 
         public ICommand FaqCommand

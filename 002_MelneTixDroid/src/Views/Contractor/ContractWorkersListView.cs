@@ -1,5 +1,6 @@
 using Android.App;
 using Android.OS;
+using Android.Widget;
 using MelneTix.Core.ViewModels.Contractor;
 using MelneTix.Droid.Views.Common;
 
@@ -16,6 +17,8 @@ namespace MelneTix.Droid.Views.Contractor
             base.OnCreate(bundle);
             SetContentView(Resource.Layout.contract_workers_list_view);
             GetRefs();
+            // The search text is bound first, then the list is filtered by it.
+            FindViewById<EditText>(Resource.Id.txtSearch).AfterTextChanged += (s, e) => ViewModel.FilterUsers();
         }
 
         protected override void OnResume()
