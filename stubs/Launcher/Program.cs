@@ -1,6 +1,7 @@
 // Stand-in for the host's part: starts the backend stand-in and the app's MainLauncher activity, as
-// Android would, and prints the screen that comes up; lines typed on its input then tap and type on
-// the screen as a user would, and each prints the screen again.
+// Android would (on a tablet with --tablet), and prints the screen that comes up; lines typed on its
+// input then tap and type on the screen as a user would, and each prints the screen again. Firebase
+// gives the app its token once it is up, and "push" sends it a message as Firebase would.
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -19,6 +20,7 @@ namespace MelneTix.Launcher
     {
         public static int Main(string[] args)
         {
+            StandIn.Device.Idiom = args.Contains("--tablet") ? "Tablet" : "Phone";
             var server = ServerHost.Start();
             ActivityHost.MetaDataOverrides["BaseUrl"] = ServerHost.BaseUrl(server);
             var splash = ActivityHost.Start<SplashScreen>();
@@ -28,10 +30,15 @@ namespace MelneTix.Launcher
                 Thread.Sleep(50);
             }
             var screen = ActivityHost.Current;
+            if (screen != null && screen != splash)
+            {
+                Firebase.Messaging.CloudMessaging.IssueToken("launcher-device-token");
+            }
             // The first screen's own loads are let land before it is shown.
             Thread.Sleep(1000);
             PrintScreen();
-            // What a user does on the screen, one line each: click <id>, tap <text>, type <id> <text>, row <id> <n>, ok, cancel, back.
+            // What a user does on the screen, one line each: click <id>, tap <text>, type <id> <text>, row <id> <n>, ok, cancel, back;
+            // photo <file> (the camera or gallery gives that file next), push <click_action>, notification <id> (a tap on it).
             string line;
             while (screen != null && screen != splash && (line = Console.ReadLine()) != null && line != "quit")
             {
@@ -40,9 +47,9 @@ namespace MelneTix.Launcher
                 {
                     Act(words);
                 }
-                catch (Exception e) when (e is IndexOutOfRangeException or NullReferenceException or FormatException or ArgumentException)
+                catch (Exception e) when (e is IndexOutOfRangeException or NullReferenceException or FormatException or ArgumentException or System.IO.IOException or System.Collections.Generic.KeyNotFoundException)
                 {
-                    Console.WriteLine("? click <id> | tap <text> | type <id> <text> | row <id> <n> | ok | cancel | back | quit");
+                    Console.WriteLine("? click <id> | tap <text> | type <id> <text> | row <id> <n> | ok | cancel | back | photo <file> | push <click_action> | notification <id> | quit");
                 }
                 Thread.Sleep(1000);
                 PrintScreen();
@@ -62,8 +69,32 @@ namespace MelneTix.Launcher
                 case "ok": case "cancel": TopDialog().GetButton((int)(words[0] == "ok" ? DialogButtonType.Positive : DialogButtonType.Negative)).PerformClick(); break;
                 case "tap": ActivityHost.Tap(string.Join(" ", words.Skip(1))); break;
                 case "back": ActivityHost.Back(); break;
+                case "photo": StandIn.Device.Photos.Enqueue(new StandIn.MediaItem(words[1], System.IO.File.ReadAllBytes(words[1]))); break;
+                case "push": Firebase.Messaging.CloudMessaging.Send(Push(words[1])); break;
+                case "notification": TapNotification(int.Parse(words[1])); break;
                 default: throw new ArgumentException(words[0]);
             }
+        }
+
+        /// <summary>
+        /// A message as the backend sends it: a notification naming its click_action, and data.
+        /// </summary>
+        private static Firebase.Messaging.RemoteMessage Push(string clickAction) => new Firebase.Messaging.RemoteMessage(
+            new System.Collections.Generic.Dictionary<string, string> { ["ObjectId"] = Guid.NewGuid().ToString(), ["TenantId"] = "melnetix", ["click_action"] = clickAction },
+            new Firebase.Messaging.RemoteMessage.Notification { Title = "MelneTix", Body = clickAction, ClickAction = clickAction });
+
+        /// <summary>
+        /// A tap on a shown notification sends its intent; an auto-cancel one leaves the tray.
+        /// </summary>
+        private static void TapNotification(int id)
+        {
+            var posted = NotificationManager.FromContext(null).Posted;
+            var notification = posted[id];
+            if (notification.AutoCancel)
+            {
+                posted.Remove(id);
+            }
+            notification.ContentIntent.Send();
         }
 
         private static AndroidX.AppCompat.App.AlertDialog TopDialog()
@@ -83,6 +114,10 @@ namespace MelneTix.Launcher
             if (dialog != null)
             {
                 Console.WriteLine("Dialog: " + dialog.Title + " " + dialog.Message);
+            }
+            foreach (var posted in NotificationManager.FromContext(null).Posted)
+            {
+                Console.WriteLine("Notification " + posted.Key + ": " + posted.Value.Title + " " + posted.Value.Text);
             }
             if (AndroidHUD.AndHUD.Shared.IsShowing)
             {
