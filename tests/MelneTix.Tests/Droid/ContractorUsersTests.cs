@@ -70,9 +70,11 @@ namespace MelneTix.Tests.Droid
             {
                 app.StoreOnDevice("ContractWorkers", new List<UserDto> { new UserDto { Name = "Cached Worker" } });
                 ActivityHost.MetaDataOverrides["BaseUrl"] = ServerHost.BaseUrl(app.Server) + "/down";
+                var failures = Microsoft.AppCenter.Crashes.Crashes.Tracked.Count;
                 await app.StartSignedIn("contractor@melnetix.test");
                 await Screen<ContractWorkersListView>();
-                await Until(() => Names().SequenceEqual(new[] { "Cached Worker" }));
+                await Until(() => Microsoft.AppCenter.Crashes.Crashes.Tracked.Count > failures);
+                Assert.Equal(new[] { "Cached Worker" }, Names());
                 Assert.Null(LastAlert());
 
                 ActivityHost.MetaDataOverrides["BaseUrl"] = ServerHost.BaseUrl(app.Server);
