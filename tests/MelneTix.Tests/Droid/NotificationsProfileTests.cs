@@ -130,5 +130,20 @@ namespace MelneTix.Tests.Droid
                 await Until(() => View<ImageView>(Resource.Id.ivProfile).ImageBitmap?.Bytes.SequenceEqual(photo) == true);
             }
         }
+
+        [Fact]
+        public async Task TheSideMenusLogoutAsksFirst()
+        {
+            using (var app = new AppRun())
+            {
+                await app.StartSignedIn("admin@melnetix.test");
+                await Until(() => View<TextView>(Resource.Id.txtHomeUserName)?.Text == "Admin Manager");
+                View<MvvmCross.DroidX.RecyclerView.MvxRecyclerView>(Resource.Id.rvNavigationOptions).GetChildAt(4).PerformClick();
+                await Until(() => LastAlert() == Text("msgSureLogout"));
+                Ok();
+                await Screen<LoginView>();
+                Assert.Null(new KeyDataService().Find<MelneTix.Core.Security.Contract.Dto.UserDto>("CurrentUser"));
+            }
+        }
     }
 }
