@@ -4,6 +4,7 @@
 // gives the app its token once it is up, and "push" sends it a message as Firebase would.
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Android.App;
@@ -23,6 +24,8 @@ namespace MelneTix.Launcher
             StandIn.Device.Idiom = args.Contains("--tablet") ? "Tablet" : "Phone";
             var server = ServerHost.Start();
             ActivityHost.MetaDataOverrides["BaseUrl"] = ServerHost.BaseUrl(server);
+            // The app's store lives with the device's data, so removing that folder starts the phone afresh.
+            Realms.RealmConfiguration.DefaultDirectory = Path.Combine(ActivityHost.DataDirectory, "realm");
             var splash = ActivityHost.Start<SplashScreen>();
             var watch = Stopwatch.StartNew();
             while (ActivityHost.Current == splash && watch.Elapsed < TimeSpan.FromSeconds(30))
@@ -38,18 +41,19 @@ namespace MelneTix.Launcher
             Thread.Sleep(1000);
             PrintScreen();
             // What a user does on the screen, one line each: click <id>, tap <text>, type <id> <text>, row <id> <n>, ok, cancel, back;
-            // photo <file> (the camera or gallery gives that file next), push <click_action>, notification <id> (a tap on it).
+            // push <click_action> (Firebase delivers a message), notification <id> (a tap on it).
             string line;
             while (screen != null && screen != splash && (line = Console.ReadLine()) != null && line != "quit")
             {
                 var words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
                 try
                 {
+                    Stock();
                     Act(words);
                 }
-                catch (Exception e) when (e is IndexOutOfRangeException or NullReferenceException or FormatException or ArgumentException or System.IO.IOException or System.Collections.Generic.KeyNotFoundException)
+                catch (Exception e) when (e is IndexOutOfRangeException or NullReferenceException or FormatException or ArgumentException or System.Collections.Generic.KeyNotFoundException)
                 {
-                    Console.WriteLine("? click <id> | tap <text> | type <id> <text> | row <id> <n> | ok | cancel | back | photo <file> | push <click_action> | notification <id> | quit");
+                    Console.WriteLine("? click <id> | tap <text> | type <id> <text> | row <id> <n> | ok | cancel | back | push <click_action> | notification <id> | quit");
                 }
                 Thread.Sleep(1000);
                 PrintScreen();
@@ -69,7 +73,6 @@ namespace MelneTix.Launcher
                 case "ok": case "cancel": TopDialog().GetButton((int)(words[0] == "ok" ? DialogButtonType.Positive : DialogButtonType.Negative)).PerformClick(); break;
                 case "tap": ActivityHost.Tap(string.Join(" ", words.Skip(1))); break;
                 case "back": ActivityHost.Back(); break;
-                case "photo": StandIn.Device.Photos.Enqueue(new StandIn.MediaItem(words[1], System.IO.File.ReadAllBytes(words[1]))); break;
                 case "push": Firebase.Messaging.CloudMessaging.Send(Push(words[1])); break;
                 case "notification": TapNotification(int.Parse(words[1])); break;
                 default: throw new ArgumentException(words[0]);
@@ -97,6 +100,22 @@ namespace MelneTix.Launcher
             notification.ContentIntent.Send();
         }
 
+        // The phone's camera and files always have a picture and a PDF to give (e.g. an expense's supporting document).
+        private static void Stock()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(ActivityHost.DataDirectory, "media")).FullName;
+            if (StandIn.Device.Photos.IsEmpty)
+            {
+                File.WriteAllBytes(Path.Combine(folder, "receipt.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 0, 0x10, 0x4A, 0x46, 0x49, 0x46, 0, 0xFF, 0xD9 });
+                StandIn.Device.Photos.Enqueue(new StandIn.MediaItem(Path.Combine(folder, "receipt.jpg"), null));
+            }
+            if (StandIn.Device.Files.IsEmpty)
+            {
+                File.WriteAllText(Path.Combine(folder, "bill.pdf"), "%PDF-1.4\n1 0 obj << /Type /Page >> endobj\n%%EOF\n");
+                StandIn.Device.Files.Enqueue(new StandIn.MediaItem(Path.Combine(folder, "bill.pdf"), null));
+            }
+        }
+
         private static AndroidX.AppCompat.App.AlertDialog TopDialog()
         {
             lock (Dialog.Shown)
@@ -114,6 +133,7 @@ namespace MelneTix.Launcher
             if (dialog != null)
             {
                 Console.WriteLine("Dialog: " + dialog.Title + " " + dialog.Message);
+                Print(dialog.View, "  ");
             }
             foreach (var posted in NotificationManager.FromContext(null).Posted)
             {

@@ -35,6 +35,10 @@ namespace MelneTix.Server
             UserEndpoints.Register(routes);
             AttendanceEndpoints.Register(routes);
             LeaveEndpoints.Register(routes);
+            TaskEndpoints.Register(routes);
+            ExpenseEndpoints.Register(routes);
+            RegularizationEndpoints.Register(routes);
+            SalesEndpoints.Register(routes);
 
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions
             {
@@ -88,6 +92,8 @@ namespace MelneTix.Server
                     return store.Files.TryGetValue(name, out var f) ? Results.Bytes(f.Bytes, f.ContentType) : Results.NotFound();
                 }
             });
+
+            ExpenseEndpoints.MapBucket(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
             return app;
