@@ -161,6 +161,19 @@ namespace MelneTix.Tests
         }
 
         /// <summary>
+        /// Presses the negative button of the alert on top.
+        /// </summary>
+        public static void Cancel()
+        {
+            AndroidX.AppCompat.App.AlertDialog dialog;
+            lock (Dialog.Shown)
+            {
+                dialog = Dialog.Shown.OfType<AndroidX.AppCompat.App.AlertDialog>().Last(d => d.IsShowing);
+            }
+            dialog.GetButton((int)Android.Content.DialogButtonType.Negative).PerformClick();
+        }
+
+        /// <summary>
         /// Waits until the condition holds, as a screen does after a call to the server.
         /// </summary>
         public static async Task Until(Func<bool> condition, int seconds = 10)

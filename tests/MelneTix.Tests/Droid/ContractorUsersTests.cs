@@ -33,18 +33,6 @@ namespace MelneTix.Tests.Droid
             await Screen<ContractWorkersListView>();
         }
 
-        /// <summary>
-        /// Presses the negative button of the alert on top.
-        /// </summary>
-        private static void Cancel()
-        {
-            lock (Dialog.Shown)
-            {
-                Dialog.Shown.OfType<AndroidX.AppCompat.App.AlertDialog>().Last(d => d.IsShowing)
-                    .GetButton((int)Android.Content.DialogButtonType.Negative).PerformClick();
-            }
-        }
-
         private static async Task OpenForm()
         {
             Click(Resource.Id.btnAddWorker);
