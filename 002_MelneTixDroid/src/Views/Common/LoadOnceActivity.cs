@@ -6,15 +6,15 @@ using MvvmCross.ViewModels;
 namespace MelneTix.Droid.Views.Common
 {
     /// <summary>
-    /// A screen that shows its layout and runs its view model's load command once, on its first
-    /// resume.
+    /// A screen that shows its layout and runs its view model's load command, when it has one, once,
+    /// on its first resume.
     /// </summary>
     public class LoadOnceActivity<TViewModel> : BaseActivity<TViewModel> where TViewModel : class, IMvxViewModel
     {
         readonly int _layoutId;
         readonly Func<TViewModel, ICommand> _load;
 
-        protected LoadOnceActivity(int layoutId, Func<TViewModel, ICommand> load)
+        protected LoadOnceActivity(int layoutId, Func<TViewModel, ICommand> load = null)
         {
             _layoutId = layoutId;
             _load = load;
@@ -33,7 +33,7 @@ namespace MelneTix.Droid.Views.Common
             if (_isFirstLoad)
             {
                 _isFirstLoad = false;
-                _load(ViewModel).Execute(null);
+                _load?.Invoke(ViewModel).Execute(null);
             }
         }
     }

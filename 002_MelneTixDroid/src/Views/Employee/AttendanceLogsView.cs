@@ -9,10 +9,10 @@ namespace MelneTix.Droid.Views.Employee
     /// regularize that day.
     /// </summary>
     [MvxFragmentPresentation(typeof(AttendanceMainViewModel), Resource.Id.tabFrame)]
-    public class AttendanceLogsView : TabFragment<AttendanceLogsViewModel>
+    public class AttendanceLogsView : LoadOnceFragment<AttendanceLogsViewModel>
     {
-        protected override int LayoutId => Resource.Layout.attendance_logs_view;
-
-        protected override void Load() => ViewModel.LoadCommand.Execute(true);
+        public AttendanceLogsView() : base(Resource.Layout.attendance_logs_view, vm => vm.LoadCommand, true)
+        {
+        }
     }
 }

@@ -9,10 +9,10 @@ namespace MelneTix.Droid.Views.Employee
     /// regularizations left this month.
     /// </summary>
     [MvxFragmentPresentation(typeof(AttendanceMainViewModel), Resource.Id.tabFrame)]
-    public class AttendanceSummaryView : TabFragment<AttendanceSummaryViewModel>
+    public class AttendanceSummaryView : LoadOnceFragment<AttendanceSummaryViewModel>
     {
-        protected override int LayoutId => Resource.Layout.attendance_summary_view;
-
-        protected override void Load() => ViewModel.LoadCommand.Execute(true);
+        public AttendanceSummaryView() : base(Resource.Layout.attendance_summary_view, vm => vm.LoadCommand, true)
+        {
+        }
     }
 }

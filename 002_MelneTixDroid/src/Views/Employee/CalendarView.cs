@@ -1,3 +1,4 @@
+using Android.OS;
 using Android.Views;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
@@ -11,15 +12,17 @@ namespace MelneTix.Droid.Views.Employee
     /// The attendance section's tab of the company calendar's upcoming holidays and events.
     /// </summary>
     [MvxFragmentPresentation(typeof(AttendanceMainViewModel), Resource.Id.tabFrame)]
-    public class CalendarView : TabFragment<CalendarViewModel>
+    public class CalendarView : LoadOnceFragment<CalendarViewModel>
     {
-        protected override int LayoutId => Resource.Layout.calendar_view;
-
-        protected override void GetRefs(View view)
+        public CalendarView() : base(Resource.Layout.calendar_view, vm => vm.LoadCommand)
         {
-            view.FindViewById<MvxRecyclerView>(Resource.Id.rvEvents).Adapter = new UpcomingEventAdapter(BindingContext, ViewModel, Activity);
         }
 
-        protected override void Load() => ViewModel.LoadCommand.Execute(null);
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            var view = base.OnCreateView(inflater, container, savedInstanceState);
+            view.FindViewById<MvxRecyclerView>(Resource.Id.rvEvents).Adapter = new UpcomingEventAdapter(BindingContext, ViewModel, Activity);
+            return view;
+        }
     }
 }

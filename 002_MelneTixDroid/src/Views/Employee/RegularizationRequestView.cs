@@ -1,3 +1,4 @@
+using Android.OS;
 using Android.Views;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
@@ -12,15 +13,17 @@ namespace MelneTix.Droid.Views.Employee
     /// next page at the last row and cancels a pending one.
     /// </summary>
     [MvxFragmentPresentation(typeof(AttendanceMainViewModel), Resource.Id.tabFrame)]
-    public class RegularizationRequestView : TabFragment<RegularizationRequestViewModel>
+    public class RegularizationRequestView : LoadOnceFragment<RegularizationRequestViewModel>
     {
-        protected override int LayoutId => Resource.Layout.regularization_request_view;
-
-        protected override void GetRefs(View view)
+        public RegularizationRequestView() : base(Resource.Layout.regularization_request_view, vm => vm.LoadCommand, true)
         {
-            view.FindViewById<MvxRecyclerView>(Resource.Id.rvRequests).Adapter = new RegularizationRequestAdapter(BindingContext, ViewModel, Activity);
         }
 
-        protected override void Load() => ViewModel.LoadCommand.Execute(true);
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            var view = base.OnCreateView(inflater, container, savedInstanceState);
+            view.FindViewById<MvxRecyclerView>(Resource.Id.rvRequests).Adapter = new RegularizationRequestAdapter(BindingContext, ViewModel, Activity);
+            return view;
+        }
     }
 }

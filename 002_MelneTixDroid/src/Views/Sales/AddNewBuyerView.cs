@@ -1,5 +1,6 @@
 using Android.App;
 using MelneTix.Core.ViewModels.Employee.Sales;
+using MelneTix.Droid.Views.Common;
 
 namespace MelneTix.Droid.Views.Sales
 {
@@ -7,7 +8,7 @@ namespace MelneTix.Droid.Views.Sales
     /// The form of a new buyer, or of one being edited.
     /// </summary>
     [Activity(Label = "")]
-    public class AddNewBuyerView : SalesBaseView<AddNewBuyerViewModel>
+    public class AddNewBuyerView : LoadOnceActivity<AddNewBuyerViewModel>
     {
         public AddNewBuyerView() : base(Resource.Layout.add_new_buyer_view, vm => vm.LoadCommand)
         {

@@ -1,5 +1,6 @@
 using Android.App;
 using MelneTix.Core.ViewModels.Employee.Sales;
+using MelneTix.Droid.Views.Common;
 
 namespace MelneTix.Droid.Views.Sales
 {
@@ -7,7 +8,7 @@ namespace MelneTix.Droid.Views.Sales
     /// One buyer, to edit, with links to the vehicles and the sales.
     /// </summary>
     [Activity(Label = "")]
-    public class BuyerDetailsView : SalesBaseView<BuyerDetailsViewModel>
+    public class BuyerDetailsView : LoadOnceActivity<BuyerDetailsViewModel>
     {
         public BuyerDetailsView() : base(Resource.Layout.buyer_details_view)
         {

@@ -1,5 +1,6 @@
 using Android.App;
 using MelneTix.Core.ViewModels.Employee.Sales;
+using MelneTix.Droid.Views.Common;
 
 namespace MelneTix.Droid.Views.Sales
 {
@@ -7,7 +8,7 @@ namespace MelneTix.Droid.Views.Sales
     /// The buyers, searched by name, contact person or phone, with a button to add one.
     /// </summary>
     [Activity(Label = "")]
-    public class BuyersView : SalesBaseView<BuyersViewModel>
+    public class BuyersView : LoadOnceActivity<BuyersViewModel>
     {
         public BuyersView() : base(Resource.Layout.buyers_view, vm => vm.LoadCommand)
         {

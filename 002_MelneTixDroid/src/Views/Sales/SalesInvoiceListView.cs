@@ -1,5 +1,6 @@
 using Android.App;
 using MelneTix.Core.ViewModels.Employee.Sales;
+using MelneTix.Droid.Views.Common;
 
 namespace MelneTix.Droid.Views.Sales
 {
@@ -7,7 +8,7 @@ namespace MelneTix.Droid.Views.Sales
     /// The invoices, searched by vehicle, buyer or invoice number.
     /// </summary>
     [Activity(Label = "")]
-    public class SalesInvoiceListView : SalesBaseView<SalesInvoiceListViewModel>
+    public class SalesInvoiceListView : LoadOnceActivity<SalesInvoiceListViewModel>
     {
         public SalesInvoiceListView() : base(Resource.Layout.sales_invoice_list_view, vm => vm.LoadCommand)
         {

@@ -1,5 +1,6 @@
 using Android.App;
 using MelneTix.Core.ViewModels.Employee.Sales;
+using MelneTix.Droid.Views.Common;
 
 namespace MelneTix.Droid.Views.Sales
 {
@@ -7,7 +8,7 @@ namespace MelneTix.Droid.Views.Sales
     /// The sales figures between two dates.
     /// </summary>
     [Activity(Label = "")]
-    public class SalesReportView : SalesBaseView<SalesReportViewModel>
+    public class SalesReportView : LoadOnceActivity<SalesReportViewModel>
     {
         public SalesReportView() : base(Resource.Layout.sales_report_view, vm => vm.LoadCommand)
         {

@@ -1,5 +1,6 @@
 using Android.App;
 using MelneTix.Core.ViewModels.Employee.Sales;
+using MelneTix.Droid.Views.Common;
 
 namespace MelneTix.Droid.Views.Sales
 {
@@ -7,7 +8,7 @@ namespace MelneTix.Droid.Views.Sales
     /// The sales entries, searched by vehicle or buyer, with a button to add one.
     /// </summary>
     [Activity(Label = "")]
-    public class SalesView : SalesBaseView<SalesViewModel>
+    public class SalesView : LoadOnceActivity<SalesViewModel>
     {
         public SalesView() : base(Resource.Layout.sales_view, vm => vm.LoadCommand)
         {

@@ -1,5 +1,6 @@
 using Android.App;
 using MelneTix.Core.ViewModels.Employee.Sales;
+using MelneTix.Droid.Views.Common;
 
 namespace MelneTix.Droid.Views.Sales
 {
@@ -7,7 +8,7 @@ namespace MelneTix.Droid.Views.Sales
     /// One vehicle, to edit.
     /// </summary>
     [Activity(Label = "")]
-    public class VehicleDetailsView : SalesBaseView<VehicleDetailsViewModel>
+    public class VehicleDetailsView : LoadOnceActivity<VehicleDetailsViewModel>
     {
         public VehicleDetailsView() : base(Resource.Layout.vehicle_details_view)
         {

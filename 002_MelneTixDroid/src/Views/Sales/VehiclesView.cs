@@ -1,5 +1,6 @@
 using Android.App;
 using MelneTix.Core.ViewModels.Employee.Sales;
+using MelneTix.Droid.Views.Common;
 
 namespace MelneTix.Droid.Views.Sales
 {
@@ -7,7 +8,7 @@ namespace MelneTix.Droid.Views.Sales
     /// The vehicles, searched by registration number or buyer, with a button to add one.
     /// </summary>
     [Activity(Label = "")]
-    public class VehiclesView : SalesBaseView<VehiclesViewModel>
+    public class VehiclesView : LoadOnceActivity<VehiclesViewModel>
     {
         public VehiclesView() : base(Resource.Layout.vehicles_view, vm => vm.LoadCommand)
         {
