@@ -135,7 +135,7 @@ namespace MelneTix.Tests.Droid
 
                 Click(Resource.Id.checkBox);
                 await Until(() => task.Num("Status") == 0 && !View<CheckBox>(Resource.Id.checkBox).Checked);
-                Assert.False(AndroidHUD.AndHUD.Shared.IsShowing);
+                await Until(() => !AndroidHUD.AndHUD.Shared.IsShowing);
 
                 StoreOf(app).Table("Tasks").Remove(task);
                 Click(Resource.Id.checkBox);
