@@ -55,9 +55,14 @@ namespace MelneTix.Tests
             }
         }
 
+        /// <summary>
+        /// The server's in-memory data.
+        /// </summary>
+        public Store Store => ServerHost.GetStore(Server);
+
         public JObject ServerUser(string email)
         {
-            return ServerHost.GetStore(Server).Table("Users").First(u => (string)u["Email"] == email);
+            return Store.Table("Users").First(u => (string)u["Email"] == email);
         }
 
         /// <summary>
@@ -65,7 +70,15 @@ namespace MelneTix.Tests
         /// </summary>
         public UserDto SeededUser(string email)
         {
-            return ServerHost.GetStore(Server).UserOut(ServerUser(email)).ToObject<UserDto>();
+            return Store.UserOut(ServerUser(email)).ToObject<UserDto>();
+        }
+
+        /// <summary>
+        /// The last notification of that type the server recorded for the user, or null.
+        /// </summary>
+        public JObject Notification(string email, int type)
+        {
+            return Store.Table("Notifications").LastOrDefault(n => n.Guid("UserId") == ServerUser(email).Guid("Id") && n.Num("ObjectType") == type);
         }
 
         public void StoreOnDevice(string key, object value)
@@ -137,6 +150,11 @@ namespace MelneTix.Tests
             return Until(() => tapped = tapped || ActivityHost.Tap(text));
         }
 
+        /// <summary>
+        /// The texts of every shown view with that id, e.g. a column of a list.
+        /// </summary>
+        public static List<string> Texts(int id) => Views<Android.Widget.TextView>(id).Select(v => v.Text).ToList();
+
         public static void Type(int id, string text)
         {
             View<Android.Widget.EditText>(id).Text = text;
@@ -150,27 +168,21 @@ namespace MelneTix.Tests
         /// <summary>
         /// Presses the positive button of the alert on top.
         /// </summary>
-        public static void Ok()
-        {
-            AndroidX.AppCompat.App.AlertDialog dialog;
-            lock (Dialog.Shown)
-            {
-                dialog = Dialog.Shown.OfType<AndroidX.AppCompat.App.AlertDialog>().Last(d => d.IsShowing);
-            }
-            dialog.GetButton((int)Android.Content.DialogButtonType.Positive).PerformClick();
-        }
+        public static void Ok() => Press(Android.Content.DialogButtonType.Positive);
 
         /// <summary>
         /// Presses the negative button of the alert on top.
         /// </summary>
-        public static void Cancel()
+        public static void Cancel() => Press(Android.Content.DialogButtonType.Negative);
+
+        private static void Press(Android.Content.DialogButtonType button)
         {
             AndroidX.AppCompat.App.AlertDialog dialog;
             lock (Dialog.Shown)
             {
                 dialog = Dialog.Shown.OfType<AndroidX.AppCompat.App.AlertDialog>().Last(d => d.IsShowing);
             }
-            dialog.GetButton((int)Android.Content.DialogButtonType.Negative).PerformClick();
+            dialog.GetButton((int)button).PerformClick();
         }
 
         /// <summary>

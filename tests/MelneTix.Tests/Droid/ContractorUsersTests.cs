@@ -22,7 +22,6 @@ namespace MelneTix.Tests.Droid
     /// </summary>
     public class ContractorUsersTests
     {
-        private static List<string> Names() => Views<TextView>(Resource.Id.txtName).Select(t => t.Text).ToList();
 
         private static async Task LogInAsContractor()
         {
@@ -62,16 +61,16 @@ namespace MelneTix.Tests.Droid
                 await app.StartSignedIn("contractor@melnetix.test");
                 await Screen<ContractWorkersListView>();
                 await Until(() => Microsoft.AppCenter.Crashes.Crashes.Tracked.Count > failures);
-                Assert.Equal(new[] { "Cached Worker" }, Names());
+                Assert.Equal(new[] { "Cached Worker" }, Texts(Resource.Id.txtName));
                 Assert.Null(LastAlert());
 
                 ActivityHost.MetaDataOverrides["BaseUrl"] = ServerHost.BaseUrl(app.Server);
                 app.Restart();
                 await app.Start();
-                await Until(() => Names().SequenceEqual(new[] { "Ramesh Patil", "Sunita Jadhav" }));
+                await Until(() => Texts(Resource.Id.txtName).SequenceEqual(new[] { "Ramesh Patil", "Sunita Jadhav" }));
                 Assert.Equal(2, new KeyDataService().Find<List<UserDto>>("ContractWorkers").Count);
                 Type(Resource.Id.txtSearch, "SUN");
-                Assert.Equal(new[] { "Sunita Jadhav" }, Names());
+                Assert.Equal(new[] { "Sunita Jadhav" }, Texts(Resource.Id.txtName));
             }
         }
 
@@ -102,7 +101,7 @@ namespace MelneTix.Tests.Droid
                 await Until(() => LastAlert() == Text("msgProfileSuccessful"));
                 Ok();
                 await Screen<ContractWorkersListView>();
-                await Until(() => Names().SequenceEqual(new[] { "Ramesh Patil", "Sunita Jadhav", "Vijay More" }));
+                await Until(() => Texts(Resource.Id.txtName).SequenceEqual(new[] { "Ramesh Patil", "Sunita Jadhav", "Vijay More" }));
                 var worker = app.ServerUser("vijay.worker@melnetix.test");
                 Assert.Equal(app.ServerUser("contractor@melnetix.test")["Id"], worker["ParentId"]);
                 Assert.Equal("5a4f920e-798c-4400-a3ce-e0ee5b1ce7ab", (string)worker["Shift"]["Id"]);
@@ -130,7 +129,7 @@ namespace MelneTix.Tests.Droid
                 ActivityHost.Back();
                 Ok();
                 await Screen<ContractWorkersListView>();
-                await Until(() => Names().Contains("Vijay More"));
+                await Until(() => Texts(Resource.Id.txtName).Contains("Vijay More"));
                 Assert.False((bool)app.ServerUser("vijay.worker@melnetix.test")["HasAddedFace"]);
             }
         }
@@ -185,7 +184,7 @@ namespace MelneTix.Tests.Droid
             await app.StartSignedIn("admin@melnetix.test");
             await Tap("Users");
             await Screen<UserListView>();
-            await Until(() => Names().Count == 3);
+            await Until(() => Texts(Resource.Id.txtName).Count == 3);
         }
 
         [Fact]
@@ -196,11 +195,11 @@ namespace MelneTix.Tests.Droid
                 app.ServerUser("contractor@melnetix.test")["Status"] = 3;
                 await OpenUsers(app);
                 Click(Resource.Id.btnFilterInactive);
-                Assert.Equal(new[] { "Site Contractor" }, Names());
+                Assert.Equal(new[] { "Site Contractor" }, Texts(Resource.Id.txtName));
                 Click(Resource.Id.btnFilterActive);
-                Assert.Equal(new[] { "Admin Manager", "Field Employee" }, Names());
+                Assert.Equal(new[] { "Admin Manager", "Field Employee" }, Texts(Resource.Id.txtName));
                 Type(Resource.Id.txtSearch, "FIELD");
-                Assert.Equal(new[] { "Field Employee" }, Names());
+                Assert.Equal(new[] { "Field Employee" }, Texts(Resource.Id.txtName));
             }
         }
 
@@ -224,7 +223,7 @@ namespace MelneTix.Tests.Droid
                 Type(Resource.Id.txtEmail, "new.person@melnetix.test");
                 Click(Resource.Id.btnSave);
                 await Screen<UserListView>();
-                await Until(() => Names().Contains("New Person"));
+                await Until(() => Texts(Resource.Id.txtName).Contains("New Person"));
                 Assert.Equal(app.ServerUser("admin@melnetix.test")["Id"], app.ServerUser("new.person@melnetix.test")["ManagerId"]);
 
                 await Tap("New Person");

@@ -28,10 +28,7 @@ namespace MelneTix.Tests.Droid
 
         private static HomeViewModel Home() => ((EmployeeMainView)ActivityHost.Current).SupportFragmentManager.Fragments.OfType<HomeView>().Single().ViewModel;
 
-        private static JObject Notification(AppRun app, string email, int type) =>
-            ServerHost.GetStore(app.Server).Table("Notifications").LastOrDefault(n => n.Guid("UserId") == app.ServerUser(email).Guid("Id") && n.Num("ObjectType") == type);
-
-        private static JObject Regularization(AppRun app, int status, DateTime day, DateTime created) => ServerHost.GetStore(app.Server).Insert("RegularizationRequests", new JObject
+        private static JObject Regularization(AppRun app, int status, DateTime day, DateTime created) => app.Store.Insert("RegularizationRequests", new JObject
         {
             ["UserId"] = app.ServerUser("employee@melnetix.test")["Id"], ["ManagerId"] = app.ServerUser("admin@melnetix.test")["Id"],
             ["CycleId"] = app.ServerUser("employee@melnetix.test")["CurrentCycleId"], ["Date"] = day, ["InTime"] = day.AddHours(8),
@@ -43,7 +40,7 @@ namespace MelneTix.Tests.Droid
         {
             using (var app = new AppRun())
             {
-                var attendance = ServerHost.GetStore(app.Server).Table("Attendance");
+                var attendance = app.Store.Table("Attendance");
                 attendance.Add(new JObject { ["UserId"] = app.ServerUser("admin@melnetix.test")["Id"], ["CheckInTime"] = Today, ["CheckOutTime"] = Today.AddHours(1), ["Duration"] = 3600 });
                 (StandIn.Device.Latitude, StandIn.Device.Longitude) = (18.5249, 73.8567);
                 await app.Start();
@@ -77,7 +74,7 @@ namespace MelneTix.Tests.Droid
         {
             using (var app = new AppRun())
             {
-                var store = ServerHost.GetStore(app.Server);
+                var store = app.Store;
                 store.Table("Organizations")[0].Obj("Permissions")["AllowFRBasedAttendance"] = true;
                 var entries = store.Table("Attendance").Count;
                 await app.StartSignedIn("admin@melnetix.test");
@@ -176,11 +173,11 @@ namespace MelneTix.Tests.Droid
                 Type(Resource.Id.txtReason, "Forgot to check in");
                 Click(Resource.Id.btnSubmit);
                 await Screen<AttendanceMainView>();
-                var request = ServerHost.GetStore(app.Server).Table("RegularizationRequests").Single(r => r.Num("Status") == 0);
+                var request = app.Store.Table("RegularizationRequests").Single(r => r.Num("Status") == 0);
                 Assert.Equal(new DateTime(Today.AddDays(-1).Ticks).AddHours(9).ToUniversalTime(), request.Date("InTime"));
                 Assert.Equal(Today.AddDays(-1).AddHours(9.5), request.Date("RecordedInTime"));
                 Assert.Equal(app.ServerUser("admin@melnetix.test").Guid("Id"), request.Guid("ManagerId"));
-                Assert.NotNull(Notification(app, "admin@melnetix.test", 0));
+                Assert.NotNull(app.Notification("admin@melnetix.test", 0));
 
                 Views<View>(Resource.Id.llLog)[1].PerformClick();
                 await Screen<CreateRegularizationRequestView>();
@@ -195,7 +192,7 @@ namespace MelneTix.Tests.Droid
                 Views<TextView>(Resource.Id.txtCancel).Single().PerformClick();
                 Ok();
                 await Until(() => request.Num("Status") == 3);
-                Assert.NotNull(Notification(app, "admin@melnetix.test", 6));
+                Assert.NotNull(app.Notification("admin@melnetix.test", 6));
                 await Until(() => Views<TextView>(Resource.Id.txtCancel).Count == 0);
             }
         }
@@ -228,8 +225,8 @@ namespace MelneTix.Tests.Droid
                 await Until(() => Views<Button>(Resource.Id.btnApprove).Count == 3);
                 Assert.Equal(1, first.Num("Status"));
                 var employeeId = app.ServerUser("employee@melnetix.test").Guid("Id");
-                Assert.Equal(Today.AddDays(-1).AddHours(8), ServerHost.GetStore(app.Server).Table("Attendance").Single(e => e.Guid("UserId") == employeeId && e.Date("CheckInTime")?.Date == Today.AddDays(-1)).Date("CheckInTime"));
-                Assert.NotNull(Notification(app, "employee@melnetix.test", 1));
+                Assert.Equal(Today.AddDays(-1).AddHours(8), app.Store.Table("Attendance").Single(e => e.Guid("UserId") == employeeId && e.Date("CheckInTime")?.Date == Today.AddDays(-1)).Date("CheckInTime"));
+                Assert.NotNull(app.Notification("employee@melnetix.test", 1));
 
                 Views<Button>(Resource.Id.btnReject)[0].PerformClick();
                 Ok();
@@ -286,10 +283,10 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.btnSubmit);
 
                 await Screen<TeamAttendanceLogsView>();
-                var leave = ServerHost.GetStore(app.Server).Table("LeaveRequests").Single(l => l.Str("Reason") == "Did not come");
+                var leave = app.Store.Table("LeaveRequests").Single(l => l.Str("Reason") == "Did not come");
                 Assert.Equal((employee.Guid("Id"), 1.0, 1.0, 1.0, day), (leave.Guid("UserId"), leave.Num("Status"), leave.Num("LeaveType"), leave.Num("NoOfDays"), leave.Date("EndDate").Value.Date));
                 Assert.Equal(app.ServerUser("admin@melnetix.test").Guid("Id"), leave.Guid("ActionBy"));
-                Assert.NotNull(Notification(app, "employee@melnetix.test", 4));
+                Assert.NotNull(app.Notification("employee@melnetix.test", 4));
                 await Until(() => Views<TextView>(Resource.Id.txtLeave).Count == 1);
             }
         }

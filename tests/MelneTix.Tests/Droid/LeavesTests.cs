@@ -27,7 +27,7 @@ namespace MelneTix.Tests.Droid
         /// <summary>A leave row of the employee on the server, for the manager.</summary>
         private static JObject Leave(AppRun app, int status, DateTime start, double days = 1, int type = 1)
         {
-            var store = ServerHost.GetStore(app.Server);
+            var store = app.Store;
             var user = app.ServerUser(Employee);
             return store.Insert("LeaveRequests", new JObject
             {
@@ -59,15 +59,19 @@ namespace MelneTix.Tests.Droid
             await Screen<TeamLeaveRequestsView>();
         }
 
-        private static JObject LastNotification(AppRun app) => ServerHost.GetStore(app.Server).Table("Notifications").Last();
+        private static JObject LastNotification(AppRun app) => app.Store.Table("Notifications").Last();
 
         /// <summary>Clicks the view and answers the confirmation it asks.</summary>
         private static void Confirm(Android.Views.View view, DialogButtonType answer = DialogButtonType.Positive)
         {
             view.PerformClick();
-            lock (Dialog.Shown)
+            if (answer == DialogButtonType.Positive)
             {
-                Dialog.Shown.OfType<AndroidX.AppCompat.App.AlertDialog>().Last(d => d.IsShowing).GetButton((int)answer).PerformClick();
+                Ok();
+            }
+            else
+            {
+                Cancel();
             }
         }
 
@@ -100,7 +104,7 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.btnSubmit);
                 await Screen<LeavesMainView>();
                 await Until(() => View<TextView>(Resource.Id.txtRemainingOptional).Text == "1");
-                var stored = ServerHost.GetStore(app.Server).Table("LeaveRequests").Single();
+                var stored = app.Store.Table("LeaveRequests").Single();
                 Assert.Equal(("Harvest Festival", 0, app.ServerUser("admin@melnetix.test").Guid("Id")), (stored.Str("HolidayName"), (int)stored.Num("Status"), stored.Guid("ManagerId")));
                 Assert.Equal((3, stored.Guid("Id")), ((int)LastNotification(app)["ObjectType"], LastNotification(app).Guid("ObjectId")));
             }
@@ -141,7 +145,7 @@ namespace MelneTix.Tests.Droid
                 Type(Resource.Id.txtToDate, "2026-12-28");
                 Type(Resource.Id.txtReason, "Wedding");
                 await Answers("You already have a leave request for these dates.");
-                Assert.Single(ServerHost.GetStore(app.Server).Table("LeaveRequests"));
+                Assert.Single(app.Store.Table("LeaveRequests"));
             }
         }
 
@@ -226,7 +230,7 @@ namespace MelneTix.Tests.Droid
                 await Until(() => Views<Button>(Resource.Id.btnApprove).Count == 2);
                 Confirm(View<Button>(Resource.Id.btnApproveAll));
                 await Until(() => leaves.All(l => l.Num("Status") == 1) && Views<Button>(Resource.Id.btnApprove).Count == 0);
-                Assert.Equal(2, ServerHost.GetStore(app.Server).Table("Notifications").Count(n => n.Num("ObjectType") == 4));
+                Assert.Equal(2, app.Store.Table("Notifications").Count(n => n.Num("ObjectType") == 4));
             }
         }
 

@@ -99,7 +99,7 @@ namespace MelneTix.Tests.Droid
                 await Until(() => LastAlert() == Text("msgResetLinkSent"));
                 Ok();
                 await Screen<LoginView>();
-                Assert.Single(ServerHost.GetStore(app.Server).Table("PasswordResetCodes"));
+                Assert.Single(app.Store.Table("PasswordResetCodes"));
             }
         }
 
@@ -117,7 +117,7 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.btnSendEmail);
                 await Until(() => ((Acr.UserDialogs.RecordingUserDialogs)Acr.UserDialogs.UserDialogs.Instance).LastToast == Text("msgEmailInvalid"));
                 Assert.False(AndroidHUD.AndHUD.Shared.IsShowing);
-                Assert.Empty(ServerHost.GetStore(app.Server).Table("PasswordResetCodes"));
+                Assert.Empty(app.Store.Table("PasswordResetCodes"));
             }
         }
 
@@ -213,7 +213,7 @@ namespace MelneTix.Tests.Droid
             using (var app = new AppRun())
             {
                 await app.StartSignedIn("admin@melnetix.test");
-                await Until(() => ServerHost.GetStore(app.Server).Table("LoginHistory").Count == 1);
+                await Until(() => app.Store.Table("LoginHistory").Count == 1);
                 await Until(() => View<Android.Widget.TextView>(Resource.Id.txtHomeUserName)?.Text == "Admin Manager");
             }
         }

@@ -35,7 +35,7 @@ namespace MelneTix.Tests.Droid
         {
             using (var app = new AppRun())
             {
-                var store = ServerHost.GetStore(app.Server);
+                var store = app.Store;
                 var adminId = (Guid)app.ServerUser("admin@melnetix.test")["Id"];
                 for (var i = 1; i <= 25; i++)
                 {

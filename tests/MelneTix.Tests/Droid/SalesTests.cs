@@ -27,14 +27,12 @@ namespace MelneTix.Tests.Droid
         private static async Task<AppRun> Open(string module, Action<Store> seed = null)
         {
             var app = new AppRun();
-            seed?.Invoke(ServerHost.GetStore(app.Server));
+            seed?.Invoke(app.Store);
             await app.StartSignedIn("admin@melnetix.test");
             await Screen<EmployeeMainView>();
             await Tap(module);
             return app;
         }
-
-        private static Store Store(AppRun app) => ServerHost.GetStore(app.Server);
 
         /// <summary>An open sale of the seeded vehicle, buyer and first material (Sand, 1.20 a kg).</summary>
         private static JObject Sale(Store store, double netWeight = 0, int daysAgo = 0)
@@ -70,16 +68,6 @@ namespace MelneTix.Tests.Droid
             await Until(() => View<TextView>(shown).Text.EndsWith(".jpg"));
         }
 
-        private static void Cancel()
-        {
-            lock (Dialog.Shown)
-            {
-                Dialog.Shown.OfType<AndroidX.AppCompat.App.AlertDialog>().Last(d => d.IsShowing).GetButton((int)DialogButtonType.Negative).PerformClick();
-            }
-        }
-
-        private static string[] Texts(int id) => Views<TextView>(id).Select(v => v.Text).ToArray();
-
         /// <summary>Submits the form after each change, each time refused with its message.</summary>
         private static void Refused(int submit, params (int Field, string Text, string Alert)[] steps)
         {
@@ -106,7 +94,7 @@ namespace MelneTix.Tests.Droid
             }))
             {
                 await Screen<SalesView>();
-                await Until(() => Texts(Resource.Id.txtVehicleNumber).Length == 2);
+                await Until(() => Texts(Resource.Id.txtVehicleNumber).Count == 2);
                 Type(Resource.Id.txtSearch, "om build");
                 await Until(() => Texts(Resource.Id.txtVehicleNumber).SequenceEqual(new[] { "KA05ZZ0001" }));
                 Type(Resource.Id.txtSearch, "mh12");
@@ -134,7 +122,7 @@ namespace MelneTix.Tests.Droid
                     await Until(() => LastAlert() == alert);
                     Ok();
                 }
-                var sms = Store(app).Table("Outbox").Single();
+                var sms = app.Store.Table("Outbox").Single();
                 Assert.Equal("9876543210", (string)sms["To"]);
                 Assert.Contains((string)sms["Otp"], (string)sms["Body"]);
 
@@ -142,7 +130,7 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.btnSubmit);
                 await Screen<SalesView>();
                 await Until(() => Texts(Resource.Id.txtSalesNumber).SequenceEqual(new[] { "S-0001" }));
-                var sale = Store(app).Table("SalesEntries").Single();
+                var sale = app.Store.Table("SalesEntries").Single();
                 Assert.Equal("MH12AB1234", (string)sale["Vehicle"]["RegNumber"]);
                 Assert.Equal("9876543210", (string)sale["DriverPhoneNo"]);
                 Assert.Equal(Jpeg, await new HttpClient().GetByteArrayAsync((string)sale["DriverPictureUrl"]));
@@ -160,14 +148,14 @@ namespace MelneTix.Tests.Droid
                 Assert.Equal("Sand", View<TextView>(Resource.Id.txtMaterial).Text);
                 Click(Resource.Id.btnDeleteSales);
                 Cancel();
-                var sale = Store(app).Table("SalesEntries").Single();
+                var sale = app.Store.Table("SalesEntries").Single();
                 Assert.Equal(0, (int)sale["Status"]);
 
                 Click(Resource.Id.btnDeleteSales);
                 Ok();
                 await Screen<SalesView>();
                 Assert.Equal(2, (int)sale["Status"]);
-                await Until(() => Texts(Resource.Id.txtSalesNumber).Length == 0);
+                await Until(() => Texts(Resource.Id.txtSalesNumber).Count == 0);
             }
         }
 
@@ -184,7 +172,7 @@ namespace MelneTix.Tests.Droid
                 Assert.Equal("INV-0001", View<TextView>(Resource.Id.txtInvoiceNumber).Text);
                 // 1,000 kg of sand at 1.20, with the buyer's CGST and SGST of 9% each.
                 Assert.Equal("₹ 1,416.00", View<TextView>(Resource.Id.txtTotalAmount).Text);
-                Assert.Equal(1, (int)Store(app).Table("SalesEntries").Single()["Status"]);
+                Assert.Equal(1, (int)app.Store.Table("SalesEntries").Single()["Status"]);
 
                 Click(Resource.Id.btnViewInvoice);
                 await Until(() => StandIn.Device.OpenedUrls.Count == 1);
@@ -222,7 +210,7 @@ namespace MelneTix.Tests.Droid
                 await Screen<SalesInvoiceDetailsView>();
                 Assert.Equal("7,500.00 kgs", View<TextView>(Resource.Id.txtQuantity).Text);
                 Assert.Equal("₹ 0.90", View<TextView>(Resource.Id.txtRate).Text);
-                var sale = Store(app).Table("SalesEntries").Single();
+                var sale = app.Store.Table("SalesEntries").Single();
                 Assert.Equal(("T-77", "Quarry One", 7500.0, 1), ((string)sale["TicketNumber"], (string)sale["Supplier"], (double)sale["NetWeight"], (int)sale["Status"]));
                 Assert.NotNull((string)sale["TicketPhotoUrl"]);
 
@@ -244,9 +232,9 @@ namespace MelneTix.Tests.Droid
             }))
             {
                 await Screen<SalesInvoiceListView>();
-                await Until(() => Texts(Resource.Id.txtInvoiceNumber).Length == 2);
+                await Until(() => Texts(Resource.Id.txtInvoiceNumber).Count == 2);
                 Type(Resource.Id.txtSearch, "inv-0002");
-                await Until(() => Texts(Resource.Id.txtInvoiceNumber).Length == 1);
+                await Until(() => Texts(Resource.Id.txtInvoiceNumber).Count == 1);
                 await Tap("INV-0002");
                 await Screen<SalesInvoiceDetailsView>();
                 Click(Resource.Id.btnMarkAsPaid);
@@ -296,7 +284,7 @@ namespace MelneTix.Tests.Droid
             })))
             {
                 await Screen<BuyersView>();
-                await Until(() => Texts(Resource.Id.txtName).Length == 2);
+                await Until(() => Texts(Resource.Id.txtName).Count == 2);
                 Type(Resource.Id.txtSearch, "ravi");
                 await Until(() => Texts(Resource.Id.txtName).SequenceEqual(new[] { "Shree Ganesh Traders" }));
                 await Tap("Shree Ganesh Traders");
@@ -319,7 +307,7 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.btnSubmit);
                 await Screen<BuyerDetailsView>();
                 await Until(() => View<TextView>(Resource.Id.txtNote).Text == "Pays monthly");
-                Assert.Equal("Pays monthly", (string)Store(app).Table("Buyers")[0]["Note"]);
+                Assert.Equal("Pays monthly", (string)app.Store.Table("Buyers")[0]["Note"]);
             }
         }
 
@@ -338,7 +326,7 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.btnSubmit);
                 await Screen<BuyersView>();
                 await Until(() => Texts(Resource.Id.txtName).Contains("Om Builders"));
-                var buyer = Store(app).Table("Buyers").Single(b => (string)b["Name"] == "Om Builders");
+                var buyer = app.Store.Table("Buyers").Single(b => (string)b["Name"] == "Om Builders");
                 Assert.Equal((1, 100000.0), ((int)buyer["Status"], (double)buyer["CreditLimit"]));
             }
         }
@@ -353,7 +341,7 @@ namespace MelneTix.Tests.Droid
             })))
             {
                 await Screen<VehiclesView>();
-                await Until(() => Texts(Resource.Id.txtRegNumber).Length == 2);
+                await Until(() => Texts(Resource.Id.txtRegNumber).Count == 2);
                 Type(Resource.Id.txtSearch, "ka05");
                 await Until(() => Texts(Resource.Id.txtRegNumber).SequenceEqual(new[] { "KA05ZZ0001" }));
                 await Tap("KA05ZZ0001");
@@ -366,7 +354,7 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.btnSubmit);
                 await Screen<VehicleDetailsView>();
                 await Until(() => View<TextView>(Resource.Id.txtDriverPhoneNo).Text == "9123456789");
-                Assert.Equal("9123456789", (string)Store(app).Table("Vehicles").Single(v => (string)v["RegNumber"] == "KA05ZZ0001")["DriverPhoneNo"]);
+                Assert.Equal("9123456789", (string)app.Store.Table("Vehicles").Single(v => (string)v["RegNumber"] == "KA05ZZ0001")["DriverPhoneNo"]);
             }
         }
 
@@ -391,7 +379,7 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.btnSubmit);
                 await Screen<VehiclesView>();
                 await Until(() => Texts(Resource.Id.txtRegNumber).Contains("KA01AB9999"));
-                var vehicle = Store(app).Table("Vehicles").Single(v => (string)v["RegNumber"] == "KA01AB9999");
+                var vehicle = app.Store.Table("Vehicles").Single(v => (string)v["RegNumber"] == "KA01AB9999");
                 Assert.Equal("Shree Ganesh Traders", (string)vehicle["Buyer"]["Name"]);
             }
         }

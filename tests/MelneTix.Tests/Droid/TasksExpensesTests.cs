@@ -26,8 +26,6 @@ namespace MelneTix.Tests.Droid
     {
         const string Employee = "employee@melnetix.test", Admin = "admin@melnetix.test";
 
-        static Store StoreOf(AppRun app) => ServerHost.GetStore(app.Server);
-
         static async Task StartEmployee(AppRun app)
         {
             app.ServerUser(Employee)["HasChangedPassword"] = true;
@@ -46,14 +44,12 @@ namespace MelneTix.Tests.Droid
             await Screen<T>();
         }
 
-        static List<string> Texts(int id) => Views<TextView>(id).Select(v => v.Text).ToList();
-
         /// <summary>The local date the screens start on, n days on.</summary>
         static DateTime Day(int n) => DateTime.SpecifyKind(DateTime.Now.Date.AddDays(n), DateTimeKind.Unspecified);
 
         static JObject AddTask(AppRun app, string title, int status = 0, int day = 0, string user = Employee, string createdBy = Employee)
         {
-            return StoreOf(app).Insert("Tasks", new JObject
+            return app.Store.Insert("Tasks", new JObject
             {
                 ["UserId"] = app.ServerUser(user)["Id"], ["CreatedBy"] = app.ServerUser(createdBy)["Id"], ["Title"] = title, ["Status"] = status,
                 ["Date"] = Day(day), ["CompletedDate"] = status == 1 ? DateTime.UtcNow.AddDays(day) : null
@@ -63,24 +59,11 @@ namespace MelneTix.Tests.Droid
         static JObject AddExpense(AppRun app, string merchant, double amount, int status = 0, string attachment = "", int minutesAgo = 0)
         {
             var user = app.ServerUser(Employee);
-            return StoreOf(app).Insert("ExpenseRequests", new JObject
+            return app.Store.Insert("ExpenseRequests", new JObject
             {
                 ["UserId"] = user["Id"], ["ManagerId"] = user["ManagerId"], ["CycleId"] = user["CurrentCycleId"], ["Merchant"] = merchant, ["Amount"] = amount,
                 ["Status"] = status, ["AttachmentUrl"] = attachment, ["TransactionDate"] = Day(-1), ["CreatedDate"] = DateTime.UtcNow.AddMinutes(-minutesAgo)
             });
-        }
-
-        static JObject NotificationOf(AppRun app, string email, int type) =>
-            StoreOf(app).Table("Notifications").LastOrDefault(n => n.Guid("UserId") == app.ServerUser(email).Guid("Id") && n.Num("ObjectType") == type);
-
-        /// <summary>Presses the negative button of the alert on top.</summary>
-        static void Refuse()
-        {
-            lock (Dialog.Shown)
-            {
-                Dialog.Shown.OfType<AndroidX.AppCompat.App.AlertDialog>().Last(d => d.IsShowing)
-                    .GetButton((int)Android.Content.DialogButtonType.Negative).PerformClick();
-            }
         }
 
         static async Task Confirm(string question, bool yes = true)
@@ -92,7 +75,7 @@ namespace MelneTix.Tests.Droid
             }
             else
             {
-                Refuse();
+                Cancel();
             }
         }
 
@@ -131,13 +114,13 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.checkBox);
                 await Until(() => task.Num("Status") == 1 && View<CheckBox>(Resource.Id.checkBox).Checked);
                 Assert.NotNull(task.Date("CompletedDate"));
-                Assert.NotNull(NotificationOf(app, Admin, 15));
+                Assert.NotNull(app.Notification(Admin, 15));
 
                 Click(Resource.Id.checkBox);
                 await Until(() => task.Num("Status") == 0 && !View<CheckBox>(Resource.Id.checkBox).Checked);
                 await Until(() => !AndroidHUD.AndHUD.Shared.IsShowing);
 
-                StoreOf(app).Table("Tasks").Remove(task);
+                app.Store.Table("Tasks").Remove(task);
                 Click(Resource.Id.checkBox);
                 await Until(() => LastAlert() == "Task not found.");
             }
@@ -183,7 +166,7 @@ namespace MelneTix.Tests.Droid
                 Type(Resource.Id.txtMinutes, "30");
                 Click(Resource.Id.btnSubmit);
                 await Screen<TasksView>();
-                var task = StoreOf(app).Table("Tasks").Single();
+                var task = app.Store.Table("Tasks").Single();
                 Assert.Equal(("Fix the pump", 1, 90, app.ServerUser(Employee).Guid("Id")), (task.Str("Title"), (int)task.Num("Status"), (int)task.Num("Duration"), task.Guid("UserId")));
 
                 await Tap("Fix the pump");
@@ -193,7 +176,7 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.btnSubmit);
                 await Screen<TasksView>();
                 await Until(() => Texts(Resource.Id.txtTitle).SequenceEqual(new[] { "Fix the pump and the tap" }));
-                Assert.Single(StoreOf(app).Table("Tasks"));
+                Assert.Single(app.Store.Table("Tasks"));
             }
         }
 
@@ -249,7 +232,7 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.checkBox);
                 await Until(() => task.Num("Status") == 1 && View<CheckBox>(Resource.Id.checkBox).Checked);
 
-                StoreOf(app).Table("Tasks").Remove(task);
+                app.Store.Table("Tasks").Remove(task);
                 Click(Resource.Id.checkBox);
                 await Until(() => LastAlert() == "Task not found.");
             }
@@ -270,9 +253,9 @@ namespace MelneTix.Tests.Droid
                 Pick(Resource.Id.spUsers, 1);
                 Click(Resource.Id.btnSubmit);
                 await Screen<TeamDailyTaskView>();
-                var task = StoreOf(app).Table("Tasks").Single();
+                var task = app.Store.Table("Tasks").Single();
                 Assert.Equal((app.ServerUser(Employee).Guid("Id"), app.ServerUser(Admin).Guid("Id"), JTokenType.Null), (task.Guid("UserId"), task.Guid("CreatedBy"), task["Duration"].Type));
-                Assert.Equal(task.Guid("Id"), NotificationOf(app, Employee, 14).Guid("ObjectId"));
+                Assert.Equal(task.Guid("Id"), app.Notification(Employee, 14).Guid("ObjectId"));
 
                 await Tap("Check the stock");
                 await Screen<TeamCreateDailyTaskView>();
@@ -335,11 +318,11 @@ namespace MelneTix.Tests.Droid
                 await Until(() => View<TextView>(Resource.Id.txtFileName).Text?.EndsWith(".jpg") == true);
                 Click(Resource.Id.btnSubmit);
                 await Screen<ExpensesMainView>();
-                var request = StoreOf(app).Table("ExpenseRequests").Single();
+                var request = app.Store.Table("ExpenseRequests").Single();
                 Assert.Equal((250.0, 5, 0, app.ServerUser(Admin).Guid("Id")), (request.Num("Amount"), (int)request.Num("Type"), (int)request.Num("Status"), request.Guid("ManagerId")));
                 Assert.StartsWith("Expense/" + app.ServerUser(Employee)["Id"] + "_", request.Str("AttachmentUrl"));
-                Assert.Equal(File.ReadAllBytes(photo), StoreOf(app).Files["expenses/" + request.Str("AttachmentUrl")].Bytes);
-                Assert.NotNull(NotificationOf(app, Admin, 8));
+                Assert.Equal(File.ReadAllBytes(photo), app.Store.Files["expenses/" + request.Str("AttachmentUrl")].Bytes);
+                Assert.NotNull(app.Notification(Admin, 8));
                 await Until(() => View<TextView>(Resource.Id.txtPendingAmount).Text == "250");
                 File.Delete(photo);
             }
@@ -400,7 +383,7 @@ namespace MelneTix.Tests.Droid
                 await Confirm("Are you sure you want to cancel this expense request?");
                 await Until(() => Texts(Resource.Id.txtStatus).SequenceEqual(new[] { "Cancelled", "Pending" }));
                 Assert.Equal((3, app.ServerUser(Employee).Guid("Id")), ((int)taxi.Num("Status"), taxi.Guid("ActionBy")));
-                Assert.Equal(taxi.Guid("Id"), NotificationOf(app, Admin, 11).Guid("ObjectId"));
+                Assert.Equal(taxi.Guid("Id"), app.Notification(Admin, 11).Guid("ObjectId"));
 
                 hotel["Status"] = 1;
                 Views<TextView>(Resource.Id.txtCancel)[0].PerformClick();
@@ -416,8 +399,8 @@ namespace MelneTix.Tests.Droid
             {
                 var name = "Expense/" + Guid.NewGuid();
                 var (image, pdf) = (new byte[] { 0xFF, 0xD8, 9 }, System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 /Type /Page %%EOF"));
-                StoreOf(app).Files["expenses/" + name + ".jpg"] = (image, "image/jpeg");
-                StoreOf(app).Files["expenses/" + name + ".pdf"] = (pdf, "application/pdf");
+                app.Store.Files["expenses/" + name + ".jpg"] = (image, "image/jpeg");
+                app.Store.Files["expenses/" + name + ".pdf"] = (pdf, "application/pdf");
                 AddExpense(app, "Photo", 1, 0, name + ".jpg");
                 AddExpense(app, "Pdf", 1, 0, name + ".pdf", 1);
                 AddExpense(app, "Sheet", 1, 0, name + ".xlsx", 2);
@@ -445,7 +428,7 @@ namespace MelneTix.Tests.Droid
         {
             using (var app = new AppRun())
             {
-                StoreOf(app).Files["expenses/Expense/hotel.png"] = (new byte[] { 0x89, 0x50 }, "image/png");
+                app.Store.Files["expenses/Expense/hotel.png"] = (new byte[] { 0x89, 0x50 }, "image/png");
                 var hotel = AddExpense(app, "Hotel", 90, 0, "Expense/hotel.png");
                 var taxi = AddExpense(app, "Taxi", 40, 0, "", 1);
                 var lunch = AddExpense(app, "Lunch", 15, 0, "", 2);
@@ -463,7 +446,7 @@ namespace MelneTix.Tests.Droid
                 await Confirm("Are you sure you want to reject this expense request?");
                 await Until(() => Texts(Resource.Id.txtMerchant).SequenceEqual(new[] { "Lunch" }));
                 Assert.Equal((1, 2), ((int)hotel.Num("Status"), (int)taxi.Num("Status")));
-                Assert.Equal((hotel.Guid("Id"), taxi.Guid("Id")), (NotificationOf(app, Employee, 9).Guid("ObjectId"), NotificationOf(app, Employee, 10).Guid("ObjectId")));
+                Assert.Equal((hotel.Guid("Id"), taxi.Guid("Id")), (app.Notification(Employee, 9).Guid("ObjectId"), app.Notification(Employee, 10).Guid("ObjectId")));
 
                 lunch["Status"] = 3;
                 Views<Button>(Resource.Id.btnApprove)[0].PerformClick();
@@ -498,7 +481,7 @@ namespace MelneTix.Tests.Droid
                 await Confirm("Are you sure you want to approve all the requests?");
                 await Until(() => Texts(Resource.Id.txtMerchant).Count == 0);
                 Assert.All(requests, r => Assert.Equal(1, r.Num("Status")));
-                Assert.Equal(2, StoreOf(app).Table("Notifications").Count(n => n.Num("ObjectType") == 9));
+                Assert.Equal(2, app.Store.Table("Notifications").Count(n => n.Num("ObjectType") == 9));
             }
         }
     }

@@ -21,7 +21,7 @@ namespace MelneTix.Tests.Droid
         {
             using (var app = new AppRun())
             {
-                ServerHost.GetStore(app.Server).Table("LeaveRequests").Add(new JObject
+                app.Store.Table("LeaveRequests").Add(new JObject
                 {
                     ["Id"] = Guid.NewGuid(), ["UserId"] = app.ServerUser("employee@melnetix.test")["Id"],
                     ["ManagerId"] = app.ServerUser("admin@melnetix.test")["Id"], ["Status"] = 0, ["NoOfDays"] = 1
