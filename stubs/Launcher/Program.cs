@@ -1,6 +1,7 @@
 // Stand-in for the host's part: starts the backend stand-in and the app's MainLauncher activity, as
 // Android would (on a tablet with --tablet), and prints the screen that comes up; lines typed on its
-// input then tap and type on the screen as a user would, and each prints the screen again. Firebase
+// input then tap and type on the screen as a user would, and each prints the screen again, with the toasts,
+// overlays and browser pages shown meanwhile. --app-version sets the phone's app version. Firebase
 // gives the app its token once it is up, and "push" sends it a message as Firebase would.
 using System;
 using System.Diagnostics;
@@ -19,9 +20,14 @@ namespace MelneTix.Launcher
 {
     public static class Program
     {
+        // How many toasts, overlays and browser visits were printed already.
+        private static int _toasts, _overlays, _urls;
+
         public static int Main(string[] args)
         {
             StandIn.Device.Idiom = args.Contains("--tablet") ? "Tablet" : "Phone";
+            var version = Array.IndexOf(args, "--app-version");
+            StandIn.Device.AppVersion = version >= 0 && version + 1 < args.Length ? args[version + 1] : StandIn.Device.AppVersion;
             var server = ServerHost.Start();
             ActivityHost.MetaDataOverrides["BaseUrl"] = ServerHost.BaseUrl(server);
             // The app's store lives with the device's data, so removing that folder starts the phone afresh.
@@ -64,12 +70,13 @@ namespace MelneTix.Launcher
 
         private static void Act(string[] words)
         {
-            var view = words.Length > 1 ? ActivityHost.Current.FindViewById<View>(ResourceIdManager.GetId("id", words[1])) : null;
+            // Only click, type and row act on a view of the screen; the others work with no screen up too.
+            View view() => ActivityHost.Current.FindViewById<View>(ResourceIdManager.GetId("id", words[1]));
             switch (words[0])
             {
-                case "click": view.PerformClick(); break;
-                case "type": ((EditText)view).Text = words.Length > 2 ? words[2] : ""; break;
-                case "row": ((ViewGroup)view).GetChildAt(int.Parse(words[2])).PerformClick(); break;
+                case "click": view().PerformClick(); break;
+                case "type": ((EditText)view()).Text = words.Length > 2 ? words[2] : ""; break;
+                case "row": ((ViewGroup)view()).GetChildAt(int.Parse(words[2])).PerformClick(); break;
                 case "ok": case "cancel": TopDialog().GetButton((int)(words[0] == "ok" ? DialogButtonType.Positive : DialogButtonType.Negative)).PerformClick(); break;
                 case "tap": ActivityHost.Tap(string.Join(" ", words.Skip(1))); break;
                 case "back": ActivityHost.Back(); break;
@@ -139,9 +146,24 @@ namespace MelneTix.Launcher
             {
                 Console.WriteLine("Notification " + posted.Key + ": " + posted.Value.Title + " " + posted.Value.Text);
             }
-            if (AndroidHUD.AndHUD.Shared.IsShowing)
+            // What came and went since the last printout: toasts, overlays (the one still up, if none came) and pages opened in the browser.
+            var hud = AndroidHUD.AndHUD.Shared;
+            PrintNew("Toast: ", ((Acr.UserDialogs.RecordingUserDialogs)Acr.UserDialogs.UserDialogs.Instance).Toasts, ref _toasts);
+            if (!PrintNew("Overlay: ", hud.History, ref _overlays) && hud.IsShowing)
             {
-                Console.WriteLine("Overlay: " + AndroidHUD.AndHUD.Shared.CurrentStatus);
+                Console.WriteLine("Overlay: " + hud.CurrentStatus);
+            }
+            PrintNew("Browser: ", StandIn.Device.OpenedUrls, ref _urls);
+        }
+
+        private static bool PrintNew(string label, System.Collections.Generic.List<string> shown, ref int printed)
+        {
+            lock (shown)
+            {
+                var fresh = shown.Skip(printed).ToList();
+                fresh.ForEach(text => Console.WriteLine(label + text));
+                printed = shown.Count;
+                return fresh.Count > 0;
             }
         }
 
@@ -156,7 +178,8 @@ namespace MelneTix.Launcher
             var name = view.Id != 0 ? ResourceIdManager.GetName(view.Id) : null;
             if (!string.IsNullOrEmpty(text) || name != null)
             {
-                Console.WriteLine(indent + view.GetType().Name + (name != null ? " " + name : "") + (string.IsNullOrEmpty(text) ? "" : ": " + text));
+                var state = view is CheckBox box ? (box.Checked ? " [x]" : " [ ]") : "";
+                Console.WriteLine(indent + view.GetType().Name + (name != null ? " " + name : "") + state + (string.IsNullOrEmpty(text) ? "" : ": " + text));
             }
             var group = view as ViewGroup;
             for (var i = 0; group != null && i < group.ChildCount; i++)

@@ -27,6 +27,7 @@ namespace Acr.UserDialogs
         public ActionSheetConfig LastActionSheet { get; private set; }
         public string LastToast { get; private set; }
         public TimeSpan? LastToastDuration { get; private set; }
+        public List<string> Toasts { get; } = new List<string>();
 
         // Shown, as on a phone, as a dialog with a button for each option and cancel; a tap on one closes it and runs its action.
         public IDisposable ActionSheet(ActionSheetConfig config)
@@ -60,6 +61,10 @@ namespace Acr.UserDialogs
         {
             LastToast = title;
             LastToastDuration = dismissTimer;
+            lock (Toasts)
+            {
+                Toasts.Add(title);
+            }
             return new Closer(() => { });
         }
 
