@@ -127,8 +127,11 @@ namespace MelneTix.Tests.Droid
                 Assert.Equal("06:05 PM", Views<TextView>(Resource.Id.txtOutTime)[1].Text);
                 Assert.Equal(8, Views<TextView>(Resource.Id.txtRegularize).Count);
 
+                // A day older than a week shows no Regularize, and a tap on it opens no form.
+                Views<View>(Resource.Id.llLog)[10].PerformClick();
                 Click(Resource.Id.btnTabSummary);
                 await Until(() => View<TextView>(Resource.Id.txtRemainingRegularizations)?.Text == "3");
+                Assert.IsType<AttendanceMainView>(ActivityHost.Current);
                 Assert.Equal("08:53", View<TextView>(Resource.Id.txtAverageWorkingTime).Text);
                 Assert.Equal(Today.AddDays(-1).AddHours(18).AddMinutes(5).ToLocalTime().ToString("dd MMM yyyy hh:mm tt"), View<TextView>(Resource.Id.txtLastCheckOut).Text);
 
@@ -155,7 +158,7 @@ namespace MelneTix.Tests.Droid
                 await Screen<AttendanceMainView>();
                 await Until(() => Views<View>(Resource.Id.llLog).Count == 5);
 
-                Views<View>(Resource.Id.llLog)[0].PerformClick();
+                Views<TextView>(Resource.Id.txtRegularize)[0].PerformClick();
                 await Screen<CreateRegularizationRequestView>();
                 Type(Resource.Id.txtReason, "Forgot");
                 Click(Resource.Id.btnSubmit);
@@ -164,7 +167,7 @@ namespace MelneTix.Tests.Droid
                 ActivityHost.Back();
 
                 await Screen<AttendanceMainView>();
-                Views<View>(Resource.Id.llLog)[1].PerformClick();
+                Views<TextView>(Resource.Id.txtRegularize)[1].PerformClick();
                 await Screen<CreateRegularizationRequestView>();
                 Type(Resource.Id.txtCheckInTime, "09:00");
                 Click(Resource.Id.btnSubmit);
@@ -178,15 +181,10 @@ namespace MelneTix.Tests.Droid
                 Assert.Equal(Today.AddDays(-1).AddHours(9.5), request.Date("RecordedInTime"));
                 Assert.Equal(app.ServerUser("admin@melnetix.test").Guid("Id"), request.Guid("ManagerId"));
                 Assert.NotNull(app.Notification("admin@melnetix.test", 0));
+                // The requested day offers Regularize no more.
+                await Until(() => ((ViewGroup)Views<View>(Resource.Id.llLog)[1]).FindViewById(Resource.Id.txtRegularize).Visibility == ViewStates.Gone);
+                Assert.Equal(4, Views<TextView>(Resource.Id.txtRegularize).Count);
 
-                Views<View>(Resource.Id.llLog)[1].PerformClick();
-                await Screen<CreateRegularizationRequestView>();
-                Type(Resource.Id.txtReason, "Again");
-                Click(Resource.Id.btnSubmit);
-                await Until(() => AndroidHUD.AndHUD.Shared.History.Contains("A regularization of this day is already requested."));
-                ActivityHost.Back();
-
-                await Screen<AttendanceMainView>();
                 Click(Resource.Id.btnTabRegularizations);
                 await Until(() => Views<TextView>(Resource.Id.txtStatus).Count == 11);
                 Views<TextView>(Resource.Id.txtCancel).Single().PerformClick();

@@ -132,12 +132,15 @@ namespace MelneTix.Tests.Droid
         }
 
         [Fact]
-        public async Task TheSideMenusLogoutAsksFirst()
+        public async Task TheSideMenusFaqIsComingSoonAndLogoutAsksFirst()
         {
             using (var app = new AppRun())
             {
                 await app.StartSignedIn("admin@melnetix.test");
                 await Until(() => View<TextView>(Resource.Id.txtHomeUserName)?.Text == "Admin Manager");
+                await Tap("FAQ");
+                await Until(() => LastAlert() == "This feature will be available soon");
+                Ok();
                 View<MvvmCross.DroidX.RecyclerView.MvxRecyclerView>(Resource.Id.rvNavigationOptions).GetChildAt(4).PerformClick();
                 await Until(() => LastAlert() == Text("msgSureLogout"));
                 Ok();

@@ -127,6 +127,7 @@ namespace MelneTix.Tests.Droid
                 Assert.Contains((string)sms["Otp"], (string)sms["Body"]);
 
                 await TakePhoto(Resource.Id.btnDriverPhoto, Resource.Id.txtDriverPhoto);
+                await Tap("Gravel");
                 Click(Resource.Id.btnSubmit);
                 await Screen<SalesView>();
                 await Until(() => Texts(Resource.Id.txtSalesNumber).SequenceEqual(new[] { "S-0001" }));
@@ -134,6 +135,14 @@ namespace MelneTix.Tests.Droid
                 Assert.Equal("MH12AB1234", (string)sale["Vehicle"]["RegNumber"]);
                 Assert.Equal("9876543210", (string)sale["DriverPhoneNo"]);
                 Assert.Equal(Jpeg, await new HttpClient().GetByteArrayAsync((string)sale["DriverPictureUrl"]));
+
+                // The chosen material goes with the sale, and its invoice takes that material's rate.
+                await Tap("S-0001");
+                await Screen<SalesDetailsView>();
+                Assert.Equal("Gravel", View<TextView>(Resource.Id.txtMaterial).Text);
+                Click(Resource.Id.btnCreateInvoice);
+                await Screen<SalesInvoiceDetailsView>();
+                Assert.Equal("₹ 0.90", View<TextView>(Resource.Id.txtRate).Text);
             }
         }
 

@@ -260,11 +260,12 @@ namespace MelneTix.Tests.Droid
                 await Tap("Check the stock");
                 await Screen<TeamCreateDailyTaskView>();
                 Type(Resource.Id.txtTaskTitle, "Count the stock");
+                // Editing starts on the task's own member.
                 await Until(() => View<MvxSpinner>(Resource.Id.spUsers).ChildCount == 2);
-                Pick(Resource.Id.spUsers, 1);
                 Click(Resource.Id.btnSubmit);
                 await Screen<TeamDailyTaskView>();
                 await Until(() => Texts(Resource.Id.txtTitle).SequenceEqual(new[] { "Count the stock" }));
+                Assert.Equal(app.ServerUser(Employee).Guid("Id"), task.Guid("UserId"));
 
                 await Tap("Count the stock");
                 await Screen<TeamCreateDailyTaskView>();

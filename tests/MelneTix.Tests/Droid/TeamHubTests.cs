@@ -17,7 +17,7 @@ namespace MelneTix.Tests.Droid
     public class TeamHubTests
     {
         [Fact]
-        public async Task TheTeamButtonCountsPendingRequestsAndOpensTheHub()
+        public async Task TheTeamButtonCountsPendingRequestsAndOpensTheHubWhoseScreensLeadHome()
         {
             using (var app = new AppRun())
             {
@@ -29,6 +29,7 @@ namespace MelneTix.Tests.Droid
                 await app.StartSignedIn("admin@melnetix.test");
                 await Screen<EmployeeMainView>();
                 await Until(() => Views<TextView>(Resource.Id.tvCount).Any(badge => badge.Text == "1"));
+                Assert.Empty(Views<Button>(Resource.Id.btnHome));
 
                 await Tap("Team");
                 await Screen<TeamRequestsView>();
@@ -36,6 +37,10 @@ namespace MelneTix.Tests.Droid
                 Assert.Equal("0", View<TextView>(Resource.Id.txtExpenseCount).Text);
                 Click(Resource.Id.btnTeamLeaves);
                 await Screen<TeamLeaveRequestsView>();
+
+                // The screens below the home lead back to it from their toolbar.
+                Click(Resource.Id.btnHome);
+                await Screen<EmployeeMainView>();
             }
         }
     }

@@ -172,7 +172,7 @@ namespace MelneTix.Core.ViewModels.Common
 
         public async void DoFaqCommand()
         {
-            
+            ShowFeatureAvailableSoonMessage();
         }
 
         public ICommand TestimonialsCommand
@@ -186,7 +186,7 @@ namespace MelneTix.Core.ViewModels.Common
 
         public async void DoTestimonialsCommand()
         {
-            
+            ShowFeatureAvailableSoonMessage();
         }
 
         public ICommand ClientGoalCommand

@@ -1,7 +1,9 @@
 using Android.OS;
+using Android.Views;
 using AndroidX.AppCompat.Widget;
 using MvvmCross.Platforms.Android.Views.AppCompat;
 using MvvmCross.ViewModels;
+using MelneTix.Core.ViewModels.Employee;
 using MelneTix.Droid.Utilities;
 using Plugin.CurrentActivity;
 
@@ -31,7 +33,8 @@ namespace MelneTix.Droid.Views.Common
         }
 
         /// <summary>
-        /// Finds the toolbar of the layout, when it has one, and makes it the action bar.
+        /// Finds the toolbar of the layout, when it has one, and makes it the action bar; the
+        /// employee's screens below the home show its home button.
         /// </summary>
         protected virtual void GetRefs()
         {
@@ -39,6 +42,9 @@ namespace MelneTix.Droid.Views.Common
             if (_toolbar != null)
             {
                 SetSupportActionBar(_toolbar);
+                var home = typeof(EmployeeMainViewModel);
+                var belowHome = typeof(TViewModel) != home && typeof(TViewModel).Namespace.StartsWith(home.Namespace);
+                _toolbar.FindViewById(Resource.Id.btnHome).Visibility = belowHome ? ViewStates.Visible : ViewStates.Gone;
             }
         }
     }

@@ -282,8 +282,7 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
                 }
 
                 t.Date = Date;
-                // SelectedUser is set by DoLoadCommand; it stays null until the team members load
-                // and one is selected.
+                // SelectedUser is set by DoLoadCommand; it stays null until the team members load.
                 t.UserId = SelectedUser.Id;
                 t.CreatedBy = CurrentUser.Id;
                 t.OrganizationId = CurrentOrganization.Id;
@@ -416,14 +415,17 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
 
                     this.Users = users;
 
-                    // In edit mode no user is preselected, so SelectedUser stays null until the
-                    // user makes a choice.
+                    // In edit mode the task's own member is preselected.
                     if (IsNewTask)
                     {
                         // Sets the field directly and then raises the change event itself, which
                         // avoids running any setter logic.
                         _selectedUser = this.Users.First();
                         RaisePropertyChanged(() => SelectedUser);
+                    }
+                    else
+                    {
+                        SelectedUser = this.Users.FirstOrDefault(u => u.Id == Task.UserId);
                     }
                 }
                 else

@@ -738,6 +738,7 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
                 sales.OrganizationId = CurrentOrganizationId;
                 sales.Vehicle = SelectedVehicle;
                 sales.Buyer = SelectedBuyer;
+                sales.MaterialType = SelectedMaterialType;
                 sales.DriverName = DriverName;
                 if (DriverPhoto != null)
                 {
