@@ -10,26 +10,17 @@ namespace MelneTix.Droid.Views.Contractor
     /// The new contract worker's profile form, with a gender and a shift to choose.
     /// </summary>
     [Activity(Label = "")]
-    public class ContractWorkerFormView : BaseActivity<ContractWorkerFormViewModel>
+    public class ContractWorkerFormView : LoadOnceActivity<ContractWorkerFormViewModel>
     {
+        public ContractWorkerFormView() : base(Resource.Layout.contract_worker_form_view, vm => vm.LoadCommand)
+        {
+        }
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(Resource.Layout.contract_worker_form_view);
-            GetRefs();
             // The view model takes the chosen gender as its text.
             FindViewById<Spinner>(Resource.Id.spnGender).ItemSelected += (s, e) => ViewModel.GenderSelectedCommand.Execute(ViewModel.Genders[e.Position]);
-        }
-
-        protected override void OnResume()
-        {
-            base.OnResume();
-            // The shifts are loaded once, when the form first shows.
-            if (_isFirstLoad)
-            {
-                _isFirstLoad = false;
-                ViewModel.LoadCommand.Execute(null);
-            }
         }
     }
 }

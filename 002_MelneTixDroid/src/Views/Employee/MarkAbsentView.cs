@@ -1,5 +1,4 @@
 using Android.App;
-using Android.OS;
 using MelneTix.Core.ViewModels.Employee;
 using MelneTix.Droid.Views.Common;
 
@@ -9,24 +8,10 @@ namespace MelneTix.Droid.Views.Employee
     /// Marks a team member absent on the chosen day as a PL or LoP, with the balance of that type.
     /// </summary>
     [Activity(Label = "")]
-    public class MarkAbsentView : BaseActivity<MarkAbsentViewModel>
+    public class MarkAbsentView : LoadOnceActivity<MarkAbsentViewModel>
     {
-        protected override void OnCreate(Bundle bundle)
+        public MarkAbsentView() : base(Resource.Layout.mark_absent_view, vm => vm.LoadCommand, true)
         {
-            base.OnCreate(bundle);
-            SetContentView(Resource.Layout.mark_absent_view);
-            GetRefs();
-        }
-
-        protected override void OnResume()
-        {
-            base.OnResume();
-            // The member's leave balance is loaded once, when the screen first shows.
-            if (_isFirstLoad)
-            {
-                _isFirstLoad = false;
-                ViewModel.LoadCommand.Execute(true);
-            }
         }
     }
 }

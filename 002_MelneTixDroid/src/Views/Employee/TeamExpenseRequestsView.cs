@@ -12,26 +12,17 @@ namespace MelneTix.Droid.Views.Employee
     /// opens its attachment.
     /// </summary>
     [Activity(Label = "")]
-    public class TeamExpenseRequestsView : BaseActivity<TeamExpenseRequestsViewModel>
+    public class TeamExpenseRequestsView : LoadOnceActivity<TeamExpenseRequestsViewModel>
     {
+        public TeamExpenseRequestsView() : base(Resource.Layout.team_expense_requests_view, vm => vm.LoadCommand)
+        {
+        }
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(Resource.Layout.team_expense_requests_view);
-            GetRefs();
             FindViewById<MvxRecyclerView>(Resource.Id.rvRequests).Adapter = new RowCommandsAdapter(BindingContext,
                 (Resource.Id.btnApprove, ViewModel.ApproveCommand), (Resource.Id.btnReject, ViewModel.RejectCommand));
-        }
-
-        protected override void OnResume()
-        {
-            base.OnResume();
-            // The requests are loaded once, when the screen first shows.
-            if (_isFirstLoad)
-            {
-                _isFirstLoad = false;
-                ViewModel.LoadCommand.Execute(null);
-            }
         }
     }
 }

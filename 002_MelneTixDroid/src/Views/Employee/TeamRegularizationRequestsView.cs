@@ -11,26 +11,17 @@ namespace MelneTix.Droid.Views.Employee
     /// The manager's pending team regularization requests, each to approve or reject.
     /// </summary>
     [Activity(Label = "")]
-    public class TeamRegularizationRequestsView : BaseActivity<TeamRegularizationRequestsViewModel>
+    public class TeamRegularizationRequestsView : LoadOnceActivity<TeamRegularizationRequestsViewModel>
     {
+        public TeamRegularizationRequestsView() : base(Resource.Layout.team_regularization_requests_view, vm => vm.LoadCommand)
+        {
+        }
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(Resource.Layout.team_regularization_requests_view);
-            GetRefs();
             // The adapter wires each row's approve and reject buttons to the view model.
             FindViewById<MvxRecyclerView>(Resource.Id.rvRequests).Adapter = new TeamRegularizationRequestsAdapter(BindingContext, ViewModel, this);
-        }
-
-        protected override void OnResume()
-        {
-            base.OnResume();
-            // The requests are loaded once, when the screen first shows.
-            if (_isFirstLoad)
-            {
-                _isFirstLoad = false;
-                ViewModel.LoadCommand.Execute(null);
-            }
         }
     }
 }

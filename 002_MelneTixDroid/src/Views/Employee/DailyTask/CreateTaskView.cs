@@ -1,5 +1,4 @@
 using Android.App;
-using Android.OS;
 using MelneTix.Core.ViewModels.Employee.DailyTask;
 using MelneTix.Droid.Views.Common;
 
@@ -10,24 +9,10 @@ namespace MelneTix.Droid.Views.Employee.DailyTask
     /// team member.
     /// </summary>
     [Activity(Label = "")]
-    public class CreateTaskView : BaseActivity<CreateTaskViewModel>
+    public class CreateTaskView : LoadOnceActivity<CreateTaskViewModel>
     {
-        protected override void OnCreate(Bundle bundle)
+        public CreateTaskView() : base(Resource.Layout.create_task_view, vm => vm.LoadCommand, true)
         {
-            base.OnCreate(bundle);
-            SetContentView(Resource.Layout.create_task_view);
-            GetRefs();
-        }
-
-        protected override void OnResume()
-        {
-            base.OnResume();
-            // The team members are loaded once, when the screen first shows.
-            if (_isFirstLoad)
-            {
-                _isFirstLoad = false;
-                ViewModel.LoadCommand.Execute(true);
-            }
         }
     }
 }

@@ -1,5 +1,4 @@
 using Android.App;
-using Android.OS;
 using MelneTix.Core.ViewModels.Employee.DailyTask;
 using MelneTix.Droid.Views.Common;
 
@@ -10,24 +9,10 @@ namespace MelneTix.Droid.Views.Employee.DailyTask
     /// delete. It shares the task form's layout.
     /// </summary>
     [Activity(Label = "")]
-    public class TeamCreateDailyTaskView : BaseActivity<TeamCreateDailyTaskViewModel>
+    public class TeamCreateDailyTaskView : LoadOnceActivity<TeamCreateDailyTaskViewModel>
     {
-        protected override void OnCreate(Bundle bundle)
+        public TeamCreateDailyTaskView() : base(Resource.Layout.create_task_view, vm => vm.LoadCommand, true)
         {
-            base.OnCreate(bundle);
-            SetContentView(Resource.Layout.create_task_view);
-            GetRefs();
-        }
-
-        protected override void OnResume()
-        {
-            base.OnResume();
-            // The team members are loaded once, when the screen first shows.
-            if (_isFirstLoad)
-            {
-                _isFirstLoad = false;
-                ViewModel.LoadCommand.Execute(true);
-            }
         }
     }
 }

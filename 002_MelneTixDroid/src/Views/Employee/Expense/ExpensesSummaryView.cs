@@ -1,9 +1,6 @@
-using Android.OS;
-using Android.Views;
 using MelneTix.Core.ViewModels.Employee.Expense;
-using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
-using MvvmCross.Platforms.Android.Views.Fragments;
+using MelneTix.Droid.Views.Common;
 
 namespace MelneTix.Droid.Views.Employee.Expense
 {
@@ -11,24 +8,10 @@ namespace MelneTix.Droid.Views.Employee.Expense
     /// The summary tab: the amounts requested, pending, approved and rejected in the cycle.
     /// </summary>
     [MvxFragmentPresentation(typeof(ExpensesMainViewModel), Resource.Id.tabFrame)]
-    public class ExpensesSummaryView : MvxFragment<ExpensesSummaryViewModel>
+    public class ExpensesSummaryView : LoadOnceFragment<ExpensesSummaryViewModel>
     {
-        bool _isFirstLoad = true;
-
-        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        public ExpensesSummaryView() : base(Resource.Layout.expenses_summary_view, vm => vm.LoadCommand)
         {
-            base.OnCreateView(inflater, container, savedInstanceState);
-            return this.BindingInflate(Resource.Layout.expenses_summary_view, null);
-        }
-
-        public override void OnResume()
-        {
-            base.OnResume();
-            if (_isFirstLoad)
-            {
-                _isFirstLoad = false;
-                ViewModel.LoadCommand.Execute(null);
-            }
         }
     }
 }

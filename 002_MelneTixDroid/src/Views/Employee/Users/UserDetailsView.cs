@@ -10,26 +10,17 @@ namespace MelneTix.Droid.Views.Employee.Users
     /// One staff user to add, edit or delete, with a link to the user's leave history.
     /// </summary>
     [Activity(Label = "")]
-    public class UserDetailsView : BaseActivity<UserDetailsViewModel>
+    public class UserDetailsView : LoadOnceActivity<UserDetailsViewModel>
     {
+        public UserDetailsView() : base(Resource.Layout.user_details_view, vm => vm.LoadCommand)
+        {
+        }
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(Resource.Layout.user_details_view);
-            GetRefs();
             // The leave history is of the user this screen shows.
             FindViewById<Button>(Resource.Id.btnLeavesHistory).Click += (s, e) => ViewModel.SelectedUserLeavesCommand.Execute(ViewModel.User);
-        }
-
-        protected override void OnResume()
-        {
-            base.OnResume();
-            // The user and the managers are loaded once, when the screen first shows.
-            if (_isFirstLoad)
-            {
-                _isFirstLoad = false;
-                ViewModel.LoadCommand.Execute(null);
-            }
         }
     }
 }

@@ -10,27 +10,18 @@ namespace MelneTix.Droid.Views.Employee.Users
     /// The organization's staff users, filtered by status and searched by name.
     /// </summary>
     [Activity(Label = "")]
-    public class UserListView : BaseActivity<UserListViewModel>
+    public class UserListView : LoadOnceActivity<UserListViewModel>
     {
+        public UserListView() : base(Resource.Layout.user_list_view, vm => vm.LoadCommand, true)
+        {
+        }
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(Resource.Layout.user_list_view);
-            GetRefs();
             FindViewById<Button>(Resource.Id.btnFilterAll).Click += (s, e) => ViewModel.StatusFilter = UserStatusFilter.All;
             FindViewById<Button>(Resource.Id.btnFilterActive).Click += (s, e) => ViewModel.StatusFilter = UserStatusFilter.Active;
             FindViewById<Button>(Resource.Id.btnFilterInactive).Click += (s, e) => ViewModel.StatusFilter = UserStatusFilter.Inactive;
-        }
-
-        protected override void OnResume()
-        {
-            base.OnResume();
-            // The users are loaded once, when the screen first shows.
-            if (_isFirstLoad)
-            {
-                _isFirstLoad = false;
-                ViewModel.LoadCommand.Execute(true);
-            }
         }
     }
 }
