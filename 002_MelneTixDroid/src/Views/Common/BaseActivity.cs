@@ -42,9 +42,13 @@ namespace MelneTix.Droid.Views.Common
             if (_toolbar != null)
             {
                 SetSupportActionBar(_toolbar);
+                // A layout with a toolbar of its own, not the shared one, has no home button.
                 var home = typeof(EmployeeMainViewModel);
                 var belowHome = typeof(TViewModel) != home && typeof(TViewModel).Namespace.StartsWith(home.Namespace);
-                _toolbar.FindViewById(Resource.Id.btnHome).Visibility = belowHome ? ViewStates.Visible : ViewStates.Gone;
+                if (_toolbar.FindViewById(Resource.Id.btnHome) is View button)
+                {
+                    button.Visibility = belowHome ? ViewStates.Visible : ViewStates.Gone;
+                }
             }
         }
     }
