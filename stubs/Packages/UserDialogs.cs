@@ -25,9 +25,17 @@ namespace Acr.UserDialogs
     public class RecordingUserDialogs : IUserDialogs
     {
         public ActionSheetConfig LastActionSheet { get; private set; }
-        public string LastToast { get; private set; }
-        public TimeSpan? LastToastDuration { get; private set; }
         public List<string> Toasts { get; } = new List<string>();
+        public string LastToast
+        {
+            get
+            {
+                lock (Toasts)
+                {
+                    return Toasts.LastOrDefault();
+                }
+            }
+        }
 
         // Shown, as on a phone, as a dialog with a button for each option and cancel; a tap on one closes it and runs its action.
         public IDisposable ActionSheet(ActionSheetConfig config)
@@ -59,8 +67,6 @@ namespace Acr.UserDialogs
 
         public IDisposable Toast(string title, TimeSpan? dismissTimer = null)
         {
-            LastToast = title;
-            LastToastDuration = dismissTimer;
             lock (Toasts)
             {
                 Toasts.Add(title);
