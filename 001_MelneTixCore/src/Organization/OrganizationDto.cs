@@ -16,10 +16,7 @@ namespace MelneTix.Core.Organization
         Organization,
         Client
     }
-}
 
-namespace MelneTix.Core.Organization
-{
     /// <summary>
     /// The employer. Latitude and Longitude are the office position (null when not set);
     /// MinWorkingTime is the minimum working time of a day.

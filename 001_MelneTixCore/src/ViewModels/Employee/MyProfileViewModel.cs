@@ -142,7 +142,7 @@ namespace MelneTix.Core.ViewModels.Employee
             Messenger.Publish(new BackgroundActivityMessage(this) { IsActive = true });
             try
             {
-                var user = CurrentUser.Clone();
+                var user = CurrentUser;
                 user.Name = Name;
                 user.Email = Email;
                 user.PhoneNo = PhoneNo;

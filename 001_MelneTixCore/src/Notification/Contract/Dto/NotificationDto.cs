@@ -30,10 +30,7 @@ namespace MelneTix.Core.Notification.Contract.Dto
         TaskAssigned,
         TaskCompleted
     }
-}
 
-namespace MelneTix.Core.Notification.Contract.Dto
-{
     /// <summary>
     /// One notification of a user. ObjectType and ObjectId name the request or task it is about.
     /// </summary>
