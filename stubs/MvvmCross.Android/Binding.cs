@@ -13,6 +13,7 @@ using Android.Views;
 using Android.Widget;
 using MvvmCross.Converters;
 using MvvmCross.DroidX.RecyclerView;
+using MvvmCross.Platforms.Android.Binding.Views;
 using MvvmCross.Platforms.Android.Core;
 using AxRecyclerView = AndroidX.RecyclerView.Widget.RecyclerView;
 
@@ -42,11 +43,11 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
         readonly List<MvxViewBinding> bindings = new List<MvxViewBinding>();
         object dataContext;
 
-        public MvxAndroidBindingContext(Context droidContext, IMvxLayoutInflaterHolder layoutInflaterHolder, object source = null) =>
-            (Context, LayoutInflaterHolder, dataContext) = (droidContext, layoutInflaterHolder, source);
+        public MvxAndroidBindingContext(Context droidContext, IMvxLayoutInflaterHolder layoutInflaterHolder) =>
+            (Context, LayoutInflaterHolder) = (droidContext, layoutInflaterHolder);
 
         public Context Context { get; }
-        public IMvxLayoutInflaterHolder LayoutInflaterHolder { get; set; }
+        public IMvxLayoutInflaterHolder LayoutInflaterHolder { get; }
 
         public object DataContext
         {
@@ -91,7 +92,7 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
             }
         }
 
-        static string Attribute(View view, string name) => view.XmlAttributes.FirstOrDefault(p => p.Key == name || p.Key.EndsWith(":" + name)).Value;
+        internal static string Attribute(View view, string name) => view.XmlAttributes.FirstOrDefault(p => p.Key == name || p.Key.EndsWith(":" + name)).Value;
 
         void Bind(View view, IEnumerable<MvxBindingDescription> descriptions)
         {
@@ -227,7 +228,7 @@ namespace MvvmCross.Platforms.Android.Binding
             (this.view, this.description, this.source) = (view, description, source);
             path = description.Path.Split('.', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
             converter = description.Converter == null ? null : MvxConverters.Find(description.Converter);
-            Configure(description.Mode == "TwoWay" || description.Mode == null && view is EditText or CompoundButton);
+            Configure(description.Mode == "TwoWay" || description.Mode == null && view is EditText or CompoundButton or MvxSpinner);
             Update();
         }
 
@@ -271,13 +272,9 @@ namespace MvvmCross.Platforms.Android.Binding
                         detach = () => text.AfterTextChanged -= changed;
                     }
                     break;
-                case "Hint" when view is TextView text:
-                    targetType = typeof(string);
-                    setTarget = v => text.Hint = v?.ToString();
-                    break;
-                case "SelectedItem" when view is MvvmCross.Platforms.Android.Binding.Views.MvxSpinner spinner:
+                case "SelectedItem" when view is MvxSpinner spinner:
                     setTarget = v => spinner.SelectedItem = v;
-                    if (twoWay || description.Mode == null)
+                    if (twoWay)
                     {
                         EventHandler<Spinner.ItemSelectedEventArgs> selected = (s, e) => PushBack(spinner.SelectedItem);
                         spinner.ItemSelected += selected;
@@ -302,10 +299,6 @@ namespace MvvmCross.Platforms.Android.Binding
                 case "Hidden":
                     targetType = typeof(bool);
                     setTarget = v => view.Visibility = MvxConverters.IsTrue(v) ? ViewStates.Gone : ViewStates.Visible;
-                    break;
-                case "Enabled":
-                    targetType = typeof(bool);
-                    setTarget = v => view.Enabled = MvxConverters.IsTrue(v);
                     break;
                 default:
                     var property = view.GetType().GetProperties().FirstOrDefault(p => p.Name == description.Target && p.CanWrite && p.GetIndexParameters().Length == 0)

@@ -18,7 +18,7 @@ namespace MvvmCross.DroidX.RecyclerView
     {
         public MvxRecyclerView(Context context, IAttributeSet attrs = null) : base(context, attrs)
         {
-            var template = XmlAttributes.FirstOrDefault(p => p.Key == "MvxItemTemplate" || p.Key.EndsWith(":MvxItemTemplate")).Value;
+            var template = MvxAndroidBindingContext.Attribute(this, "MvxItemTemplate");
             SetAdapter(new MvxRecyclerAdapter(new MvxAndroidBindingContext(context, context as IMvxLayoutInflaterHolder))
             {
                 ItemTemplateId = template == null ? 0 : ResourceIdManager.ResolveReference(template)
@@ -46,12 +46,6 @@ namespace MvvmCross.DroidX.RecyclerView
         {
             get => Adapter?.ItemsSource;
             set => Adapter.ItemsSource = value;
-        }
-
-        public int ItemTemplateId
-        {
-            get => Adapter?.ItemTemplateId ?? 0;
-            set => Adapter.ItemTemplateId = value;
         }
 
         public ICommand ItemClick
