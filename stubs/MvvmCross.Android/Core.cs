@@ -72,7 +72,6 @@ namespace MvvmCross.Platforms.Android.Core
             app.Initialize();
             var presenter = CreateViewPresenter();
             ioc.RegisterSingleton<IMvxViewPresenter>(presenter);
-            ioc.RegisterSingleton(presenter);
             InitializeLastChance();
             var assemblies = GetViewAssemblies().Append(ApplicationType.Assembly).Distinct().ToList();
             MvxViewLookup.Build(assemblies);

@@ -26,9 +26,10 @@ namespace MvvmCross.Platforms.Android.Presenters
         public const string ViewModelRequestKey = "MvxViewModelRequest";
         static readonly ConcurrentDictionary<string, MvxViewModelRequest> Pending = new ConcurrentDictionary<string, MvxViewModelRequest>();
 
-        public MvxAndroidViewPresenter(IEnumerable<Assembly> androidViewAssemblies) => AndroidViewAssemblies = androidViewAssemblies.ToList();
-
-        protected IReadOnlyList<Assembly> AndroidViewAssemblies { get; }
+        // The views are found through the setup's view lookup, so the view assemblies are not kept here.
+        public MvxAndroidViewPresenter(IEnumerable<Assembly> androidViewAssemblies)
+        {
+        }
 
         public virtual Activity CurrentActivity => ActivityHost.Current;
 
@@ -95,12 +96,10 @@ namespace MvvmCross.Platforms.Android.Presenters.Attributes
     {
     }
 
-    // AddToBackStack is kept but not acted on: no view of the app asks for it.
     [AttributeUsage(AttributeTargets.Class)]
-    public class MvxFragmentPresentationAttribute(Type activityHostViewModelType = null, int fragmentContentId = 0, bool addToBackStack = false) : Attribute
+    public class MvxFragmentPresentationAttribute(Type activityHostViewModelType = null, int fragmentContentId = 0) : Attribute
     {
         public Type ActivityHostViewModelType { get; set; } = activityHostViewModelType;
         public int FragmentContentId { get; set; } = fragmentContentId;
-        public bool AddToBackStack { get; set; } = addToBackStack;
     }
 }

@@ -88,7 +88,7 @@ namespace MvvmCross.Platforms.Android.Views
         }
     }
 
-    // Sets its layout, runs the setup, then the app start (which shows the first view). AppStartTask lets a caller wait for that.
+    // Runs the setup (through MvxActivity's create), sets its layout, then the app start (which shows the first view). AppStartTask lets a caller wait for that.
     public abstract class MvxSplashScreenActivity : MvxActivity
     {
         readonly int resourceId;
@@ -99,7 +99,6 @@ namespace MvvmCross.Platforms.Android.Views
 
         protected override void OnCreate(Bundle bundle)
         {
-            MvxAndroidSetupSingleton.EnsureSingletonAvailable(this).EnsureInitialized();
             base.OnCreate(bundle);
             if (resourceId != 0)
             {

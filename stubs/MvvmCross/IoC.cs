@@ -45,7 +45,6 @@ namespace MvvmCross.IoC
         void RegisterSingleton<TInterface>(TInterface theObject) where TInterface : class;
         void RegisterSingleton<TInterface>(Func<TInterface> theConstructor) where TInterface : class;
         void RegisterSingleton(Type tInterface, Func<object> theConstructor);
-        void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom;
         void RegisterType(Type tFrom, Type tTo);
         void LazyConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface;
         T IoCConstruct<T>() where T : class;
@@ -115,11 +114,6 @@ namespace MvvmCross.IoC
                     return instance ??= theConstructor();
                 }
             });
-        }
-
-        public void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom
-        {
-            RegisterType(typeof(TFrom), typeof(TTo));
         }
 
         public void RegisterType(Type tFrom, Type tTo)

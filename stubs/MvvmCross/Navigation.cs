@@ -21,20 +21,14 @@ namespace MvvmCross.Navigation
 
         public async Task<bool> Navigate<TViewModel>(IMvxBundle presentationBundle = null) where TViewModel : IMvxViewModel
         {
-            var viewModel = Construct<TViewModel>();
-            viewModel.Prepare();
-            await viewModel.Initialize();
-            await Show(viewModel, presentationBundle);
+            await Open(Construct<TViewModel>(), null, presentationBundle);
             return true;
         }
 
         public async Task<bool> Navigate<TViewModel, TParameter>(TParameter param, IMvxBundle presentationBundle = null) where TViewModel : IMvxViewModel<TParameter>
         {
             var viewModel = Construct<TViewModel>();
-            viewModel.Prepare();
-            viewModel.Prepare(param);
-            await viewModel.Initialize();
-            await Show(viewModel, presentationBundle);
+            await Open(viewModel, () => viewModel.Prepare(param), presentationBundle);
             return true;
         }
 
@@ -43,10 +37,7 @@ namespace MvvmCross.Navigation
             var viewModel = Construct<TViewModel>();
             var completion = new TaskCompletionSource<object>();
             viewModel.CloseCompletionSource = completion;
-            viewModel.Prepare();
-            viewModel.Prepare(param);
-            await viewModel.Initialize();
-            await Show(viewModel, presentationBundle);
+            await Open(viewModel, () => viewModel.Prepare(param), presentationBundle);
             try
             {
                 return await completion.Task is TResult result ? result : default;
@@ -81,10 +72,14 @@ namespace MvvmCross.Navigation
             return (TViewModel)Mvx.IoCProvider.IoCConstruct(typeof(TViewModel));
         }
 
-        private static Task<bool> Show(IMvxViewModel viewModel, IMvxBundle presentationBundle)
+        // Prepare, then Prepare(parameter) where there is one, then Initialize, then the presenter shows it.
+        private static async Task Open(IMvxViewModel viewModel, Action prepareWithParameter, IMvxBundle presentationBundle)
         {
+            viewModel.Prepare();
+            prepareWithParameter?.Invoke();
+            await viewModel.Initialize();
             var request = new MvxViewModelRequest(viewModel.GetType(), presentationBundle) { ViewModelInstance = viewModel };
-            return Presenter.Show(request);
+            await Presenter.Show(request);
         }
     }
 }

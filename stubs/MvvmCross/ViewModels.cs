@@ -83,7 +83,6 @@ namespace MvvmCross.ViewModels
 
     public interface IMvxAppStart
     {
-        void Start(object hint = null);
         Task StartAsync(object hint = null);
     }
 
@@ -95,11 +94,6 @@ namespace MvvmCross.ViewModels
         }
 
         protected IMvxNavigationService NavigationService { get; }
-
-        public void Start(object hint = null)
-        {
-            StartAsync(hint).GetAwaiter().GetResult();
-        }
 
         public Task StartAsync(object hint = null)
         {
@@ -130,10 +124,6 @@ namespace MvvmCross.ViewModels
 
     public class MvxViewModelRequest
     {
-        public MvxViewModelRequest()
-        {
-        }
-
         public MvxViewModelRequest(Type viewModelType, IMvxBundle presentationBundle = null)
         {
             ViewModelType = viewModelType;
