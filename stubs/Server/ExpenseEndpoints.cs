@@ -15,7 +15,6 @@ namespace MelneTix.Server
     /// </summary>
     public static class ExpenseEndpoints
     {
-        const int PageSize = 10;
         const string Bucket = "expenses";
 
         public static void Register(Dictionary<string, Func<Call, JObject>> routes)
@@ -36,19 +35,14 @@ namespace MelneTix.Server
             {
                 var body = new MemoryStream();
                 await ctx.Request.Body.CopyToAsync(body);
+                var bytes = body.ToArray();
                 lock (store.Lock)
                 {
-                    store.Files[bucket + "/" + key] = (body.ToArray(), ctx.Request.ContentType ?? "application/octet-stream");
+                    store.Files[bucket + "/" + key] = (bytes, ctx.Request.ContentType ?? "application/octet-stream");
                 }
-                ctx.Response.Headers.ETag = "\"" + Store.Sha256(body.ToArray())[..32] + "\"";
+                ctx.Response.Headers.ETag = "\"" + Store.Sha256(bytes)[..32] + "\"";
             });
-            app.MapGet("/s3/{bucket}/{**key}", (string bucket, string key) =>
-            {
-                lock (store.Lock)
-                {
-                    return store.Files.TryGetValue(bucket + "/" + key, out var f) ? Results.Bytes(f.Bytes, f.ContentType) : Results.NotFound();
-                }
-            });
+            app.MapGet("/s3/{bucket}/{**key}", (string bucket, string key) => ServerHost.ServeFile(store, bucket + "/" + key));
         }
 
         static JObject ApproveAll(Call c)
@@ -117,8 +111,7 @@ namespace MelneTix.Server
         /// <summary>The user's requests of the cycle, newest first, in pages that go on before LastDate; [] is the end.</summary>
         static JObject GetUserExpenseRequests(Call c)
         {
-            var last = c.Body.Date("LastDate");
-            return Reply.Ok(Out(c, Mine(c).Where(r => last == null || r.Date("CreatedDate") < last).OrderByDescending(r => r.Date("CreatedDate")).Take(PageSize)));
+            return Reply.Ok(Out(c, Mine(c).Page(c.Body.Date("LastDate"))));
         }
 
         static IEnumerable<JObject> Mine(Call c)

@@ -51,12 +51,10 @@ namespace MelneTix.Server
             return Reply.Ok(row);
         }
 
-        const int PageSize = 10;
-
         /// <summary>Copies of leave rows, newest first, each with its User {Id, Name}.</summary>
-        static JArray Out(Store store, IEnumerable<JObject> rows, int count = int.MaxValue)
+        static JArray Out(Store store, IEnumerable<JObject> rows)
         {
-            return new JArray(rows.OrderByDescending(l => l.Date("CreatedDate")).Take(count).Select(l =>
+            return new JArray(rows.OrderByDescending(l => l.Date("CreatedDate")).Select(l =>
             {
                 var copy = (JObject)l.DeepClone();
                 copy["User"] = new JObject { ["Id"] = l["UserId"], ["Name"] = store.User(l.Guid("UserId")).Str("Name") };
@@ -74,9 +72,9 @@ namespace MelneTix.Server
         /// <summary>A page of the user's requests in the cycle created before LastDate (all when it is null).</summary>
         static JObject GetUserLeaveRequests(Call c)
         {
-            var (cycleId, last) = (AttendanceEndpoints.CycleOf(c), c.Body.Date("LastDate"));
+            var cycleId = AttendanceEndpoints.CycleOf(c);
             return Reply.Ok(Out(c.Store, c.Store.Table("LeaveRequests")
-                .Where(l => l.Guid("UserId") == c.Body.Guid("UserId") && l.Guid("CycleId") == cycleId && (last == null || l.Date("CreatedDate") < last)), PageSize));
+                .Where(l => l.Guid("UserId") == c.Body.Guid("UserId") && l.Guid("CycleId") == cycleId).Page(c.Body.Date("LastDate"))));
         }
 
         /// <summary>

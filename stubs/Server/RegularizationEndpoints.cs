@@ -13,7 +13,6 @@ namespace MelneTix.Server
     public static class RegularizationEndpoints
     {
         public const int MonthlyQuota = 3;
-        const int PageSize = 10;
 
         public static void Register(Dictionary<string, Func<Call, JObject>> routes)
         {
@@ -140,10 +139,8 @@ namespace MelneTix.Server
         {
             var userId = c.Body.Guid("UserId");
             var cycleId = AttendanceEndpoints.CycleOf(c);
-            var lastDate = c.Body.Date("LastDate");
             var rows = c.Store.Table("RegularizationRequests")
-                .Where(r => r.Guid("UserId") == userId && r.Guid("CycleId") == cycleId && (lastDate == null || r.Date("CreatedDate") < lastDate))
-                .OrderByDescending(r => r.Date("CreatedDate")).Take(PageSize);
+                .Where(r => r.Guid("UserId") == userId && r.Guid("CycleId") == cycleId).Page(c.Body.Date("LastDate"));
             return Reply.Ok(Out(c.Store, rows));
         }
     }

@@ -119,9 +119,13 @@ namespace MelneTix.Server
             entry ??= store.Insert("SalesEntries", new JObject { ["SalesNumber"] = "S-" + (store.Table("SalesEntries").Count + 1).ToString("D4"), ["Status"] = 0 });
             Take(entry, c.Body, new[] { "Id", "SalesNumber", "CreatedDate", "Status", "Invoice", "IsInvoiceCreated", id == Guid.Empty ? "" : "CreatedBy" }
                 .Concat(Photos.Select(p => p + "Url")).ToArray());
-            foreach (var photo in Photos.Where(p => c.Body.Bytes(p + "Bytes").Length > 0))
+            foreach (var photo in Photos)
             {
-                entry[photo + "Url"] = store.SaveFile(c.BaseUrl, "sales/" + entry.Guid("Id") + "-" + photo + ".jpg", c.Body.Bytes(photo + "Bytes"));
+                var bytes = c.Body.Bytes(photo + "Bytes");
+                if (bytes.Length > 0)
+                {
+                    entry[photo + "Url"] = store.SaveFile(c.BaseUrl, "sales/" + entry.Guid("Id") + "-" + photo + ".jpg", bytes);
+                }
             }
             if (id != Guid.Empty)
             {

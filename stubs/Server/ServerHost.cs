@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server;
@@ -19,18 +18,11 @@ namespace MelneTix.Server
     public static class ServerHost
     {
         /// <summary>
-        /// Builds, seeds and starts a server. Port 0 picks a free port; read it back with BaseUrl.
-        /// seedPath null means seed.json beside this assembly (or the embedded copy).
+        /// Builds, seeds (from the embedded seed.json) and starts a server on a free loopback port; read it back with BaseUrl.
         /// </summary>
-        public static WebApplication Start(string url = "http://127.0.0.1:0", string seedPath = null)
+        public static WebApplication Start()
         {
-            var host = new Uri(url).Host;
-            if (host != "localhost" && !(IPAddress.TryParse(host.Trim('[', ']'), out var ip) && IPAddress.IsLoopback(ip)))
-            {
-                throw new ArgumentException("The server stand-in listens on loopback only: " + url);
-            }
-
-            var store = Store.Load(seedPath);
+            var store = Store.Load();
             var routes = new Dictionary<string, Func<Call, JObject>>(StringComparer.OrdinalIgnoreCase);
             UserEndpoints.Register(routes);
             AttendanceEndpoints.Register(routes);
@@ -46,7 +38,7 @@ namespace MelneTix.Server
                 ContentRootPath = AppContext.BaseDirectory
             });
             builder.Logging.ClearProviders();
-            builder.WebHost.UseUrls(url);
+            builder.WebHost.UseUrls("http://127.0.0.1:0");
             builder.WebHost.ConfigureKestrel(k => k.Limits.MaxRequestBodySize = 200 * 1024 * 1024);
             builder.Services.AddSingleton(store);
             var app = builder.Build();
@@ -85,18 +77,21 @@ namespace MelneTix.Server
                 await ctx.Response.WriteAsync(reply.ToString(Formatting.None));
             });
 
-            app.MapGet("/Files/{**name}", (string name) =>
-            {
-                lock (store.Lock)
-                {
-                    return store.Files.TryGetValue(name, out var f) ? Results.Bytes(f.Bytes, f.ContentType) : Results.NotFound();
-                }
-            });
+            app.MapGet("/Files/{**name}", (string name) => ServeFile(store, name));
 
             ExpenseEndpoints.MapBucket(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
             return app;
+        }
+
+        /// <summary>The kept file of that name with its content type, or 404.</summary>
+        internal static IResult ServeFile(Store store, string name)
+        {
+            lock (store.Lock)
+            {
+                return store.Files.TryGetValue(name, out var f) ? Results.Bytes(f.Bytes, f.ContentType) : Results.NotFound();
+            }
         }
 
         /// <summary>The bound base URL, e.g. http://127.0.0.1:51234 (no trailing slash).</summary>

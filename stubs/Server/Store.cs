@@ -15,7 +15,6 @@ namespace MelneTix.Server
     {
         public static readonly Guid ContractorRoleId = Guid.Parse("0411faf9-f204-411c-b162-be595a042eeb");
         public static readonly Guid UserRoleId = Guid.Parse("7b5bd894-5582-465c-ae0c-2f1d519b083d");
-        public static readonly Guid AdminRoleId = Guid.Parse("CC9158C0-37C5-4F82-BCE8-51656796E77D");
 
         public readonly object Lock = new object();
 
@@ -42,22 +41,13 @@ namespace MelneTix.Server
         /// or "today-N" anywhere becomes that UTC date (at a time of day with "THH:mm" after it, as in
         /// "today-1T09:30"), so the seed never goes stale.
         /// </summary>
-        public static Store Load(string seedPath = null)
+        public static Store Load()
         {
-            string text;
-            var path = seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json");
-            if (seedPath != null || File.Exists(path))
+            JObject seed;
+            using (var reader = new StreamReader(typeof(Store).Assembly.GetManifestResourceStream("seed.json")))
             {
-                text = File.ReadAllText(path);
+                seed = JsonConvert.DeserializeObject<JObject>(reader.ReadToEnd());
             }
-            else
-            {
-                using (var reader = new StreamReader(typeof(Store).Assembly.GetManifestResourceStream("seed.json")))
-                {
-                    text = reader.ReadToEnd();
-                }
-            }
-            var seed = JsonConvert.DeserializeObject<JObject>(text);
             foreach (var value in seed.Descendants().OfType<JValue>().Where(v => v.Type == JTokenType.String).ToList())
             {
                 var m = Regex.Match((string)value, @"^today([+-]\d+)?(?:T(\d\d:\d\d))?$");
@@ -130,14 +120,16 @@ namespace MelneTix.Server
             });
         }
 
+        /// <summary>The content types SaveFile knows by extension; any other is application/octet-stream.</summary>
+        static readonly Dictionary<string, string> ContentTypes = new Dictionary<string, string>
+        {
+            [".jpg"] = "image/jpeg", [".jpeg"] = "image/jpeg", [".png"] = "image/png", [".pdf"] = "application/pdf", [".mp4"] = "video/mp4", [".html"] = "text/html; charset=utf-8"
+        };
+
         /// <summary>Keeps the bytes and returns the absolute URL they are served at.</summary>
         public string SaveFile(string baseUrl, string name, byte[] bytes)
         {
-            var types = new Dictionary<string, string>
-            {
-                [".jpg"] = "image/jpeg", [".jpeg"] = "image/jpeg", [".png"] = "image/png", [".pdf"] = "application/pdf", [".mp4"] = "video/mp4", [".html"] = "text/html; charset=utf-8"
-            };
-            Files[name] = (bytes, types.TryGetValue(Path.GetExtension(name).ToLowerInvariant(), out var t) ? t : "application/octet-stream");
+            Files[name] = (bytes, ContentTypes.TryGetValue(Path.GetExtension(name).ToLowerInvariant(), out var t) ? t : "application/octet-stream");
             return baseUrl + "/Files/" + name;
         }
 
@@ -198,6 +190,17 @@ namespace MelneTix.Server
         public static JObject Obj(this JObject row, string name)
         {
             return row?[name] as JObject;
+        }
+
+        /// <summary>The rows a paged list gives at a time, unless it asks for another size.</summary>
+        const int PageSize = 10;
+
+        public static int Status(this JObject row) => (int)row.Num("Status");
+
+        /// <summary>The rows newest first by CreatedDate, size at a time before last (from the newest when it is null).</summary>
+        public static IEnumerable<JObject> Page(this IEnumerable<JObject> rows, DateTime? last, int size = PageSize)
+        {
+            return rows.Where(r => last == null || r.Date("CreatedDate") < last).OrderByDescending(r => r.Date("CreatedDate")).Take(size);
         }
     }
 }

@@ -18,8 +18,8 @@ namespace MelneTix.Server
         public static void Register(Dictionary<string, Func<Call, JObject>> routes)
         {
             routes["Tasks.GetTasks"] = c => Reply.Ok(Out(c.Store, c.Store.Table("Tasks").Where(t => t.Guid("UserId") == c.Body.Guid("UserId")
-                && (Status(t) == 0 || Status(t) == 1 && t.Date("CompletedDate")?.Date == DateTime.UtcNow.Date)).OrderBy(t => t.Date("CreatedDate"))));
-            routes["Tasks.GetTasksHistory"] = c => Reply.Ok(Out(c.Store, c.Store.Table("Tasks").Where(t => t.Guid("UserId") == c.Body.Guid("UserId") && Status(t) == 1)
+                && (t.Status() == 0 || t.Status() == 1 && t.Date("CompletedDate")?.Date == DateTime.UtcNow.Date)).OrderBy(t => t.Date("CreatedDate"))));
+            routes["Tasks.GetTasksHistory"] = c => Reply.Ok(Out(c.Store, c.Store.Table("Tasks").Where(t => t.Guid("UserId") == c.Body.Guid("UserId") && t.Status() == 1)
                 .OrderByDescending(t => t.Date("CompletedDate"))));
             routes["Tasks.GetTeamMembers"] = c => Reply.Ok(new JArray(Team(c).Where(u => u.Guid("Id") != c.Body.Guid("ManagerId")
                 && u.Guid("RoleId") != Store.ContractorRoleId && u.Num("Status") == 1).OrderBy(u => u.Str("Name")).Select(c.Store.UserOut)));
@@ -27,13 +27,11 @@ namespace MelneTix.Server
             routes["Tasks.UpdateTask"] = UpdateTask;
         }
 
-        static int Status(JObject task) => (int)task.Num("Status");
-
-        /// <summary>The manager's direct reports; with AllEmployees everyone in the manager's organization.</summary>
-        static IEnumerable<JObject> Team(Call c)
+        /// <summary>The ManagerId's direct reports; with AllEmployees everyone in orgId (when empty, the manager's organization).</summary>
+        public static IEnumerable<JObject> Team(Call c, Guid orgId = default)
         {
             var managerId = c.Body.Guid("ManagerId");
-            var orgId = c.Store.User(managerId).Guid("OrganizationId");
+            orgId = orgId != Guid.Empty ? orgId : c.Store.User(managerId).Guid("OrganizationId");
             return c.Store.Table("Users").Where(u => c.Body.Bool("AllEmployees") ? u.Guid("OrganizationId") == orgId : u.Guid("ManagerId") == managerId);
         }
 
@@ -53,7 +51,7 @@ namespace MelneTix.Server
         {
             var team = Team(c).Select(u => u.Guid("Id")).ToList();
             var date = c.Body.Date("Date")?.Date;
-            return Reply.Ok(Out(c.Store, c.Store.Table("Tasks").Where(t => team.Contains(t.Guid("UserId")) && Status(t) != 2 && t.Date("Date")?.Date == date)
+            return Reply.Ok(Out(c.Store, c.Store.Table("Tasks").Where(t => team.Contains(t.Guid("UserId")) && t.Status() != 2 && t.Date("Date")?.Date == date)
                 .OrderBy(t => t.Date("CreatedDate"))));
         }
 
@@ -72,22 +70,22 @@ namespace MelneTix.Server
             {
                 return Reply.Fail("Task not found.");
             }
-            var (wasUser, wasStatus) = (task.Guid("UserId"), Status(task));
+            var (wasUser, wasStatus) = (task.Guid("UserId"), task.Status());
             foreach (var name in Sent)
             {
                 task[name] = c.Body[name]?.DeepClone();
             }
             task["UpdatedDate"] = DateTime.UtcNow;
-            if (Status(task) != wasStatus)
+            if (task.Status() != wasStatus)
             {
-                task["CompletedDate"] = Status(task) == 1 ? DateTime.UtcNow : null;
+                task["CompletedDate"] = task.Status() == 1 ? DateTime.UtcNow : null;
             }
             var (userId, createdBy, title) = (task.Guid("UserId"), task.Guid("CreatedBy"), task.Str("Title"));
             if (userId != wasUser && userId != c.Body.Guid("CreatedBy"))
             {
                 store.Notify(userId, 14, task.Guid("Id"), "Task assigned", store.User(c.Body.Guid("CreatedBy")).Str("Name") + " assigned you the task " + title + ".");
             }
-            if (Status(task) == 1 && wasStatus != 1 && createdBy != userId)
+            if (task.Status() == 1 && wasStatus != 1 && createdBy != userId)
             {
                 store.Notify(createdBy, 15, task.Guid("Id"), "Task completed", store.User(userId).Str("Name") + " completed the task " + title + ".");
             }

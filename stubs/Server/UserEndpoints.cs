@@ -10,7 +10,7 @@ namespace MelneTix.Server
 {
     public static class UserEndpoints
     {
-        const int PageSize = 20;
+        const int NotificationPageSize = 20;
 
         /// <summary>User fields only the server sets; an upsert never takes them from the client.</summary>
         static readonly string[] ServerOwned =
@@ -65,19 +65,23 @@ namespace MelneTix.Server
             {
                 return;
             }
-            foreach (var other in store.Table("Users").Where(u => u.Str("FcmToken") == token))
-            {
-                other.Remove("FcmToken");
-            }
+            ClearFcmToken(store, token);
             user["FcmToken"] = token;
+        }
+
+        /// <summary>Takes the token off every user who has it; an empty token changes nothing.</summary>
+        static void ClearFcmToken(Store store, string token)
+        {
+            foreach (var user in store.Table("Users").Where(u => !string.IsNullOrEmpty(token) && u.Str("FcmToken") == token))
+            {
+                user.Remove("FcmToken");
+            }
         }
 
         static JObject Found(Store store, JObject user)
         {
             return user == null ? Reply.Fail("User not found.") : Reply.Ok(store.UserOut(user));
         }
-
-        static int Status(JObject user) => (int)user.Num("Status");
 
         static bool Same(string a, string b) => !string.IsNullOrEmpty(a) && string.Equals(a.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);
 
@@ -107,6 +111,16 @@ namespace MelneTix.Server
             return others.Any(u => Same(u.Str("PhoneNo"), user.Str("PhoneNo"))) ? "A user with this phone number already exists." : null;
         }
 
+        /// <summary>Adds the user to the organization, with no password change, no face and the organization's current cycle.</summary>
+        static JObject NewUser(Store store, JObject user, Guid orgId)
+        {
+            user["OrganizationId"] = orgId;
+            user["HasChangedPassword"] = false;
+            user["HasAddedFace"] = false;
+            user["CurrentCycleId"] = store.Organization(orgId)?.Guid("CurrentCycleId") ?? Guid.Empty;
+            return store.Insert("Users", user);
+        }
+
         static string Ext(string extension)
         {
             return string.IsNullOrWhiteSpace(extension) ? "" : "." + extension.Trim().TrimStart('.').ToLowerInvariant();
@@ -126,7 +140,7 @@ namespace MelneTix.Server
             {
                 error = "Invalid username or password.";
             }
-            else if (Status(user) != 1)
+            else if (user.Status() != 1)
             {
                 error = "This account is not active.";
             }
@@ -144,11 +158,7 @@ namespace MelneTix.Server
 
         static JObject DeleteFcmToken(Call c)
         {
-            var token = c.Body.Str("FcmToken");
-            foreach (var user in c.Store.Table("Users").Where(u => !string.IsNullOrEmpty(token) && u.Str("FcmToken") == token))
-            {
-                user.Remove("FcmToken");
-            }
+            ClearFcmToken(c.Store, c.Body.Str("FcmToken"));
             return Reply.Ok();
         }
 
@@ -170,12 +180,7 @@ namespace MelneTix.Server
             {
                 var parent = store.User(c.Body.Guid("ParentId"));
                 var orgId = parent?.Guid("OrganizationId") ?? c.Body.Guid("OrganizationId");
-                user = store.Insert("Users", new JObject
-                {
-                    ["Status"] = 0, ["RoleId"] = Guid.Empty, ["OrganizationId"] = orgId,
-                    ["HasChangedPassword"] = false, ["HasAddedFace"] = false,
-                    ["CurrentCycleId"] = store.Organization(orgId)?.Guid("CurrentCycleId") ?? Guid.Empty
-                });
+                user = NewUser(store, new JObject { ["Status"] = 0, ["RoleId"] = Guid.Empty }, orgId);
             }
             Merge(user, c.Body);
             return Reply.Ok(store.UserOut(user));
@@ -245,9 +250,30 @@ namespace MelneTix.Server
         }
 
         /// <summary>
-        /// A video is valid when it is non-empty with a known video extension; it is already present
-        /// when the same bytes are another user's face or worker video. A valid one is kept under a new VideoId.
+        /// The check of ValidateProfile and AddUserFace, written into result: the file is valid when it is
+        /// non-empty with a known video (or image) extension, and already present when the same bytes are the
+        /// face or worker video of a user other than exceptUserId. The bytes' hash when the file may be kept, else null.
         /// </summary>
+        static string Check(Store store, JObject result, byte[] bytes, string ext, bool isVideo, Guid exceptUserId)
+        {
+            if (bytes.Length == 0 || !(isVideo ? VideoTypes : ImageTypes).Contains(ext))
+            {
+                result["Reason"] = isVideo ? "Not a video." : "Not an image.";
+                return null;
+            }
+            var hash = Store.Sha256(bytes);
+            result["IsValid"] = true;
+            var owner = FaceOwner(store, hash, exceptUserId);
+            if (owner != null)
+            {
+                result["IsAlreadyPresent"] = true;
+                result["Reason"] = "already registered as " + owner.Str("Name");
+                return null;
+            }
+            return hash;
+        }
+
+        /// <summary>A worker's video, checked as Check says; a valid one is kept under a new VideoId.</summary>
         static JObject ValidateProfile(Call c)
         {
             var bytes = c.Body.Bytes("Bytes");
@@ -257,18 +283,9 @@ namespace MelneTix.Server
                 ["IsValid"] = false, ["IsAlreadyPresent"] = false, ["Reason"] = null, ["Thumbnail"] = "",
                 ["FrameNumbers"] = new JArray(), ["VideoId"] = Guid.Empty
             };
-            if (bytes.Length == 0 || !VideoTypes.Contains(ext))
+            var hash = Check(c.Store, result, bytes, ext, true, Guid.Empty);
+            if (hash == null)
             {
-                result["Reason"] = "Not a video.";
-                return Reply.Ok(result);
-            }
-            var hash = Store.Sha256(bytes);
-            result["IsValid"] = true;
-            var owner = FaceOwner(c.Store, hash, Guid.Empty);
-            if (owner != null)
-            {
-                result["IsAlreadyPresent"] = true;
-                result["Reason"] = "already registered as " + owner.Str("Name");
                 return Reply.Ok(result);
             }
             var video = c.Store.Insert("Videos", new JObject { ["Hash"] = hash, ["Extension"] = ext, ["OrganizationId"] = c.Body.Str("OrganizationId") });
@@ -295,13 +312,14 @@ namespace MelneTix.Server
         }
 
         /// <summary>
-        /// Same rule as ValidateProfile, with image extensions for a photo. The accepted file becomes
-        /// the user's only face and sets HasAddedFace.
+        /// A face photo or video, checked as Check says. The accepted file becomes the user's only face
+        /// and sets HasAddedFace.
         /// </summary>
         static JObject AddUserFace(Call c)
         {
             var store = c.Store;
-            var user = Guid.TryParse(c.Body.Str("UserId"), out var userId) ? store.User(userId) : null;
+            var userId = c.Body.Guid("UserId");
+            var user = store.User(userId);
             if (user == null)
             {
                 return Reply.Fail("User not found.");
@@ -310,18 +328,9 @@ namespace MelneTix.Server
             var bytes = c.Body.Bytes("Bytes");
             var ext = Ext(c.Body.Str("Extension") ?? Path.GetExtension(c.Body.Str("FileName") ?? ""));
             var result = new JObject { ["IsValid"] = false, ["IsAlreadyPresent"] = false, ["Reason"] = null, ["Thumbnail"] = "", ["User"] = null };
-            if (bytes.Length == 0 || !(isVideo ? VideoTypes : ImageTypes).Contains(ext))
+            var hash = Check(store, result, bytes, ext, isVideo, userId);
+            if (hash == null)
             {
-                result["Reason"] = isVideo ? "Not a video." : "Not an image.";
-                return Reply.Ok(result);
-            }
-            var hash = Store.Sha256(bytes);
-            result["IsValid"] = true;
-            var owner = FaceOwner(store, hash, userId);
-            if (owner != null)
-            {
-                result["IsAlreadyPresent"] = true;
-                result["Reason"] = "already registered as " + owner.Str("Name");
                 return Reply.Ok(result);
             }
             store.Table("Faces").RemoveAll(f => f.Guid("UserId") == userId);
@@ -333,16 +342,11 @@ namespace MelneTix.Server
             return Reply.Ok(result);
         }
 
-        /// <summary>The user's notifications, newest first, PageSize at a time before LastDate (all when it is null).</summary>
+        /// <summary>The user's notifications, newest first, NotificationPageSize at a time before LastDate (all when it is null).</summary>
         static JObject GetUserNotifications(Call c)
         {
             var userId = c.Body.Guid("UserId");
-            var last = c.Body.Date("LastDate");
-            var rows = c.Store.Table("Notifications")
-                .Where(n => n.Guid("UserId") == userId && (last == null || n.Date("CreatedDate") < last))
-                .OrderByDescending(n => n.Date("CreatedDate"))
-                .Take(PageSize);
-            return Reply.Ok(Rows(rows));
+            return Reply.Ok(Rows(c.Store.Table("Notifications").Where(n => n.Guid("UserId") == userId).Page(c.Body.Date("LastDate"), NotificationPageSize)));
         }
 
         static JObject CreateLoginHistory(Call c)
@@ -421,15 +425,10 @@ namespace MelneTix.Server
             return Reply.Ok(Reports(c.Store, c.Store.Table("DailyReports").Where(r => r.Guid("UserId") == userId && (NoDate(date) || SameDay(r.Date("Date"), date)))));
         }
 
-        /// <summary>Reports of the users managed by ManagerId (AllEmployees: everyone in the manager's organization).</summary>
+        /// <summary>Reports of the users managed by ManagerId (AllEmployees: everyone in OrganizationId, by default the manager's organization).</summary>
         static JObject GetTeamDailyReports(Call c)
         {
-            var managerId = c.Body.Guid("ManagerId");
-            var orgId = c.Body.Guid("OrganizationId") != Guid.Empty ? c.Body.Guid("OrganizationId") : c.Store.User(managerId).Guid("OrganizationId");
-            var all = c.Body.Bool("AllEmployees");
-            var team = c.Store.Table("Users")
-                .Where(u => all ? u.Guid("OrganizationId") == orgId : u.Guid("ManagerId") == managerId)
-                .Select(u => u.Guid("Id")).ToList();
+            var team = TaskEndpoints.Team(c, c.Body.Guid("OrganizationId")).Select(u => u.Guid("Id")).ToList();
             var date = c.Body.Date("Date");
             return Reply.Ok(Reports(c.Store, c.Store.Table("DailyReports").Where(r => team.Contains(r.Guid("UserId")) && (NoDate(date) || SameDay(r.Date("Date"), date)))));
         }
@@ -437,7 +436,7 @@ namespace MelneTix.Server
         static JObject GetManagers(Call c)
         {
             var orgId = c.Body.Guid("OrganizationId");
-            var managers = c.Store.Table("Users").Where(u => u.Guid("OrganizationId") == orgId && u.Bool("IsManager") && Status(u) == 1).OrderBy(u => u.Str("Name"));
+            var managers = c.Store.Table("Users").Where(u => u.Guid("OrganizationId") == orgId && u.Bool("IsManager") && u.Status() == 1).OrderBy(u => u.Str("Name"));
             return Reply.Ok(new JArray(managers.Select(c.Store.UserOut)));
         }
 
@@ -465,13 +464,9 @@ namespace MelneTix.Server
                 user = store.Settings.TryGetValue("NewUser", out var defaults) ? (JObject)defaults.DeepClone() : new JObject();
                 user["RoleId"] = Store.UserRoleId;
                 user["Status"] = 1;
-                user["OrganizationId"] = orgId;
-                user["HasChangedPassword"] = false;
-                user["HasAddedFace"] = false;
                 user["IsManager"] = false;
                 user["IsAdmin"] = false;
-                user["CurrentCycleId"] = store.Organization(orgId)?.Guid("CurrentCycleId") ?? Guid.Empty;
-                store.Insert("Users", user);
+                NewUser(store, user, orgId);
             }
             Merge(user, body);
             if (c.Body["Groups"] is JArray groups)
