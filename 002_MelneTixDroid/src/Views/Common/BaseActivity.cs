@@ -1,3 +1,4 @@
+using System;
 using Android.OS;
 using Android.Views;
 using AndroidX.AppCompat.Widget;
@@ -11,7 +12,7 @@ namespace MelneTix.Droid.Views.Common
 {
     /// <summary>
     /// Base of the app's activities: holds the toolbar and a first-load flag that subclasses clear
-    /// on their first resume.
+    /// on their first resume, and wires a section's tab buttons.
     /// </summary>
     public class BaseActivity<TViewModel> : MvxAppCompatActivity<TViewModel> where TViewModel : class, IMvxViewModel
     {
@@ -49,6 +50,22 @@ namespace MelneTix.Droid.Views.Common
                 {
                     button.Visibility = belowHome ? ViewStates.Visible : ViewStates.Gone;
                 }
+            }
+        }
+
+        /// <summary>
+        /// Wires each tab button to show its tab, and shows the first tab on the first create only,
+        /// as a re-created activity gets its tab back.
+        /// </summary>
+        protected void ShowTabs(Bundle bundle, params (int ButtonId, Action Show)[] tabs)
+        {
+            foreach (var tab in tabs)
+            {
+                FindViewById<View>(tab.ButtonId).Click += (s, e) => tab.Show();
+            }
+            if (bundle == null)
+            {
+                tabs[0].Show();
             }
         }
     }

@@ -1,5 +1,4 @@
 using Android.App;
-using Android.OS;
 using MelneTix.Core.ViewModels.Contractor;
 using MelneTix.Droid.Views.Common;
 
@@ -9,13 +8,10 @@ namespace MelneTix.Droid.Views.Contractor
     /// A contract worker's details, to submit; Back returns to the workers list.
     /// </summary>
     [Activity(Label = "")]
-    public class ReviewContractWorkerView : BaseActivity<ReviewContractWorkerViewModel>
+    public class ReviewContractWorkerView : LoadOnceActivity<ReviewContractWorkerViewModel>
     {
-        protected override void OnCreate(Bundle bundle)
+        public ReviewContractWorkerView() : base(Resource.Layout.review_contract_worker_view)
         {
-            base.OnCreate(bundle);
-            SetContentView(Resource.Layout.review_contract_worker_view);
-            GetRefs();
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using Android.App;
 using Android.OS;
-using Android.Widget;
 using MelneTix.Core.ViewModels.Employee;
 using MelneTix.Droid.Views.Common;
 
@@ -11,22 +10,20 @@ namespace MelneTix.Droid.Views.Employee
     /// regularization requests.
     /// </summary>
     [Activity(Label = "")]
-    public class AttendanceMainView : BaseActivity<AttendanceMainViewModel>
+    public class AttendanceMainView : LoadOnceActivity<AttendanceMainViewModel>
     {
+        public AttendanceMainView() : base(Resource.Layout.attendance_main_view)
+        {
+        }
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(Resource.Layout.attendance_main_view);
-            GetRefs();
-            FindViewById<Button>(Resource.Id.btnTabLogs).Click += (s, e) => ViewModel.NavigationService.Navigate<AttendanceLogsViewModel>();
-            FindViewById<Button>(Resource.Id.btnTabSummary).Click += (s, e) => ViewModel.NavigationService.Navigate<AttendanceSummaryViewModel>();
-            FindViewById<Button>(Resource.Id.btnTabCalendar).Click += (s, e) => ViewModel.NavigationService.Navigate<CalendarViewModel>();
-            FindViewById<Button>(Resource.Id.btnTabRegularizations).Click += (s, e) => ViewModel.NavigationService.Navigate<RegularizationRequestViewModel>();
-            // A re-created activity gets its tab back, so the first one is shown only on the first create.
-            if (bundle == null)
-            {
-                ViewModel.NavigationService.Navigate<AttendanceLogsViewModel>();
-            }
+            ShowTabs(bundle,
+                (Resource.Id.btnTabLogs, () => ViewModel.NavigationService.Navigate<AttendanceLogsViewModel>()),
+                (Resource.Id.btnTabSummary, () => ViewModel.NavigationService.Navigate<AttendanceSummaryViewModel>()),
+                (Resource.Id.btnTabCalendar, () => ViewModel.NavigationService.Navigate<CalendarViewModel>()),
+                (Resource.Id.btnTabRegularizations, () => ViewModel.NavigationService.Navigate<RegularizationRequestViewModel>()));
         }
     }
 }

@@ -1,5 +1,4 @@
 using Android.App;
-using Android.OS;
 using MelneTix.Core.ViewModels.Employee;
 using MelneTix.Droid.Views.Common;
 
@@ -9,13 +8,10 @@ namespace MelneTix.Droid.Views.Employee
     /// Asks to regularize a logged day: its date, the check-in and check-out times and a reason.
     /// </summary>
     [Activity(Label = "")]
-    public class CreateRegularizationRequestView : BaseActivity<CreateRegularizationRequestViewModel>
+    public class CreateRegularizationRequestView : LoadOnceActivity<CreateRegularizationRequestViewModel>
     {
-        protected override void OnCreate(Bundle bundle)
+        public CreateRegularizationRequestView() : base(Resource.Layout.create_regularization_request_view)
         {
-            base.OnCreate(bundle);
-            SetContentView(Resource.Layout.create_regularization_request_view);
-            GetRefs();
         }
     }
 }

@@ -15,16 +15,18 @@ namespace MelneTix.Droid.Views.Employee
     /// fragments, shows the user's picture, and checks the app version once per process.
     /// </summary>
     [Activity(Label = "")]
-    public class EmployeeMainView : BaseActivity<EmployeeMainViewModel>
+    public class EmployeeMainView : LoadOnceActivity<EmployeeMainViewModel>
     {
         ImageView _ivProfile;
         MvxNotifyPropertyChangedEventSubscription _token;
 
+        public EmployeeMainView() : base(Resource.Layout.employee_main_view)
+        {
+        }
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(Resource.Layout.employee_main_view);
-            GetRefs();
             _ivProfile = FindViewById<ImageView>(Resource.Id.ivProfile);
             Helper.LoadImage(_ivProfile, ViewModel.CurrentUser?.ProfileImageUrl);
             // CurrentUser is raised again when the profile picture changes; the token is kept in a

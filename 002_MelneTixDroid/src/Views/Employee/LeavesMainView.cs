@@ -1,6 +1,5 @@
 using Android.App;
 using Android.OS;
-using Android.Widget;
 using MelneTix.Core.ViewModels.Employee;
 using MelneTix.Droid.Views.Common;
 
@@ -11,20 +10,18 @@ namespace MelneTix.Droid.Views.Employee
     /// for a leave.
     /// </summary>
     [Activity(Label = "")]
-    public class LeavesMainView : BaseActivity<LeavesMainViewModel>
+    public class LeavesMainView : LoadOnceActivity<LeavesMainViewModel>
     {
+        public LeavesMainView() : base(Resource.Layout.leaves_main_view)
+        {
+        }
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(Resource.Layout.leaves_main_view);
-            GetRefs();
-            FindViewById<Button>(Resource.Id.btnTabSummary).Click += (s, e) => ViewModel.NavigationService.Navigate<LeavesSummaryViewModel>();
-            FindViewById<Button>(Resource.Id.btnTabRequests).Click += (s, e) => ViewModel.NavigationService.Navigate<LeavesRequestViewModel>();
-            // A re-created activity gets its tab back, so the first tab is shown only on the first create.
-            if (bundle == null)
-            {
-                ViewModel.NavigationService.Navigate<LeavesSummaryViewModel>();
-            }
+            ShowTabs(bundle,
+                (Resource.Id.btnTabSummary, () => ViewModel.NavigationService.Navigate<LeavesSummaryViewModel>()),
+                (Resource.Id.btnTabRequests, () => ViewModel.NavigationService.Navigate<LeavesRequestViewModel>()));
         }
     }
 }

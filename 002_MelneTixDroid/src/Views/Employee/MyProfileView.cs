@@ -14,16 +14,18 @@ namespace MelneTix.Droid.Views.Employee
     /// The signed-in user's profile: name, email, phone and picture.
     /// </summary>
     [Activity(Label = "")]
-    public class MyProfileView : BaseActivity<MyProfileViewModel>
+    public class MyProfileView : LoadOnceActivity<MyProfileViewModel>
     {
         ImageView _ivProfile;
         MvxNotifyPropertyChangedEventSubscription _token;
 
+        public MyProfileView() : base(Resource.Layout.my_profile_view)
+        {
+        }
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(Resource.Layout.my_profile_view);
-            GetRefs();
             _ivProfile = FindViewById<ImageView>(Resource.Id.ivProfile);
             Helper.LoadImage(_ivProfile, ViewModel.ProfileImageUrl);
             // The token is kept in a field so that the weak subscription stays alive.

@@ -1,5 +1,4 @@
 using Android.App;
-using Android.OS;
 using MelneTix.Core.ViewModels.Employee;
 using MelneTix.Droid.Views.Common;
 
@@ -10,13 +9,10 @@ namespace MelneTix.Droid.Views.Employee
     /// and daily tasks.
     /// </summary>
     [Activity(Label = "")]
-    public class TeamRequestsView : BaseActivity<TeamRequestsViewModel>
+    public class TeamRequestsView : LoadOnceActivity<TeamRequestsViewModel>
     {
-        protected override void OnCreate(Bundle bundle)
+        public TeamRequestsView() : base(Resource.Layout.team_requests_view)
         {
-            base.OnCreate(bundle);
-            SetContentView(Resource.Layout.team_requests_view);
-            GetRefs();
         }
 
         protected override void OnResume()

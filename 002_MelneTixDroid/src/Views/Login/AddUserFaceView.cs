@@ -14,16 +14,18 @@ namespace MelneTix.Droid.Views.Login
     /// when tapped.
     /// </summary>
     [Activity(Label = "")]
-    public class AddUserFaceView : BaseActivity<AddUserFaceViewModel>
+    public class AddUserFaceView : LoadOnceActivity<AddUserFaceViewModel>
     {
         ImageView _ivFace;
         MvxNotifyPropertyChangedEventSubscription _token;
 
+        public AddUserFaceView() : base(Resource.Layout.add_user_face_view)
+        {
+        }
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(Resource.Layout.add_user_face_view);
-            GetRefs();
             _ivFace = FindViewById<ImageView>(Resource.Id.ivFace);
             // The token is kept in a field so that the weak subscription stays alive.
             _token = ViewModel.WeakSubscribe(ViewModelPropertyChanged);

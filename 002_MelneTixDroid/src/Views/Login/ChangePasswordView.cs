@@ -1,5 +1,4 @@
 using Android.App;
-using Android.OS;
 using MelneTix.Core.ViewModels.Login;
 using MelneTix.Droid.Views.Common;
 
@@ -9,13 +8,10 @@ namespace MelneTix.Droid.Views.Login
     /// The forced first password change: new password and its confirmation.
     /// </summary>
     [Activity(Label = "")]
-    public class ChangePasswordView : BaseActivity<ChangePasswordViewModel>
+    public class ChangePasswordView : LoadOnceActivity<ChangePasswordViewModel>
     {
-        protected override void OnCreate(Bundle bundle)
+        public ChangePasswordView() : base(Resource.Layout.change_password_view)
         {
-            base.OnCreate(bundle);
-            SetContentView(Resource.Layout.change_password_view);
-            GetRefs();
         }
     }
 }

@@ -1,5 +1,4 @@
 using Android.App;
-using Android.OS;
 using MelneTix.Core.ViewModels.Login;
 using MelneTix.Droid.Views.Common;
 
@@ -10,13 +9,10 @@ namespace MelneTix.Droid.Views.Login
     /// the confirmation is dismissed.
     /// </summary>
     [Activity(Label = "")]
-    public class ForgotPasswordView : BaseActivity<ForgotPasswordViewModel>
+    public class ForgotPasswordView : LoadOnceActivity<ForgotPasswordViewModel>
     {
-        protected override void OnCreate(Bundle bundle)
+        public ForgotPasswordView() : base(Resource.Layout.forgot_password_view)
         {
-            base.OnCreate(bundle);
-            SetContentView(Resource.Layout.forgot_password_view);
-            GetRefs();
         }
     }
 }

@@ -1,5 +1,4 @@
 using Android.App;
-using Android.OS;
 using MelneTix.Core.ViewModels.Login;
 using MelneTix.Droid.Views.Common;
 
@@ -9,13 +8,10 @@ namespace MelneTix.Droid.Views.Login
     /// Password change of a signed-in user: current, new and confirmed password.
     /// </summary>
     [Activity(Label = "")]
-    public class UpdatePasswordView : BaseActivity<UpdatePasswordViewModel>
+    public class UpdatePasswordView : LoadOnceActivity<UpdatePasswordViewModel>
     {
-        protected override void OnCreate(Bundle bundle)
+        public UpdatePasswordView() : base(Resource.Layout.update_password_view)
         {
-            base.OnCreate(bundle);
-            SetContentView(Resource.Layout.update_password_view);
-            GetRefs();
         }
     }
 }

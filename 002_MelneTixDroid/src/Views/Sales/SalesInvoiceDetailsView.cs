@@ -1,5 +1,4 @@
 using Android.App;
-using Android.OS;
 using MelneTix.Core.ViewModels.Employee.Sales;
 using MelneTix.Droid.Views.Common;
 
@@ -9,13 +8,10 @@ namespace MelneTix.Droid.Views.Sales
     /// One sales invoice, to mark as paid, open or delete.
     /// </summary>
     [Activity(Label = "")]
-    public class SalesInvoiceDetailsView : BaseActivity<SalesInvoiceDetailsViewModel>
+    public class SalesInvoiceDetailsView : LoadOnceActivity<SalesInvoiceDetailsViewModel>
     {
-        protected override void OnCreate(Bundle bundle)
+        public SalesInvoiceDetailsView() : base(Resource.Layout.sales_invoice_details_view)
         {
-            base.OnCreate(bundle);
-            SetContentView(Resource.Layout.sales_invoice_details_view);
-            GetRefs();
         }
 
         /// <summary>

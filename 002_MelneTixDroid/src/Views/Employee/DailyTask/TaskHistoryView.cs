@@ -11,13 +11,15 @@ namespace MelneTix.Droid.Views.Employee.DailyTask
     /// Completed tasks; the view model loads them itself. A row's box marks the task not done.
     /// </summary>
     [Activity(Label = "")]
-    public class TaskHistoryView : BaseActivity<TaskHistoryViewModel>
+    public class TaskHistoryView : LoadOnceActivity<TaskHistoryViewModel>
     {
+        public TaskHistoryView() : base(Resource.Layout.task_history_view)
+        {
+        }
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(Resource.Layout.task_history_view);
-            GetRefs();
             FindViewById<MvxRecyclerView>(Resource.Id.rvTasks).Adapter = new RowCommandsAdapter(BindingContext, (Resource.Id.checkBox, ViewModel.UpdateStatusCommand));
         }
     }

@@ -12,13 +12,15 @@ namespace MelneTix.Droid.Views.Employee.DailyTask
     /// not done, and a tap on the row opens it in the task popup.
     /// </summary>
     [Activity(Label = "")]
-    public class TasksView : BaseActivity<TasksViewModel>
+    public class TasksView : LoadOnceActivity<TasksViewModel>
     {
+        public TasksView() : base(Resource.Layout.tasks_view)
+        {
+        }
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(Resource.Layout.tasks_view);
-            GetRefs();
             FindViewById<MvxRecyclerView>(Resource.Id.rvTasks).Adapter = new RowCommandsAdapter(BindingContext, (Resource.Id.checkBox, ViewModel.UpdateStatusCommand));
         }
     }

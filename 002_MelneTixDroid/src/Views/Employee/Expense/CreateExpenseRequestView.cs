@@ -1,5 +1,4 @@
 using Android.App;
-using Android.OS;
 using MelneTix.Core.ViewModels.Employee.Expense;
 using MelneTix.Droid.Views.Common;
 
@@ -9,13 +8,10 @@ namespace MelneTix.Droid.Views.Employee.Expense
     /// A new expense request, with a picture or file as its supporting document.
     /// </summary>
     [Activity(Label = "")]
-    public class CreateExpenseRequestView : BaseActivity<CreateExpenseRequestViewModel>
+    public class CreateExpenseRequestView : LoadOnceActivity<CreateExpenseRequestViewModel>
     {
-        protected override void OnCreate(Bundle bundle)
+        public CreateExpenseRequestView() : base(Resource.Layout.create_expense_request_view)
         {
-            base.OnCreate(bundle);
-            SetContentView(Resource.Layout.create_expense_request_view);
-            GetRefs();
         }
     }
 }

@@ -1,6 +1,5 @@
 using Android.App;
 using Android.OS;
-using Android.Widget;
 using MelneTix.Core.ViewModels.Employee.Expense;
 using MelneTix.Droid.Views.Common;
 
@@ -11,20 +10,18 @@ namespace MelneTix.Droid.Views.Employee.Expense
     /// an expense.
     /// </summary>
     [Activity(Label = "")]
-    public class ExpensesMainView : BaseActivity<ExpensesMainViewModel>
+    public class ExpensesMainView : LoadOnceActivity<ExpensesMainViewModel>
     {
+        public ExpensesMainView() : base(Resource.Layout.expenses_main_view)
+        {
+        }
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(Resource.Layout.expenses_main_view);
-            GetRefs();
-            FindViewById<Button>(Resource.Id.btnTabSummary).Click += (s, e) => ViewModel.NavigationService.Navigate<ExpensesSummaryViewModel>();
-            FindViewById<Button>(Resource.Id.btnTabRequests).Click += (s, e) => ViewModel.NavigationService.Navigate<ExpenseRequestsViewModel>();
-            // A re-created activity gets its tab back, so the first one is shown only on the first create.
-            if (bundle == null)
-            {
-                ViewModel.NavigationService.Navigate<ExpensesSummaryViewModel>();
-            }
+            ShowTabs(bundle,
+                (Resource.Id.btnTabSummary, () => ViewModel.NavigationService.Navigate<ExpensesSummaryViewModel>()),
+                (Resource.Id.btnTabRequests, () => ViewModel.NavigationService.Navigate<ExpenseRequestsViewModel>()));
         }
     }
 }
