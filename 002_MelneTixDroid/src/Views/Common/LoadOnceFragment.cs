@@ -9,8 +9,8 @@ using MvvmCross.ViewModels;
 namespace MelneTix.Droid.Views.Common
 {
     /// <summary>
-    /// A tab that shows its layout and runs its view model's load command once, on its first
-    /// resume, with the given parameter.
+    /// A tab that shows its layout and runs its view model's load command, when it has one, once,
+    /// on its first resume, with the given parameter.
     /// </summary>
     public class LoadOnceFragment<TViewModel> : MvxFragment<TViewModel> where TViewModel : class, IMvxViewModel
     {
@@ -19,7 +19,7 @@ namespace MelneTix.Droid.Views.Common
         readonly object _parameter;
         bool _isFirstLoad = true;
 
-        protected LoadOnceFragment(int layoutId, Func<TViewModel, ICommand> load, object parameter = null)
+        protected LoadOnceFragment(int layoutId, Func<TViewModel, ICommand> load = null, object parameter = null)
         {
             _layoutId = layoutId;
             _load = load;
@@ -38,7 +38,7 @@ namespace MelneTix.Droid.Views.Common
             if (_isFirstLoad)
             {
                 _isFirstLoad = false;
-                _load(ViewModel).Execute(_parameter);
+                _load?.Invoke(ViewModel).Execute(_parameter);
             }
         }
     }

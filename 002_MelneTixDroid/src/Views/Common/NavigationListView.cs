@@ -1,10 +1,6 @@
-using Android.OS;
-using Android.Views;
 using MelneTix.Core.ViewModels.Common;
 using MelneTix.Core.ViewModels.Employee;
-using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
-using MvvmCross.Platforms.Android.Views.Fragments;
 
 namespace MelneTix.Droid.Views.Common
 {
@@ -12,12 +8,10 @@ namespace MelneTix.Droid.Views.Common
     /// The side menu inside the employee home: one row per navigation option.
     /// </summary>
     [MvxFragmentPresentation(typeof(EmployeeMainViewModel), Resource.Id.navigationFrame)]
-    public class NavigationListView : MvxFragment<NavigationListViewModel>
+    public class NavigationListView : LoadOnceFragment<NavigationListViewModel>
     {
-        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        public NavigationListView() : base(Resource.Layout.navigation_list_view)
         {
-            base.OnCreateView(inflater, container, savedInstanceState);
-            return this.BindingInflate(Resource.Layout.navigation_list_view, null);
         }
     }
 }
