@@ -16,12 +16,10 @@ namespace MelneTix.Droid.Views.Contractor.Adapters
     public class AddContractWorkerImagesAdapter : MvxRecyclerAdapter
     {
         AddContractWorkerImagesViewModel _vm;
-        Activity _activity;
 
         public AddContractWorkerImagesAdapter(IMvxAndroidBindingContext bindingcontext, AddContractWorkerImagesViewModel vm, Activity activity) : base(bindingcontext)
         {
             _vm = vm;
-            _activity = activity;
         }
 
         // The list is read from the view model each time, so a replaced Images list shows after
@@ -51,7 +49,6 @@ namespace MelneTix.Droid.Views.Contractor.Adapters
             base.OnBindViewHolder(holder, position);
             var imageViewHolder = holder as AddContractWorkerImageViewHolder;
             var image = (ImageDto)GetItem(position);
-            imageViewHolder.DataContext = image;
             imageViewHolder.ConfigureViewHolder(image);
         }
     }

@@ -39,7 +39,6 @@ namespace MelneTix.Droid.Views.Employee.Adapters
             base.OnBindViewHolder(holder, position);
             var viewHolder = (ExpenseRequestViewHolder)holder;
             var request = (ExpenseRequestDto)GetItem(position);
-            viewHolder.DataContext = request;
             viewHolder.ConfigureViewHolder(request);
 
             // Binding the last row asks the view model for the next page; after the last page it
