@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Xml.Linq;
 using Android.Content;
 using Android.OS;
+using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 
@@ -15,17 +16,16 @@ namespace Android.App
     public static class ActivityHost
     {
         static readonly object Gate = new object();
+        static readonly object ManifestGate = new object();
         static readonly List<Activity> stack = new List<Activity>();
-        static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
         static int depth;
-        static bool settling;
         static Application application;
+        static (string Path, XElement Root) manifest;
 
         public static string ManifestPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
         public static IDictionary<string, string> MetaDataOverrides { get; } = new Dictionary<string, string>();
         public static string DataDirectory { get; set; } = Path.Combine(AppContext.BaseDirectory, "device-data");
         public static List<Intent> ExternalIntents { get; } = new List<Intent>();
-        public static event Action<Activity, string> LifecycleChanged;
 
         public static Application Application
         {
@@ -55,7 +55,21 @@ namespace Android.App
             }
         }
 
-        static XElement Manifest => File.Exists(ManifestPath) ? XDocument.Load(ManifestPath).Root : null;
+        // Read once per path, as the installed app's manifest does not change.
+        static XElement Manifest
+        {
+            get
+            {
+                lock (ManifestGate)
+                {
+                    if (manifest.Path != ManifestPath)
+                    {
+                        manifest = (ManifestPath, File.Exists(ManifestPath) ? XDocument.Load(ManifestPath).Root : null);
+                    }
+                    return manifest.Root;
+                }
+            }
+        }
 
         public static string PackageName => (string)Manifest?.Attribute("package") ?? Assembly.GetEntryAssembly()?.GetName().Name?.ToLowerInvariant() ?? "app";
 
@@ -65,16 +79,16 @@ namespace Android.App
         {
             intent ??= new Intent();
             intent.ComponentType = activityType;
-            return Launch(null, intent, -1);
+            return Launch(intent);
         }
 
-        public static void StartActivity(Context from, Intent intent, int requestCode)
+        public static void StartActivity(Context from, Intent intent)
         {
             if (from != null && !(from is Activity) && !intent.Flags.HasFlag(ActivityFlags.NewTask))
             {
                 throw new InvalidOperationException("Calling StartActivity from outside of an activity needs the NewTask flag.");
             }
-            Launch(from as Activity, intent, requestCode);
+            Launch(intent);
         }
 
         public static void Back() => Current?.OnBackPressed();
@@ -84,6 +98,18 @@ namespace Android.App
         /// nearest view around it that handles clicks gets the click. False when no such text or view is there.
         /// </summary>
         public static bool Tap(string text) => Tap(TopDialogView, text) || Tap(Current?.ContentView, text);
+
+        /// <summary>The last shown dialog that is still showing, else null.</summary>
+        public static AndroidX.AppCompat.App.AlertDialog TopDialog
+        {
+            get
+            {
+                lock (Dialog.Shown)
+                {
+                    return Dialog.Shown.OfType<AndroidX.AppCompat.App.AlertDialog>().LastOrDefault(d => d.IsShowing);
+                }
+            }
+        }
 
         /// <summary>The view of the last shown dialog that is still showing and has one, else null.</summary>
         public static View TopDialogView
@@ -126,11 +152,7 @@ namespace Android.App
                     stack.Clear();
                 }
                 ExternalIntents.Clear();
-                (depth, settling) = (0, false);
-            }
-            lock (Toast.Shown)
-            {
-                Toast.Shown.Clear();
+                depth = 0;
             }
             lock (Dialog.Shown)
             {
@@ -144,7 +166,7 @@ namespace Android.App
             var bundle = new Bundle();
             foreach (var item in Manifest?.Element("application")?.Elements("meta-data") ?? Enumerable.Empty<XElement>())
             {
-                bundle.PutString((string)item.Attribute(AndroidNs + "name"), (string)item.Attribute(AndroidNs + "value"));
+                bundle.PutString((string)item.Attribute(ResourceIdManager.AndroidNs + "name"), (string)item.Attribute(ResourceIdManager.AndroidNs + "value"));
             }
             foreach (var pair in MetaDataOverrides)
             {
@@ -162,7 +184,7 @@ namespace Android.App
             }
         }
 
-        static Activity Launch(Activity caller, Intent intent, int requestCode)
+        static Activity Launch(Intent intent)
         {
             lock (Gate)
             {
@@ -195,7 +217,6 @@ namespace Android.App
                 var activity = (Activity)Activator.CreateInstance(type);
                 activity.Intent = intent;
                 activity.NoHistory = flags.HasFlag(ActivityFlags.NoHistory) || type.GetCustomAttribute<ActivityAttribute>()?.NoHistory == true;
-                (activity.ResultTo, activity.RequestCode) = requestCode >= 0 ? (caller, requestCode) : (null, -1);
                 depth++;
                 try
                 {
@@ -216,33 +237,25 @@ namespace Android.App
         }
 
         // The app's activity (or, given a base type, its service) whose intent filter names the action.
-        internal static Type FindByAction(string action, Type baseType = null) => action == null ? null : AppDomain.CurrentDomain.GetAssemblies()
-            .Where(a => !a.IsDynamic && a != typeof(Activity).Assembly && !Runtime.ResourceIdManager.IsFramework(a.GetName().Name))
+        internal static Type FindByAction(string action, Type baseType = null) => action == null ? null : Views.LayoutInflater.AppAssemblies()
+            .Where(a => a != typeof(Activity).Assembly)
             .SelectMany(Views.LayoutInflater.Types)
             .FirstOrDefault(t => (baseType ?? typeof(Activity)).IsAssignableFrom(t) && t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(action)));
 
         static void Settle()
         {
-            if (settling || depth > 0)
+            if (depth > 0)
             {
                 return;
             }
-            settling = true;
-            try
+            while (Step())
             {
-                while (Step())
-                {
-                }
-            }
-            finally
-            {
-                settling = false;
             }
         }
 
         static bool Step()
         {
-            var top = stack.LastOrDefault(a => !a.IsFinishing);
+            var top = Current;
             return Do(stack.FirstOrDefault(a => a != top && a.State == LifecycleState.Resumed), LifecycleState.Paused)
                 || Do(top?.State == LifecycleState.Resumed ? null : top, top?.State is LifecycleState.Created or LifecycleState.Stopped ? LifecycleState.Started : LifecycleState.Resumed)
                 || Do(stack.FirstOrDefault(a => a != top && a.State is LifecycleState.Started or LifecycleState.Paused), LifecycleState.Stopped)
@@ -261,11 +274,6 @@ namespace Android.App
             {
                 Call(activity, "OnRestart");
             }
-            foreach (var done in stack.Where(a => state == LifecycleState.Resumed && a.ResultTo == activity && a.IsFinishing).ToList())
-            {
-                activity.DeliverResult(done);
-                done.ResultTo = null;
-            }
             if (state == LifecycleState.Destroyed)
             {
                 activity.IsFinishing = true;
@@ -276,10 +284,6 @@ namespace Android.App
             }
             Call(activity, "On" + (state == LifecycleState.Created ? "Create" : state == LifecycleState.Started ? "Start" : state == LifecycleState.Resumed ? "Resume"
                 : state == LifecycleState.Paused ? "Pause" : state == LifecycleState.Stopped ? "Stop" : "Destroy"));
-            if (state == LifecycleState.Destroyed && activity.ResultTo?.IsDestroyed == false)
-            {
-                activity.ResultTo.DeliverResult(activity);
-            }
             return true;
         }
 
@@ -289,7 +293,6 @@ namespace Android.App
             try
             {
                 activity.Stage(stage, intent)();
-                LifecycleChanged?.Invoke(activity, stage);
             }
             finally
             {

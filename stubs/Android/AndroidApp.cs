@@ -8,11 +8,6 @@ using Android.Views;
 
 namespace Android.App
 {
-    public enum Result
-    {
-        Canceled = 0, FirstUser = 1, Ok = -1
-    }
-
     public class Application : ContextWrapper
     {
         public static Context Context => ActivityHost.Application;
@@ -24,15 +19,11 @@ namespace Android.App
 
         internal LifecycleState State { get; set; }
         public bool IsResumed => State == LifecycleState.Resumed;
-        internal Activity ResultTo { get; set; }
-        internal int RequestCode { get; set; } = -1;
         internal bool NoHistory { get; set; }
         public Intent Intent { get; set; }
         public string Title { get; set; }
         public bool IsFinishing { get; internal set; }
         public bool IsDestroyed => State == LifecycleState.Destroyed;
-        public Result ResultCode { get; private set; }
-        public Intent ResultData { get; private set; }
         public Application Application => ActivityHost.Application;
         public View ContentView { get; private set; }
         public virtual LayoutInflater LayoutInflater => inflater ??= LayoutInflater.From(this);
@@ -46,10 +37,6 @@ namespace Android.App
         public virtual View FindViewById(int id) => ContentView?.FindViewById(id);
 
         public void RunOnUiThread(Action action) => action();
-
-        public void StartActivityForResult(Intent intent, int requestCode) => ActivityHost.StartActivity(this, intent, requestCode);
-
-        public void SetResult(Result resultCode, Intent data = null) => (ResultCode, ResultData) = (resultCode, data);
 
         public virtual void Finish() => ActivityHost.Finish(this);
 
@@ -87,10 +74,6 @@ namespace Android.App
         {
         }
 
-        protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data)
-        {
-        }
-
         internal virtual Action Stage(string stage, Intent intent) => stage switch
         {
             "OnCreate" => () => OnCreate(null),
@@ -102,8 +85,6 @@ namespace Android.App
             "OnDestroy" => OnDestroy,
             _ => () => OnNewIntent(intent)
         };
-
-        internal void DeliverResult(Activity from) => OnActivityResult(from.RequestCode, from.ResultCode, from.ResultData);
     }
 
     internal enum LifecycleState
@@ -166,7 +147,7 @@ namespace Android.App
                 throw new InvalidOperationException("This one-shot PendingIntent was already sent.");
             }
             sent = true;
-            ActivityHost.StartActivity(null, Intent, -1);
+            ActivityHost.StartActivity(null, Intent);
         }
     }
 
@@ -206,6 +187,8 @@ namespace Android.App
         public bool AutoCancel { get; set; }
         public Android.Net.Uri Sound { get; set; }
         public PendingIntent ContentIntent { get; set; }
+
+        internal Notification Copy() => (Notification)MemberwiseClone();
     }
 
     public class NotificationManager : Java.Lang.Object

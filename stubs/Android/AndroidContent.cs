@@ -1,8 +1,6 @@
-// Stand-in for Android.Content / .Res / .PM (no Android workload here): contexts, intents, resources, assets, package info; only the members MelneTix calls.
+// Stand-in for Android.Content / .Res / .PM (no Android workload here): contexts, intents, resources, assets, package manager; only the members MelneTix calls.
 using System;
 using System.IO;
-using System.Linq;
-using System.Xml.Linq;
 using Android.App;
 using Android.Content.PM;
 using Android.Content.Res;
@@ -42,7 +40,7 @@ namespace Android.Content
             _ => null
         };
 
-        public virtual void StartActivity(Intent intent) => ActivityHost.StartActivity(this, intent, -1);
+        public virtual void StartActivity(Intent intent) => ActivityHost.StartActivity(this, intent);
 
         static Java.IO.File Dir(string relative) => new Java.IO.File(Directory.CreateDirectory(System.IO.Path.Combine(ActivityHost.DataDirectory, relative)).FullName);
     }
@@ -76,33 +74,15 @@ namespace Android.Content
         public System.Type ComponentType { get; set; }
         public Bundle Extras { get; private set; }
 
-        Intent Set(System.Action change)
-        {
-            change();
-            return this;
-        }
+        public Intent AddFlags(ActivityFlags flags) => this.With(() => Flags |= flags);
 
-        public Intent SetClass(Context packageContext, System.Type type) => Set(() => ComponentType = type);
+        public Intent SetDataAndType(Android.Net.Uri data, string type) => this.With(() => (Data, Type) = (data, type));
 
-        public Intent AddFlags(ActivityFlags flags) => Set(() => Flags |= flags);
+        public Intent PutExtra(string name, string value) => this.With(() => (Extras ??= new Bundle()).PutString(name, value));
 
-        public Intent SetDataAndType(Android.Net.Uri data, string type) => Set(() => (Data, Type) = (data, type));
-
-        public Intent PutExtra(string name, string value) => Set(() => (Extras ??= new Bundle()).PutString(name, value));
-
-        public Intent PutExtra(string name, bool value) => Set(() => (Extras ??= new Bundle()).PutBoolean(name, value));
-
-        public Intent PutExtra(string name, int value) => Set(() => (Extras ??= new Bundle()).PutInt(name, value));
-
-        public Intent PutExtras(Bundle extras) => Set(() => (Extras ??= new Bundle()).PutAll(extras));
-
-        public bool HasExtra(string name) => Extras?.ContainsKey(name) == true;
+        public Intent PutExtra(string name, bool value) => this.With(() => (Extras ??= new Bundle()).PutBoolean(name, value));
 
         public string GetStringExtra(string name) => Extras?.GetString(name);
-
-        public bool GetBooleanExtra(string name, bool defaultValue) => Extras?.GetBoolean(name, defaultValue) ?? defaultValue;
-
-        public int GetIntExtra(string name, int defaultValue) => Extras?.GetInt(name, defaultValue) ?? defaultValue;
 
         public override string ToString() => $"Intent {{ act={Action} dat={Data} typ={Type} cmp={ComponentType?.FullName} flg={Flags} {Extras} }}";
     }
@@ -131,8 +111,6 @@ namespace Android.Content.Res
 
         public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();
         public Configuration Configuration { get; } = new Configuration();
-
-        public int GetIdentifier(string name, string defType, string defPackage) => ResourceIdManager.GetId(defType, name);
 
         public string GetString(int resId) => ResourceIdManager.GetValue(ResourceIdManager.GetKind(resId), ResourceIdManager.GetName(resId)) ?? throw new NotFoundException(resId);
 
@@ -171,12 +149,6 @@ namespace Android.Content.Res
         public static string Root { get; set; } = System.IO.Path.Combine(AppContext.BaseDirectory, "Assets");
 
         public Stream Open(string fileName) => File.OpenRead(System.IO.Path.Combine(Root, fileName));
-
-        public string[] List(string path)
-        {
-            var dir = System.IO.Path.Combine(Root, path ?? "");
-            return Directory.Exists(dir) ? Directory.EnumerateFileSystemEntries(dir).Select(System.IO.Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal).ToArray() : new string[0];
-        }
     }
 }
 
@@ -210,13 +182,6 @@ namespace Android.Content.PM
         public Bundle MetaData { get; set; }
     }
 
-    public class PackageInfo : Java.Lang.Object
-    {
-        public string PackageName { get; set; }
-        public string VersionName { get; set; }
-        public int VersionCode { get; set; }
-    }
-
     public class PackageManager : Java.Lang.Object
     {
         internal static readonly PackageManager Shared = new PackageManager();
@@ -226,17 +191,5 @@ namespace Android.Content.PM
             PackageName = packageName,
             MetaData = flags.HasFlag(PackageInfoFlags.MetaData) ? ActivityHost.ReadApplicationMetaData() : null
         };
-
-        public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
-        {
-            XNamespace android = "http://schemas.android.com/apk/res/android";
-            var manifest = File.Exists(ActivityHost.ManifestPath) ? XDocument.Load(ActivityHost.ManifestPath).Root : null;
-            return new PackageInfo
-            {
-                PackageName = packageName,
-                VersionName = (string)manifest?.Attribute(android + "versionName") ?? "1.0",
-                VersionCode = int.TryParse((string)manifest?.Attribute(android + "versionCode"), out var code) ? code : 1
-            };
-        }
     }
 }

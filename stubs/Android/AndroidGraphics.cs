@@ -2,7 +2,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using Android.Content.Res;
 
 namespace Android.Graphics
 {
@@ -67,13 +66,6 @@ namespace Android.Graphics
     {
         public static Typeface Default { get; } = new Typeface();
         public static Typeface DefaultBold { get; } = new Typeface();
-        public string AssetPath { get; private set; }
-
-        public static Typeface CreateFromAsset(AssetManager mgr, string path)
-        {
-            mgr.Open(path).Dispose();
-            return new Typeface { AssetPath = path };
-        }
     }
 }
 

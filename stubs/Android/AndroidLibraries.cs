@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Android.Content;
 using Android.Graphics;
@@ -65,19 +64,13 @@ namespace FFImageLoading.Work
         public int RetryDelayInMs { get; private set; }
         public Task Work { get; internal set; }
 
-        TaskParameter With(Action change)
-        {
-            change();
-            return this;
-        }
+        public TaskParameter LoadingPlaceholder(string path, ImageSource source) => this.With(() => LoadingPlaceholderPath = path);
 
-        public TaskParameter LoadingPlaceholder(string path, ImageSource source) => With(() => LoadingPlaceholderPath = path);
-
-        public TaskParameter ErrorPlaceholder(string path, ImageSource source) => With(() => ErrorPlaceholderPath = path);
+        public TaskParameter ErrorPlaceholder(string path, ImageSource source) => this.With(() => ErrorPlaceholderPath = path);
 
         public TaskParameter DownSample(int width = 0, int height = 0) => this;
 
-        public TaskParameter Retry(int retryCount, int millisecondDelay) => With(() => (RetryCount, RetryDelayInMs) = (retryCount, millisecondDelay));
+        public TaskParameter Retry(int retryCount, int millisecondDelay) => this.With(() => (RetryCount, RetryDelayInMs) = (retryCount, millisecondDelay));
 
         internal async Task Run(ImageView view)
         {
@@ -171,7 +164,6 @@ namespace Syncfusion.SfPdfViewer.Android
     public class SfPdfViewer(Context context, IAttributeSet attrs = null) : FrameLayout(context, attrs)
     {
         public byte[] Document { get; private set; }
-        public int PageCount { get; private set; }
         public bool ShowsUnlicensedBanner { get; private set; }
         public string BannerText => ShowsUnlicensedBanner ? "Unlicensed PDF viewer: no valid licence is registered." : null;
 
@@ -180,7 +172,6 @@ namespace Syncfusion.SfPdfViewer.Android
             using var copy = new MemoryStream();
             stream.CopyTo(copy);
             Document = copy.ToArray();
-            PageCount = Regex.Matches(System.Text.Encoding.ASCII.GetString(Document), @"/Type\s*/Page(?!s)").Count;
             ShowsUnlicensedBanner = !Syncfusion.Licensing.SyncfusionLicenseProvider.IsLicenseValid;
         }
     }

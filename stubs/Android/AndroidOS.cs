@@ -11,12 +11,6 @@ namespace Android.OS
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        public bool ContainsKey(string key) => values.ContainsKey(key);
-
-        public ICollection<string> KeySet() => values.Keys.ToList();
-
-        public void PutAll(Bundle other) => other?.values.ToList().ForEach(p => values[p.Key] = p.Value);
-
         public Java.Lang.Object Get(string key) => Java.Lang.Object.From(values.GetValueOrDefault(key));
 
         public void PutString(string key, string value) => values[key] = value;
@@ -24,12 +18,6 @@ namespace Android.OS
         public string GetString(string key, string defaultValue = null) => values.GetValueOrDefault(key) as string ?? defaultValue;
 
         public void PutBoolean(string key, bool value) => values[key] = value;
-
-        public bool GetBoolean(string key, bool defaultValue = false) => values.GetValueOrDefault(key) is bool b ? b : defaultValue;
-
-        public void PutInt(string key, int value) => values[key] = value;
-
-        public int GetInt(string key, int defaultValue = 0) => values.GetValueOrDefault(key) is int i ? i : defaultValue;
 
         public override string ToString() => "Bundle[{" + string.Join(", ", values.Select(p => p.Key + "=" + Java.Lang.Object.From(p.Value))) + "}]";
     }
@@ -63,16 +51,12 @@ namespace Android.Util
     public interface IAttributeSet
     {
         int AttributeCount { get; }
-
-        string GetAttributeValue(string namespaceUri, string name);
     }
 
     public class XmlAttributeSet(IDictionary<string, string> attributes) : Java.Lang.Object, IAttributeSet
     {
         public IDictionary<string, string> Attributes { get; } = attributes;
         public int AttributeCount => Attributes.Count;
-
-        public string GetAttributeValue(string namespaceUri, string name) => Attributes.FirstOrDefault(p => p.Key == name || p.Key.EndsWith(":" + name)).Value;
     }
 
     public class DisplayMetrics : Java.Lang.Object
@@ -156,15 +140,6 @@ namespace Android.Media
 
 namespace Android.Locations
 {
-    public class Location(string provider) : Java.Lang.Object
-    {
-        public string Provider { get; } = provider;
-        public double Latitude { get; set; }
-        public double Longitude { get; set; }
-        public float Accuracy { get; set; }
-        public long Time { get; set; } = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-    }
-
     public class LocationManager : Java.Lang.Object
     {
         public const string GpsProvider = "gps";
@@ -172,17 +147,12 @@ namespace Android.Locations
 
         static readonly LocationManager Shared = new LocationManager();
         readonly ConcurrentDictionary<string, bool> enabled = new ConcurrentDictionary<string, bool>();
-        readonly ConcurrentDictionary<string, Location> fixes = new ConcurrentDictionary<string, Location>();
 
         public static LocationManager FromContext(Android.Content.Context context) => Shared;
 
         public bool IsProviderEnabled(string provider) => enabled.GetValueOrDefault(provider, true);
 
         public void SetTestProviderEnabled(string provider, bool on) => enabled[provider] = on;
-
-        public void SetTestProviderLocation(string provider, Location location) => fixes[provider] = location;
-
-        public Location GetLastKnownLocation(string provider) => IsProviderEnabled(provider) ? fixes.GetValueOrDefault(provider) : null;
     }
 }
 

@@ -100,8 +100,6 @@ namespace Android.Views
 
         public View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
 
-        public int IndexOfChild(View child) => children.IndexOf(child);
-
         public virtual void AddView(View child) => AddView(child, -1);
 
         public virtual void AddView(View child, int index)
@@ -166,19 +164,13 @@ namespace Android.Views
     {
         float? translationY;
 
-        public ITimeInterpolator Interpolator { get; private set; }
-
         public ViewPropertyAnimator TranslationY(float value)
         {
             translationY = value;
             return this;
         }
 
-        public ViewPropertyAnimator SetInterpolator(ITimeInterpolator interpolator)
-        {
-            Interpolator = interpolator;
-            return this;
-        }
+        public ViewPropertyAnimator SetInterpolator(ITimeInterpolator interpolator) => this;
 
         public void Start() => view.TranslationY = translationY ?? view.TranslationY;
     }

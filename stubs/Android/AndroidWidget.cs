@@ -1,6 +1,5 @@
-// Stand-in for Android.Widget / Android.Webkit (no Android workload here): text, buttons, images, layouts, toasts, web view; only the members MelneTix calls.
+// Stand-in for Android.Widget / Android.Webkit (no Android workload here): text, buttons, images, layouts, web view; only the members MelneTix calls.
 using System;
-using System.Collections.Generic;
 using Android.Content;
 using Android.Graphics;
 using Android.Runtime;
@@ -145,28 +144,6 @@ namespace Android.Widget
         public class ItemSelectedEventArgs(int position) : EventArgs
         {
             public int Position { get; } = position;
-        }
-    }
-
-    public enum ToastLength
-    {
-        Short = 0, Long = 1
-    }
-
-    public class Toast : Java.Lang.Object
-    {
-        public static List<string> Shown { get; } = new List<string>();
-        public string Text { get; private set; }
-        public ToastLength Duration { get; private set; }
-
-        public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast { Text = text, Duration = duration };
-
-        public void Show()
-        {
-            lock (Shown)
-            {
-                Shown.Add(Text);
-            }
         }
     }
 }

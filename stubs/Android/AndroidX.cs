@@ -14,19 +14,11 @@ using Android.Widget;
 
 namespace AndroidX.AppCompat.App
 {
-    public class ActionBar : Java.Lang.Object
-    {
-        public string Title { get; set; }
-        public bool DisplayHomeAsUpEnabled { get; private set; }
-
-        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => DisplayHomeAsUpEnabled = showHomeAsUp;
-    }
-
     public class AppCompatActivity : AndroidX.Fragment.App.FragmentActivity
     {
-        public ActionBar SupportActionBar { get; private set; }
-
-        public void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) => SupportActionBar = toolbar == null ? null : new ActionBar { Title = toolbar.Title ?? Title };
+        public void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar)
+        {
+        }
     }
 
     public class AlertDialog(Context context) : Dialog(context)
@@ -45,23 +37,17 @@ namespace AndroidX.AppCompat.App
             readonly AlertDialog dialog = new AlertDialog(context);
             readonly Dictionary<int, (string Text, EventHandler<DialogClickEventArgs> Handler)> buttons = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
 
-            Builder Set(Action change)
-            {
-                change();
-                return this;
-            }
+            public Builder SetTitle(string title) => this.With(() => dialog.Title = title);
 
-            public Builder SetTitle(string title) => Set(() => dialog.Title = title);
+            public Builder SetMessage(string message) => this.With(() => dialog.Message = message);
 
-            public Builder SetMessage(string message) => Set(() => dialog.Message = message);
+            public Builder SetCancelable(bool cancelable) => this.With(() => dialog.Cancelable = cancelable);
 
-            public Builder SetCancelable(bool cancelable) => Set(() => dialog.Cancelable = cancelable);
+            public Builder SetView(View view) => this.With(() => dialog.View = view);
 
-            public Builder SetView(View view) => Set(() => dialog.View = view);
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => this.With(() => buttons[(int)DialogButtonType.Positive] = (text, handler));
 
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Set(() => buttons[(int)DialogButtonType.Positive] = (text, handler));
-
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Set(() => buttons[(int)DialogButtonType.Negative] = (text, handler));
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => this.With(() => buttons[(int)DialogButtonType.Negative] = (text, handler));
 
             public AlertDialog Create()
             {
@@ -162,8 +148,6 @@ namespace AndroidX.Fragment.App
 
         public IList<Fragment> Fragments => added.ToList();
 
-        public Fragment FindFragmentById(int id) => added.LastOrDefault(f => f.Id == id);
-
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
 
         internal void Replace(int containerViewId, Fragment fragment)
@@ -261,29 +245,19 @@ namespace AndroidX.Core.App
         {
             readonly Notification notification = new Notification { ChannelId = channelId };
 
-            Builder Set(Action change)
-            {
-                change();
-                return this;
-            }
+            public Builder SetContentTitle(string title) => this.With(() => notification.Title = title);
 
-            public Builder SetContentTitle(string title) => Set(() => notification.Title = title);
+            public Builder SetContentText(string text) => this.With(() => notification.Text = text);
 
-            public Builder SetContentText(string text) => Set(() => notification.Text = text);
+            public Builder SetAutoCancel(bool autoCancel) => this.With(() => notification.AutoCancel = autoCancel);
 
-            public Builder SetAutoCancel(bool autoCancel) => Set(() => notification.AutoCancel = autoCancel);
+            public Builder SetSound(Android.Net.Uri sound) => this.With(() => notification.Sound = sound);
 
-            public Builder SetSound(Android.Net.Uri sound) => Set(() => notification.Sound = sound);
+            public Builder SetContentIntent(PendingIntent intent) => this.With(() => notification.ContentIntent = intent);
 
-            public Builder SetContentIntent(PendingIntent intent) => Set(() => notification.ContentIntent = intent);
+            public Builder SetSmallIcon(int icon) => this.With(() => notification.SmallIcon = icon);
 
-            public Builder SetSmallIcon(int icon) => Set(() => notification.SmallIcon = icon);
-
-            public Notification Build() => new Notification
-            {
-                ChannelId = notification.ChannelId, Title = notification.Title, Text = notification.Text, AutoCancel = notification.AutoCancel,
-                Sound = notification.Sound, ContentIntent = notification.ContentIntent, SmallIcon = notification.SmallIcon
-            };
+            public Notification Build() => notification.Copy();
         }
     }
 }
@@ -303,8 +277,6 @@ namespace AndroidX.RecyclerView.Widget
     {
         readonly List<ViewHolder> holders = new List<ViewHolder>();
         Adapter adapter;
-        LayoutManager layoutManager;
-        ItemAnimator itemAnimator;
 
         public bool HasFixedSize { get; set; }
 
@@ -319,15 +291,13 @@ namespace AndroidX.RecyclerView.Widget
             Rebuild();
         }
 
-        public LayoutManager GetLayoutManager() => layoutManager;
+        public void SetLayoutManager(LayoutManager value)
+        {
+        }
 
-        public void SetLayoutManager(LayoutManager value) => layoutManager = value;
-
-        public ItemAnimator GetItemAnimator() => itemAnimator;
-
-        public void SetItemAnimator(ItemAnimator value) => itemAnimator = value;
-
-        public ViewHolder FindViewHolderForAdapterPosition(int position) => holders.FirstOrDefault(h => h.AdapterPosition == position);
+        public void SetItemAnimator(ItemAnimator value)
+        {
+        }
 
         internal void Rebuild()
         {

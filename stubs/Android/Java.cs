@@ -1,4 +1,4 @@
-// Stand-in for the Java.* / Javax.* bindings of Mono.Android (no Android workload here): only the members MelneTix calls.
+// Stand-in for the Java.* / Javax.* bindings of Mono.Android (no Android workload here): only the members MelneTix calls, and the stand-ins' builder helper.
 using System;
 using System.Globalization;
 using Android.Runtime;
@@ -74,5 +74,15 @@ namespace Android.Runtime
     {
         public static T JavaCast<T>(this Java.Lang.Object instance) where T : Java.Lang.Object =>
             instance == null ? null : instance as T ?? throw new InvalidCastException($"{instance.GetType().FullName} is not a {typeof(T).FullName}.");
+    }
+
+    // The stand-ins' builders: each setter makes its change and gives back the builder for the next call.
+    internal static class Fluent
+    {
+        internal static T With<T>(this T builder, Action change)
+        {
+            change();
+            return builder;
+        }
     }
 }

@@ -17,7 +17,6 @@ namespace Android.Views
     {
         static readonly ConcurrentDictionary<string, Type> ViewTypes = new ConcurrentDictionary<string, Type>();
 
-        public static Action<View> ViewInflated { get; set; }
         public Context Context { get; } = context;
 
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
@@ -80,7 +79,6 @@ namespace Android.Views
             }
             Apply(view, attributes);
             AddChildren(element, view as ViewGroup ?? (hasChildren ? throw new InflateException($"<{element.LocalName}> is not a ViewGroup and can't hold children.") : null));
-            ViewInflated?.Invoke(view);
             return view;
         }
 
@@ -131,29 +129,32 @@ namespace Android.Views
                 return cached;
             }
             var found = name.Contains('.') ? null : new[] { "Android.Widget.", "Android.Views.", "Android.Webkit." }.Select(ns => typeof(View).Assembly.GetType(ns + name)).FirstOrDefault(t => t != null);
-            for (var pass = 0; found == null && pass < 2; pass++)
+            found ??= FindInApp(name);
+            if (found == null)
             {
-                if (pass == 1)
+                // Not found among the loaded assemblies: the libraries they reference are loaded, and searched too.
+                foreach (var reference in AppAssemblies().SelectMany(a => a.GetReferencedAssemblies()).Where(r => !ResourceIdManager.IsFramework(r.Name)).ToList())
                 {
-                    foreach (var reference in AppAssemblies().SelectMany(a => a.GetReferencedAssemblies()).Where(r => !ResourceIdManager.IsFramework(r.Name)).ToList())
+                    try
                     {
-                        try
-                        {
-                            Assembly.Load(reference);
-                        }
-                        catch (IOException)
-                        {
-                        }
+                        Assembly.Load(reference);
+                    }
+                    catch (IOException)
+                    {
                     }
                 }
-                found = name.Contains('.')
-                    ? AppAssemblies().Select(a => a.GetType(name, false, true) ?? (name.StartsWith("com.") ? a.GetType(name.Substring(4), false, true) : null)).FirstOrDefault(t => t != null)
-                    : AppAssemblies().SelectMany(Types).FirstOrDefault(t => t.Name == name && typeof(View).IsAssignableFrom(t));
+                found = FindInApp(name);
             }
             return found != null && typeof(View).IsAssignableFrom(found) ? ViewTypes[name] = found : null;
         }
 
-        static IEnumerable<Assembly> AppAssemblies() => AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && !ResourceIdManager.IsFramework(a.GetName().Name)).ToList();
+        static Type FindInApp(string name) => name.Contains('.')
+            ? AppAssemblies().Select(a => a.GetType(name, false, true) ?? (name.StartsWith("com.") ? a.GetType(name.Substring(4), false, true) : null)).FirstOrDefault(t => t != null)
+            : AppAssemblies().SelectMany(Types).FirstOrDefault(t => t.Name == name && typeof(View).IsAssignableFrom(t));
+
+        // The loaded assemblies, after the one given first, that are neither dynamic nor the framework's: the app's, the libraries' and the stand-ins'.
+        internal static IEnumerable<Assembly> AppAssemblies(Assembly first = null) =>
+            new[] { first }.Concat(AppDomain.CurrentDomain.GetAssemblies()).Where(a => a != null && !a.IsDynamic && !ResourceIdManager.IsFramework(a.GetName().Name)).ToList();
 
         internal static IEnumerable<Type> Types(Assembly assembly)
         {

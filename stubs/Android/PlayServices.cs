@@ -6,6 +6,7 @@ using Android.App;
 using Android.Content;
 using Android.Gms.Common.Apis;
 using Android.Locations;
+using Android.Runtime;
 
 namespace Android.Gms.Common.Apis
 {
@@ -40,15 +41,10 @@ namespace Android.Gms.Common.Apis
         public const int Success = 0;
         public const int ResolutionRequired = 6;
 
-        public static List<int> ResolutionsStarted { get; } = new List<int>();
         public int StatusCode { get; } = statusCode;
 
         public void StartResolutionForResult(Activity activity, int requestCode)
         {
-            lock (ResolutionsStarted)
-            {
-                ResolutionsStarted.Add(requestCode);
-            }
         }
     }
 }
@@ -63,17 +59,11 @@ namespace Android.Gms.Location
 
         public static LocationRequest Create() => new LocationRequest();
 
-        public LocationRequest SetPriority(int priority) => With(() => Priority = priority);
+        public LocationRequest SetPriority(int priority) => this.With(() => Priority = priority);
 
-        public LocationRequest SetInterval(long millis) => With(() => Interval = millis);
+        public LocationRequest SetInterval(long millis) => this.With(() => Interval = millis);
 
-        public LocationRequest SetFastestInterval(long millis) => With(() => FastestInterval = millis);
-
-        LocationRequest With(System.Action change)
-        {
-            change();
-            return this;
-        }
+        public LocationRequest SetFastestInterval(long millis) => this.With(() => FastestInterval = millis);
     }
 
     public class LocationSettingsRequest : Java.Lang.Object

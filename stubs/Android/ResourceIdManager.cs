@@ -12,31 +12,14 @@ namespace Android.Runtime
 {
     public static class ResourceIdManager
     {
+        // The namespace of the android: attributes in the manifest and the resource files.
+        internal static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
         static readonly object Gate = new object();
-        static Assembly resourceAssembly;
         static Dictionary<string, Dictionary<string, int>> ids;
         static Dictionary<int, (string Kind, string Name)> names;
         static Dictionary<string, Dictionary<string, string>> values;
 
         public static string ResourcesDirectory { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
-
-        public static Assembly ResourceAssembly
-        {
-            get => resourceAssembly;
-            set
-            {
-                resourceAssembly = value;
-                UpdateIdValues();
-            }
-        }
-
-        public static void UpdateIdValues()
-        {
-            lock (Gate)
-            {
-                (ids, names, values) = (null, null, null);
-            }
-        }
 
         public static int GetId(string kind, string name) => Load() && ids.TryGetValue(Kind(kind), out var byName) && byName.TryGetValue(name, out var id) ? id : 0;
 
@@ -66,8 +49,7 @@ namespace Android.Runtime
             var file = Path.Combine(ResourcesDirectory, "color", name + ".xml");
             if (value == null && name != null && File.Exists(file))
             {
-                XNamespace android = "http://schemas.android.com/apk/res/android";
-                value = XDocument.Load(file).Root.Elements("item").Select(e => (string)e.Attribute(android + "color")).LastOrDefault(c => c != null);
+                value = XDocument.Load(file).Root.Elements("item").Select(e => (string)e.Attribute(AndroidNs + "color")).LastOrDefault(c => c != null);
             }
             for (var hops = 0; value != null && value.StartsWith("@color/") && hops < 10; hops++)
             {
@@ -85,8 +67,8 @@ namespace Android.Runtime
         {
             lock (Gate)
             {
-                var type = ids != null ? null : (resourceAssembly != null ? new[] { resourceAssembly } : new[] { Assembly.GetEntryAssembly() }.Concat(AppDomain.CurrentDomain.GetAssemblies())
-                        .Where(a => a != null && !a.IsDynamic && a != typeof(ResourceIdManager).Assembly && !IsFramework(a.GetName().Name)))
+                var type = ids != null ? null : LayoutInflater.AppAssemblies(Assembly.GetEntryAssembly())
+                    .Where(a => a != typeof(ResourceIdManager).Assembly)
                     .SelectMany(LayoutInflater.Types)
                     .FirstOrDefault(t => t.Name == "Resource" && !t.IsNested && (t.GetNestedType("Layout") != null || t.GetNestedType("Id") != null));
                 if (type != null)

@@ -77,7 +77,7 @@ namespace MelneTix.Launcher
                 case "click": view().PerformClick(); break;
                 case "type": ((EditText)view()).Text = words.Length > 2 ? words[2] : ""; break;
                 case "row": ((ViewGroup)view()).GetChildAt(int.Parse(words[2])).PerformClick(); break;
-                case "ok": case "cancel": TopDialog().GetButton((int)(words[0] == "ok" ? DialogButtonType.Positive : DialogButtonType.Negative)).PerformClick(); break;
+                case "ok": case "cancel": ActivityHost.TopDialog.GetButton((int)(words[0] == "ok" ? DialogButtonType.Positive : DialogButtonType.Negative)).PerformClick(); break;
                 case "tap": ActivityHost.Tap(string.Join(" ", words.Skip(1))); break;
                 case "back": ActivityHost.Back(); break;
                 case "push": Firebase.Messaging.CloudMessaging.Send(Push(words[1])); break;
@@ -123,20 +123,12 @@ namespace MelneTix.Launcher
             }
         }
 
-        private static AndroidX.AppCompat.App.AlertDialog TopDialog()
-        {
-            lock (Dialog.Shown)
-            {
-                return Dialog.Shown.OfType<AndroidX.AppCompat.App.AlertDialog>().LastOrDefault(d => d.IsShowing);
-            }
-        }
-
         private static void PrintScreen()
         {
             var screen = ActivityHost.Current;
             Console.WriteLine("Screen: " + screen?.GetType().Name);
             Print(screen?.ContentView, "  ");
-            var dialog = TopDialog();
+            var dialog = ActivityHost.TopDialog;
             if (dialog != null)
             {
                 Console.WriteLine("Dialog: " + dialog.Title + " " + dialog.Message);

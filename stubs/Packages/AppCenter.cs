@@ -6,11 +6,8 @@ namespace Microsoft.AppCenter
 {
     public static class AppCenter
     {
-        public static Type[] StartedServices { get; private set; } = new Type[0];
-
         public static void Start(string appSecret, params Type[] services)
         {
-            StartedServices = services;
         }
     }
 }

@@ -62,6 +62,15 @@ namespace StandIn
             }
         }
 
+        /// <summary>
+        /// A fresh fix: LastFix becomes now, and the position is made with that time.
+        /// </summary>
+        public static T Fix<T>(Func<double, double, DateTimeOffset, T> position)
+        {
+            LastFix = DateTimeOffset.UtcNow;
+            return position(Latitude, Longitude, LastFix.Value);
+        }
+
         public static PermissionStatus StatusOf(Permission permission)
         {
             lock (Permissions)

@@ -63,8 +63,7 @@ namespace Xamarin.Essentials
             {
                 return Task.FromResult<Location>(null);
             }
-            StandIn.Device.LastFix = DateTimeOffset.UtcNow;
-            return Task.FromResult(new Location(StandIn.Device.Latitude, StandIn.Device.Longitude, StandIn.Device.LastFix.Value));
+            return Task.FromResult(StandIn.Device.Fix((latitude, longitude, time) => new Location(latitude, longitude, time)));
         }
     }
 

@@ -187,8 +187,7 @@ namespace Plugin.Geolocator
             {
                 throw new InvalidOperationException("Location services are turned off.");
             }
-            Device.LastFix = DateTimeOffset.UtcNow;
-            return Task.FromResult(new Position(Device.Latitude, Device.Longitude, Device.LastFix.Value));
+            return Task.FromResult(Device.Fix((latitude, longitude, time) => new Position(latitude, longitude, time)));
         }
     }
 }
@@ -256,16 +255,10 @@ namespace Plugin.VersionTracking
     {
         public static CrossVersionTracking Current { get; } = new CrossVersionTracking();
 
-        public List<string> VersionHistory { get; } = new List<string>();
-
         public string CurrentVersion => Device.AppVersion;
 
         public void Track()
         {
-            if (!VersionHistory.Contains(CurrentVersion))
-            {
-                VersionHistory.Add(CurrentVersion);
-            }
         }
     }
 }
