@@ -9,6 +9,8 @@ using MelneTix.Core.CommonBusiness;
 using MelneTix.Core.Security.Contract.Dto;
 using MelneTix.Core.ViewModels.Common;
 using MelneTix.Droid;
+using MelneTix.Droid.Views.Employee;
+using MelneTix.Droid.Views.Login;
 using MelneTix.Server;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Practices.EnterpriseLibrary.ExceptionHandling;
@@ -103,6 +105,41 @@ namespace MelneTix.Tests
         }
 
         /// <summary>
+        /// Starts the app signed in as the seeded employee, past the password change and the face, on the home screen.
+        /// </summary>
+        public async Task StartEmployee()
+        {
+            var employee = ServerUser("employee@melnetix.test");
+            employee["HasChangedPassword"] = employee["HasAddedFace"] = true;
+            await StartSignedIn("employee@melnetix.test");
+            await Screen<EmployeeMainView>();
+        }
+
+        /// <summary>
+        /// Starts the app signed in as the seeded manager and opens the team hub's screen behind that button.
+        /// </summary>
+        public async Task OpenTeamScreen<T>(int button) where T : Activity
+        {
+            await StartSignedIn("admin@melnetix.test");
+            await Screen<EmployeeMainView>();
+            await Tap("Team");
+            await Screen<TeamRequestsView>();
+            Click(button);
+            await Screen<T>();
+        }
+
+        /// <summary>
+        /// Types the user and password on the login screen and taps Login.
+        /// </summary>
+        public static async Task LogIn(string user, string password)
+        {
+            await Screen<LoginView>();
+            Type(Resource.Id.txtUsername, user);
+            Type(Resource.Id.txtPassword, password);
+            Click(Resource.Id.btnLogin);
+        }
+
+        /// <summary>
         /// Waits for the screen of that type to be on top.
         /// </summary>
         public static async Task<T> Screen<T>(int seconds = 10) where T : Activity
@@ -174,6 +211,22 @@ namespace MelneTix.Tests
         /// Presses the negative button of the alert on top.
         /// </summary>
         public static void Cancel() => Press(Android.Content.DialogButtonType.Negative);
+
+        /// <summary>
+        /// Waits for the alert asking that question, then answers it yes or no.
+        /// </summary>
+        public static async Task Confirm(string question, bool yes = true)
+        {
+            await Until(() => LastAlert() == question);
+            if (yes)
+            {
+                Ok();
+            }
+            else
+            {
+                Cancel();
+            }
+        }
 
         private static void Press(Android.Content.DialogButtonType button)
         {

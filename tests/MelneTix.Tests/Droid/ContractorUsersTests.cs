@@ -22,16 +22,6 @@ namespace MelneTix.Tests.Droid
     /// </summary>
     public class ContractorUsersTests
     {
-
-        private static async Task LogInAsContractor()
-        {
-            await Screen<LoginView>();
-            Type(Resource.Id.txtUsername, "contractor@melnetix.test");
-            Type(Resource.Id.txtPassword, "Contractor@123");
-            Click(Resource.Id.btnLogin);
-            await Screen<ContractWorkersListView>();
-        }
-
         private static async Task OpenForm()
         {
             Click(Resource.Id.btnAddWorker);
@@ -80,7 +70,8 @@ namespace MelneTix.Tests.Droid
             using (var app = new AppRun())
             {
                 await app.Start();
-                await LogInAsContractor();
+                await LogIn("contractor@melnetix.test", "Contractor@123");
+                await Screen<ContractWorkersListView>();
                 await OpenForm();
                 Click(Resource.Id.btnProceed);
                 Assert.Equal(Text("msgEnterName"), LastAlert());
@@ -171,7 +162,8 @@ namespace MelneTix.Tests.Droid
                 StandIn.Device.Idiom = "Tablet";
                 await app.Start();
                 Assert.IsType<PadPresenter>(Mvx.IoCProvider.Resolve<IMvxViewPresenter>());
-                await LogInAsContractor();
+                await LogIn("contractor@melnetix.test", "Contractor@123");
+                await Screen<ContractWorkersListView>();
                 Click(Resource.Id.btnLogout);
                 Ok();
                 await Screen<LoginView>();
@@ -252,7 +244,7 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.btnDelete);
                 Ok();
                 await Screen<UserListView>();
-                await Until(() => Views<TextView>(Resource.Id.txtStatus).Any(status => status.Text == "Inactive"));
+                await Until(() => Texts(Resource.Id.txtStatus).Contains("Inactive"));
                 Assert.Equal(3, (int)app.ServerUser("employee@melnetix.test")["Status"]);
             }
         }

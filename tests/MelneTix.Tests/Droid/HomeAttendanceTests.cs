@@ -44,9 +44,7 @@ namespace MelneTix.Tests.Droid
                 attendance.Add(new JObject { ["UserId"] = app.ServerUser("admin@melnetix.test")["Id"], ["CheckInTime"] = Today, ["CheckOutTime"] = Today.AddHours(1), ["Duration"] = 3600 });
                 (StandIn.Device.Latitude, StandIn.Device.Longitude) = (18.5249, 73.8567);
                 await app.Start();
-                Type(Resource.Id.txtUsername, "admin@melnetix.test");
-                Type(Resource.Id.txtPassword, "Admin@123");
-                Click(Resource.Id.btnLogin);
+                await LogIn("admin@melnetix.test", "Admin@123");
                 await Screen<EmployeeMainView>();
                 await Until(() => Shows(Resource.Id.btnCheckIn));
                 Assert.Equal("01:00", View<TextView>(Resource.Id.txtWorkedTime).Text);
@@ -136,8 +134,8 @@ namespace MelneTix.Tests.Droid
                 Assert.Equal(Today.AddDays(-1).AddHours(18).AddMinutes(5).ToLocalTime().ToString("dd MMM yyyy hh:mm tt"), View<TextView>(Resource.Id.txtLastCheckOut).Text);
 
                 Click(Resource.Id.btnTabCalendar);
-                await Until(() => Views<TextView>(Resource.Id.txtEventName).Any(t => t.Text == "Foundation Day"));
-                Assert.Contains(Views<TextView>(Resource.Id.txtEventTime), t => t.Text == "Optional Holiday");
+                await Until(() => Texts(Resource.Id.txtEventName).Contains("Foundation Day"));
+                Assert.Contains("Optional Holiday", Texts(Resource.Id.txtEventTime));
             }
         }
 
@@ -146,14 +144,11 @@ namespace MelneTix.Tests.Droid
         {
             using (var app = new AppRun())
             {
-                var employee = app.ServerUser("employee@melnetix.test");
-                employee["HasChangedPassword"] = employee["HasAddedFace"] = true;
                 for (var i = 0; i < 10; i++)
                 {
                     Regularization(app, 2, Today.AddDays(-30), DateTime.UtcNow.AddDays(-30 - i));
                 }
-                await app.StartSignedIn("employee@melnetix.test");
-                await Screen<EmployeeMainView>();
+                await app.StartEmployee();
                 await Tap("Attendance");
                 await Screen<AttendanceMainView>();
                 await Until(() => Views<View>(Resource.Id.llLog).Count == 5);
@@ -202,21 +197,11 @@ namespace MelneTix.Tests.Droid
             {
                 var (first, second, third, fourth) = (Regularization(app, 0, Today.AddDays(-1), DateTime.UtcNow), Regularization(app, 0, Today.AddDays(-2), DateTime.UtcNow.AddMinutes(-1)),
                     Regularization(app, 0, Today.AddDays(-3), DateTime.UtcNow.AddMinutes(-2)), Regularization(app, 0, Today.AddDays(-4), DateTime.UtcNow.AddMinutes(-3)));
-                await app.StartSignedIn("admin@melnetix.test");
-                await Screen<EmployeeMainView>();
-                await Tap("Team");
-                await Screen<TeamRequestsView>();
-                Click(Resource.Id.btnTeamRegularizations);
-                await Screen<TeamRegularizationRequestsView>();
+                await app.OpenTeamScreen<TeamRegularizationRequestsView>(Resource.Id.btnTeamRegularizations);
                 await Until(() => Views<Button>(Resource.Id.btnApprove).Count == 4);
 
                 Views<Button>(Resource.Id.btnApprove)[0].PerformClick();
-                AndroidX.AppCompat.App.AlertDialog confirm;
-                lock (Dialog.Shown)
-                {
-                    confirm = Dialog.Shown.OfType<AndroidX.AppCompat.App.AlertDialog>().Last();
-                }
-                confirm.GetButton((int)Android.Content.DialogButtonType.Negative).PerformClick();
+                Cancel();
                 Assert.Equal(0, first.Num("Status"));
                 Views<Button>(Resource.Id.btnApprove)[0].PerformClick();
                 Ok();
@@ -255,13 +240,8 @@ namespace MelneTix.Tests.Droid
                 var employee = app.ServerUser("employee@melnetix.test");
                 employee["TotalLOP"] = 0;
                 var day = Today.AddDays(-1);
-                await app.StartSignedIn("admin@melnetix.test");
-                await Screen<EmployeeMainView>();
-                await Tap("Team");
-                await Screen<TeamRequestsView>();
-                Click(Resource.Id.btnTeamAttendanceLogs);
-                await Screen<TeamAttendanceLogsView>();
-                await Until(() => Views<TextView>(Resource.Id.txtName).Select(t => t.Text).SequenceEqual(new[] { "Field Employee" }));
+                await app.OpenTeamScreen<TeamAttendanceLogsView>(Resource.Id.btnTeamAttendanceLogs);
+                await Until(() => Texts(Resource.Id.txtName).SequenceEqual(new[] { "Field Employee" }));
                 Type(Resource.Id.txtDate, day.ToString("yyyy-MM-dd"));
                 await Until(() => Views<TextView>(Resource.Id.txtInTime).SingleOrDefault()?.Text == day.AddHours(9.5).ToLocalTime().ToString("h:mm tt"));
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
-using Android.Content;
 using Android.Widget;
 using Calnetro.Core.Session;
 using MelneTix.Core.Attendance.Dto;
@@ -25,13 +24,13 @@ namespace MelneTix.Tests.Droid
         const string Employee = "employee@melnetix.test";
 
         /// <summary>A leave row of the employee on the server, for the manager.</summary>
-        private static JObject Leave(AppRun app, int status, DateTime start, double days = 1, int type = 1)
+        private static JObject Leave(AppRun app, int status, DateTime start, double days = 1)
         {
             var store = app.Store;
             var user = app.ServerUser(Employee);
             return store.Insert("LeaveRequests", new JObject
             {
-                ["UserId"] = user["Id"], ["ManagerId"] = user["ManagerId"], ["CycleId"] = user["CurrentCycleId"], ["LeaveType"] = type, ["Status"] = status,
+                ["UserId"] = user["Id"], ["ManagerId"] = user["ManagerId"], ["CycleId"] = user["CurrentCycleId"], ["LeaveType"] = 1, ["Status"] = status,
                 ["StartDate"] = start, ["EndDate"] = start.AddDays(Math.Ceiling(days) - 1), ["NoOfDays"] = days, ["Reason"] = "Wedding",
                 ["CreatedDate"] = DateTime.UtcNow.AddMinutes(-start.Day)
             });
@@ -39,9 +38,7 @@ namespace MelneTix.Tests.Droid
 
         private static async Task OpenLeaves(AppRun app)
         {
-            app.ServerUser(Employee)["HasChangedPassword"] = app.ServerUser(Employee)["HasAddedFace"] = true;
-            await app.StartSignedIn(Employee);
-            await Screen<EmployeeMainView>();
+            await app.StartEmployee();
             await Tap("Leaves");
             await Screen<LeavesMainView>();
         }
@@ -49,31 +46,7 @@ namespace MelneTix.Tests.Droid
         /// <summary>Waits for the balance to show, and to be kept for the leave form, which reads it on opening.</summary>
         private static Task Balance(int id, string text) => Until(() => View<TextView>(id)?.Text == text && BaseAppSession.Current.Get<LeavesSummaryDto>("LeavesSummary") != null);
 
-        private static async Task OpenTeamLeaves(AppRun app)
-        {
-            await app.StartSignedIn("admin@melnetix.test");
-            await Screen<EmployeeMainView>();
-            await Tap("Team");
-            await Screen<TeamRequestsView>();
-            Click(Resource.Id.btnTeamLeaves);
-            await Screen<TeamLeaveRequestsView>();
-        }
-
         private static JObject LastNotification(AppRun app) => app.Store.Table("Notifications").Last();
-
-        /// <summary>Clicks the view and answers the confirmation it asks.</summary>
-        private static void Confirm(Android.Views.View view, DialogButtonType answer = DialogButtonType.Positive)
-        {
-            view.PerformClick();
-            if (answer == DialogButtonType.Positive)
-            {
-                Ok();
-            }
-            else
-            {
-                Cancel();
-            }
-        }
 
         [Fact]
         public async Task TheLeavesScreenOpensOnTheBalanceTab()
@@ -175,14 +148,17 @@ namespace MelneTix.Tests.Droid
                 await Until(() => View<TextView>(Resource.Id.txtRemainingPL)?.Text == "9");
                 Click(Resource.Id.btnTabRequests);
                 await Until(() => Views<TextView>(Resource.Id.txtCancel).Count == 2);
-                Confirm(Views<TextView>(Resource.Id.txtCancel)[0], DialogButtonType.Negative);
+                Views<TextView>(Resource.Id.txtCancel)[0].PerformClick();
+                await Confirm("Are you sure you want to cancel this leave request?", false);
                 approvedMeanwhile["Status"] = 1;
-                Confirm(Views<TextView>(Resource.Id.txtCancel)[1]);
+                Views<TextView>(Resource.Id.txtCancel)[1].PerformClick();
+                await Confirm("Are you sure you want to cancel this leave request?");
                 await Until(() => LastAlert() == "Only a pending leave request can be changed.");
                 Ok();
                 Assert.Equal(0, pending.Num("Status"));
 
-                Confirm(Views<TextView>(Resource.Id.txtCancel)[0]);
+                Views<TextView>(Resource.Id.txtCancel)[0].PerformClick();
+                await Confirm("Are you sure you want to cancel this leave request?");
                 await Until(() => pending.Num("Status") == 3 && Views<TextView>(Resource.Id.txtCancel).Count == 1);
                 Assert.Equal((7, app.ServerUser("admin@melnetix.test").Guid("Id")), ((int)LastNotification(app)["ObjectType"], LastNotification(app).Guid("UserId")));
                 Click(Resource.Id.btnTabSummary);
@@ -196,17 +172,20 @@ namespace MelneTix.Tests.Droid
             using (var app = new AppRun())
             {
                 var (first, second, cancelledMeanwhile) = (Leave(app, 0, new DateTime(2026, 12, 1)), Leave(app, 0, new DateTime(2026, 12, 2)), Leave(app, 0, new DateTime(2026, 12, 3)));
-                await OpenTeamLeaves(app);
+                await app.OpenTeamScreen<TeamLeaveRequestsView>(Resource.Id.btnTeamLeaves);
                 await Until(() => Views<Button>(Resource.Id.btnApprove).Count == 3);
                 cancelledMeanwhile["Status"] = 3;
-                Confirm(Views<Button>(Resource.Id.btnApprove)[0]);
+                Views<Button>(Resource.Id.btnApprove)[0].PerformClick();
+                await Confirm("Are you sure you want to approve this leave request?");
                 await Until(() => first.Num("Status") == 1 && Views<Button>(Resource.Id.btnApprove).Count == 2);
                 Assert.Equal((4, first.Guid("UserId")), ((int)LastNotification(app)["ObjectType"], LastNotification(app).Guid("UserId")));
-                Confirm(Views<Button>(Resource.Id.btnReject)[0]);
+                Views<Button>(Resource.Id.btnReject)[0].PerformClick();
+                await Confirm("Are you sure you want to reject this leave request?");
                 await Until(() => second.Num("Status") == 2 && Views<Button>(Resource.Id.btnApprove).Count == 1);
                 Assert.Equal((5, second.Guid("UserId")), ((int)LastNotification(app)["ObjectType"], LastNotification(app).Guid("UserId")));
 
-                Confirm(Views<Button>(Resource.Id.btnApprove)[0]);
+                Views<Button>(Resource.Id.btnApprove)[0].PerformClick();
+                await Confirm("Are you sure you want to approve this leave request?");
                 await Until(() => LastAlert() == "Only a pending leave request can be changed.");
                 await Until(() => Views<Button>(Resource.Id.btnApprove).Count == 0);
             }
@@ -217,7 +196,7 @@ namespace MelneTix.Tests.Droid
         {
             using (var app = new AppRun())
             {
-                await OpenTeamLeaves(app);
+                await app.OpenTeamScreen<TeamLeaveRequestsView>(Resource.Id.btnTeamLeaves);
                 Click(Resource.Id.btnApproveAll);
                 await Until(() => LastAlert() == "You have no pending requests");
                 Ok();
@@ -228,7 +207,8 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.btnTeamLeaves);
                 await Screen<TeamLeaveRequestsView>();
                 await Until(() => Views<Button>(Resource.Id.btnApprove).Count == 2);
-                Confirm(View<Button>(Resource.Id.btnApproveAll));
+                Click(Resource.Id.btnApproveAll);
+                await Confirm("Are you sure you want to approve all the requests?");
                 await Until(() => leaves.All(l => l.Num("Status") == 1) && Views<Button>(Resource.Id.btnApprove).Count == 0);
                 Assert.Equal(2, app.Store.Table("Notifications").Count(n => n.Num("ObjectType") == 4));
             }
@@ -241,11 +221,11 @@ namespace MelneTix.Tests.Droid
             {
                 Leave(app, 0, new DateTime(2026, 12, 2));
                 Leave(app, 2, new DateTime(2026, 11, 3));
-                await OpenTeamLeaves(app);
+                await app.OpenTeamScreen<TeamLeaveRequestsView>(Resource.Id.btnTeamLeaves);
                 await Until(() => Views<LinearLayout>(Resource.Id.llHeader).Count == 2);
                 Views<LinearLayout>(Resource.Id.llHeader)[0].PerformClick();
                 await Screen<UserLeavesHistoryView>();
-                await Until(() => Views<TextView>(Resource.Id.txtStatus).Select(s => s.Text).SequenceEqual(new[] { "Pending", "Rejected" }));
+                await Until(() => Texts(Resource.Id.txtStatus).SequenceEqual(new[] { "Pending", "Rejected" }));
                 Assert.Equal("Field Employee", View<TextView>(Resource.Id.txtName).Text);
             }
         }
@@ -257,14 +237,14 @@ namespace MelneTix.Tests.Droid
             {
                 Leave(app, 1, new DateTime(2026, 12, 20), 3);
                 Leave(app, 3, new DateTime(2026, 12, 21));
-                await OpenTeamLeaves(app);
+                await app.OpenTeamScreen<TeamLeaveRequestsView>(Resource.Id.btnTeamLeaves);
                 Click(Resource.Id.btnTeamCalendar);
                 var calendar = await Screen<TeamCalendarView>();
                 // The first load asks for the leaves of no date after the events; its answer is let land first.
-                await Until(() => calendar.ViewModel.TeamLeaveRequests != null && Views<TextView>(Resource.Id.txtEventName).Select(e => e.Text).SequenceEqual(new[] { "Foundation Day", "Harvest Festival" }));
+                await Until(() => calendar.ViewModel.TeamLeaveRequests != null && Texts(Resource.Id.txtEventName).SequenceEqual(new[] { "Foundation Day", "Harvest Festival" }));
                 Type(Resource.Id.txtSelectedDate, "2026-12-21");
                 Click(Resource.Id.btnWhoIsOnLeave);
-                await Until(() => Views<TextView>(Resource.Id.txtUserName).Select(n => n.Text).SequenceEqual(new[] { "Field Employee" }));
+                await Until(() => Texts(Resource.Id.txtUserName).SequenceEqual(new[] { "Field Employee" }));
             }
         }
     }

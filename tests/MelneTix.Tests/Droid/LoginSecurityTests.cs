@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using MelneTix.Core.CommonBusiness;
@@ -20,14 +19,6 @@ namespace MelneTix.Tests.Droid
     /// </summary>
     public class LoginSecurityTests
     {
-        private static async Task LogIn(string user, string password)
-        {
-            await Screen<LoginView>();
-            Type(Resource.Id.txtUsername, user);
-            Type(Resource.Id.txtPassword, password);
-            Click(Resource.Id.btnLogin);
-        }
-
         private static string Hash(string password) => new global::Calnetro.Core.Security.Sha256CryptoProvider().ComputeHash(password);
 
         [Fact]
@@ -167,9 +158,7 @@ namespace MelneTix.Tests.Droid
             {
                 await app.StartSignedIn("admin@melnetix.test");
                 await Screen<EmployeeMainView>();
-                var menu = View<MvxRecyclerView>(Resource.Id.rvNavigationOptions);
-                Enumerable.Range(0, menu.ChildCount).Select(menu.GetChildAt)
-                    .First(row => ((Android.Widget.TextView)row.FindViewById(Resource.Id.txtNavigationTitle)).Text == "Change Password").PerformClick();
+                await Tap("Change Password");
                 await Screen<UpdatePasswordView>();
                 Type(Resource.Id.txtCurrentPassword, "Admin@12");
                 Type(Resource.Id.txtNewPassword, "Admin@456");
@@ -218,29 +207,15 @@ namespace MelneTix.Tests.Droid
             }
         }
 
-        private static async Task<UpdateAppView> OutdatedStart(AppRun app)
-        {
-            StandIn.Device.AppVersion = "0.9";
-            await app.StartSignedIn("admin@melnetix.test");
-            return await Screen<UpdateAppView>();
-        }
-
         [Fact]
-        public async Task AnOutdatedVersionOpensTheUpdateScreen()
+        public async Task AnOutdatedVersionOpensTheUpdateScreenWhoseButtonOpensTheStorePage()
         {
             using (var app = new AppRun())
             {
-                var screen = await OutdatedStart(app);
+                StandIn.Device.AppVersion = "0.9";
+                await app.StartSignedIn("admin@melnetix.test");
+                var screen = await Screen<UpdateAppView>();
                 Assert.Equal("1.0", screen.ViewModel.AppVersion.Version);
-            }
-        }
-
-        [Fact]
-        public async Task UpdatingTheAppOpensTheStorePage()
-        {
-            using (var app = new AppRun())
-            {
-                await OutdatedStart(app);
                 Click(Resource.Id.btnUpdateApp);
                 await Until(() => StandIn.Device.OpenedUrls.Contains("https://example.com/melnetix/android"));
             }

@@ -46,7 +46,7 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.btnNotifications);
                 await Screen<NotificationView>();
                 await Until(() => Views<TextView>(Resource.Id.txtTitle).Count == 27);
-                var titles = Views<TextView>(Resource.Id.txtTitle).Select(t => t.Text).ToList();
+                var titles = Texts(Resource.Id.txtTitle);
                 Assert.Equal(new[] { "Leave request 25", "Leave request 24" }, titles.Take(2));
                 Assert.Equal(new[] { "Check-in reminder", "Check-out reminder" }, titles.Skip(25));
             }
@@ -60,9 +60,7 @@ namespace MelneTix.Tests.Droid
                 await app.Start();
                 CloudMessaging.IssueToken("push-token-1");
                 Assert.Equal("push-token-1", new KeyDataService().Find<string>("FcmToken"));
-                Type(Resource.Id.txtUsername, "admin@melnetix.test");
-                Type(Resource.Id.txtPassword, "Admin@123");
-                Click(Resource.Id.btnLogin);
+                await LogIn("admin@melnetix.test", "Admin@123");
                 await Screen<EmployeeMainView>();
                 Assert.Equal("push-token-1", (string)app.ServerUser("admin@melnetix.test")["FcmToken"]);
 

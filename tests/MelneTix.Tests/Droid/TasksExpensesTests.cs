@@ -26,24 +26,6 @@ namespace MelneTix.Tests.Droid
     {
         const string Employee = "employee@melnetix.test", Admin = "admin@melnetix.test";
 
-        static async Task StartEmployee(AppRun app)
-        {
-            app.ServerUser(Employee)["HasChangedPassword"] = true;
-            app.ServerUser(Employee)["HasAddedFace"] = true;
-            await app.StartSignedIn(Employee);
-            await Screen<EmployeeMainView>();
-        }
-
-        static async Task OpenTeamScreen<T>(AppRun app, int button) where T : Activity
-        {
-            await app.StartSignedIn(Admin);
-            await Screen<EmployeeMainView>();
-            await Tap("Team");
-            await Screen<TeamRequestsView>();
-            Click(button);
-            await Screen<T>();
-        }
-
         /// <summary>The local date the screens start on, n days on.</summary>
         static DateTime Day(int n) => DateTime.SpecifyKind(DateTime.Now.Date.AddDays(n), DateTimeKind.Unspecified);
 
@@ -66,19 +48,6 @@ namespace MelneTix.Tests.Droid
             });
         }
 
-        static async Task Confirm(string question, bool yes = true)
-        {
-            await Until(() => LastAlert() == question);
-            if (yes)
-            {
-                Ok();
-            }
-            else
-            {
-                Cancel();
-            }
-        }
-
         static void Choose(string option) => ((RecordingUserDialogs)UserDialogs.Instance).LastActionSheet.Options.First(o => o.Text == option).Action();
 
         static void Pick(int spinner, int row) => View<MvxSpinner>(spinner).GetChildAt(row).PerformClick();
@@ -93,7 +62,7 @@ namespace MelneTix.Tests.Droid
                 AddTask(app, "Done before", 1, -2);
                 AddTask(app, "Deleted", 2);
                 AddTask(app, "Not mine", 0, 0, Admin, Admin);
-                await StartEmployee(app);
+                await app.StartEmployee();
                 await Tap("Tasks");
                 await Screen<TasksView>();
                 await Until(() => Texts(Resource.Id.txtTitle).SequenceEqual(new[] { "Open", "Done today" }));
@@ -107,7 +76,7 @@ namespace MelneTix.Tests.Droid
             using (var app = new AppRun())
             {
                 var task = AddTask(app, "Sweep the yard", createdBy: Admin);
-                await StartEmployee(app);
+                await app.StartEmployee();
                 await Tap("Tasks");
                 await Screen<TasksView>();
                 await Until(() => Views<CheckBox>(Resource.Id.checkBox).Count == 1);
@@ -134,7 +103,7 @@ namespace MelneTix.Tests.Droid
                 AddTask(app, "Older", 1, -2);
                 var newer = AddTask(app, "Newer", 1);
                 AddTask(app, "Open");
-                await StartEmployee(app);
+                await app.StartEmployee();
                 await Tap("Tasks");
                 await Screen<TasksView>();
                 Click(Resource.Id.btnTaskHistory);
@@ -152,7 +121,7 @@ namespace MelneTix.Tests.Droid
         {
             using (var app = new AppRun())
             {
-                await StartEmployee(app);
+                await app.StartEmployee();
                 await Tap("Tasks");
                 await Screen<TasksView>();
                 Click(Resource.Id.btnAddTask);
@@ -186,7 +155,7 @@ namespace MelneTix.Tests.Droid
             using (var app = new AppRun())
             {
                 var task = AddTask(app, "Old task");
-                await StartEmployee(app);
+                await app.StartEmployee();
                 await Tap("Tasks");
                 await Screen<TasksView>();
                 await Tap("Old task");
@@ -211,7 +180,7 @@ namespace MelneTix.Tests.Droid
                 AddTask(app, "Employee today");
                 AddTask(app, "Employee yesterday", 0, -1);
                 AddTask(app, "Manager today", 0, 0, Admin, Admin);
-                await OpenTeamScreen<TeamDailyTaskView>(app, Resource.Id.btnTeamDailyTasks);
+                await app.OpenTeamScreen<TeamDailyTaskView>(Resource.Id.btnTeamDailyTasks);
                 await Until(() => Texts(Resource.Id.txtTitle).OrderBy(t => t).SequenceEqual(new[] { "Employee today", "Manager today" }));
 
                 Click(Resource.Id.checkBoxAllEmployees);
@@ -227,7 +196,7 @@ namespace MelneTix.Tests.Droid
             using (var app = new AppRun())
             {
                 var task = AddTask(app, "Load the truck", createdBy: Admin);
-                await OpenTeamScreen<TeamDailyTaskView>(app, Resource.Id.btnTeamDailyTasks);
+                await app.OpenTeamScreen<TeamDailyTaskView>(Resource.Id.btnTeamDailyTasks);
                 await Until(() => Views<CheckBox>(Resource.Id.checkBox).Count == 1);
                 Click(Resource.Id.checkBox);
                 await Until(() => task.Num("Status") == 1 && View<CheckBox>(Resource.Id.checkBox).Checked);
@@ -243,7 +212,7 @@ namespace MelneTix.Tests.Droid
         {
             using (var app = new AppRun())
             {
-                await OpenTeamScreen<TeamDailyTaskView>(app, Resource.Id.btnTeamDailyTasks);
+                await app.OpenTeamScreen<TeamDailyTaskView>(Resource.Id.btnTeamDailyTasks);
                 Click(Resource.Id.btnAddTask);
                 await Screen<TeamCreateDailyTaskView>();
                 Click(Resource.Id.btnSubmit);
@@ -282,7 +251,7 @@ namespace MelneTix.Tests.Droid
         {
             using (var app = new AppRun())
             {
-                await StartEmployee(app);
+                await app.StartEmployee();
                 await Tap("Expenses");
                 await Screen<ExpensesMainView>();
                 await Until(() => View<TextView>(Resource.Id.txtPendingAmount)?.Text == "0");
@@ -339,7 +308,7 @@ namespace MelneTix.Tests.Droid
                 AddExpense(app, "C", 50, 2);
                 AddExpense(app, "D", 30, 3);
                 AddExpense(app, "E", 999)["CycleId"] = Guid.NewGuid();
-                await StartEmployee(app);
+                await app.StartEmployee();
                 await Tap("Expenses");
                 await Screen<ExpensesMainView>();
                 await Until(() => View<TextView>(Resource.Id.txtRequestedAmount)?.Text == "350");
@@ -356,7 +325,7 @@ namespace MelneTix.Tests.Droid
                 {
                     AddExpense(app, "Shop " + i, 10, 0, "", i);
                 }
-                await StartEmployee(app);
+                await app.StartEmployee();
                 await Tap("Expenses");
                 await Screen<ExpensesMainView>();
                 Click(Resource.Id.btnTabRequests);
@@ -371,7 +340,7 @@ namespace MelneTix.Tests.Droid
             {
                 var taxi = AddExpense(app, "Taxi", 40);
                 var hotel = AddExpense(app, "Hotel", 90, 0, "", 5);
-                await StartEmployee(app);
+                await app.StartEmployee();
                 await Tap("Expenses");
                 await Screen<ExpensesMainView>();
                 Click(Resource.Id.btnTabRequests);
@@ -405,7 +374,7 @@ namespace MelneTix.Tests.Droid
                 AddExpense(app, "Photo", 1, 0, name + ".jpg");
                 AddExpense(app, "Pdf", 1, 0, name + ".pdf", 1);
                 AddExpense(app, "Sheet", 1, 0, name + ".xlsx", 2);
-                await StartEmployee(app);
+                await app.StartEmployee();
                 await Tap("Expenses");
                 await Screen<ExpensesMainView>();
                 Click(Resource.Id.btnTabRequests);
@@ -433,7 +402,7 @@ namespace MelneTix.Tests.Droid
                 var hotel = AddExpense(app, "Hotel", 90, 0, "Expense/hotel.png");
                 var taxi = AddExpense(app, "Taxi", 40, 0, "", 1);
                 var lunch = AddExpense(app, "Lunch", 15, 0, "", 2);
-                await OpenTeamScreen<TeamExpenseRequestsView>(app, Resource.Id.btnTeamExpenses);
+                await app.OpenTeamScreen<TeamExpenseRequestsView>(Resource.Id.btnTeamExpenses);
                 await Tap("Hotel");
                 await Screen<ImageFullScreenView>();
                 await Until(() => View<ImageViews.Photo.PhotoView>(Resource.Id.photo_view).ImageBitmap != null);
@@ -463,7 +432,7 @@ namespace MelneTix.Tests.Droid
         {
             using (var app = new AppRun())
             {
-                await OpenTeamScreen<TeamExpenseRequestsView>(app, Resource.Id.btnTeamExpenses);
+                await app.OpenTeamScreen<TeamExpenseRequestsView>(Resource.Id.btnTeamExpenses);
                 Click(Resource.Id.btnApproveAll);
                 Assert.Equal("You have no pending requests", LastAlert());
                 Ok();

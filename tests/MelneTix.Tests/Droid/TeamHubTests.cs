@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Threading.Tasks;
 using Android.Widget;
 using MelneTix.Droid;
@@ -28,7 +27,7 @@ namespace MelneTix.Tests.Droid
                 });
                 await app.StartSignedIn("admin@melnetix.test");
                 await Screen<EmployeeMainView>();
-                await Until(() => Views<TextView>(Resource.Id.tvCount).Any(badge => badge.Text == "1"));
+                await Until(() => Texts(Resource.Id.tvCount).Contains("1"));
                 Assert.Empty(Views<Button>(Resource.Id.btnHome));
 
                 await Tap("Team");
