@@ -230,12 +230,7 @@ namespace MelneTix.Tests
 
         private static void Press(Android.Content.DialogButtonType button)
         {
-            AndroidX.AppCompat.App.AlertDialog dialog;
-            lock (Dialog.Shown)
-            {
-                dialog = Dialog.Shown.OfType<AndroidX.AppCompat.App.AlertDialog>().Last(d => d.IsShowing);
-            }
-            dialog.GetButton((int)button).PerformClick();
+            ActivityHost.TopDialog.GetButton((int)button).PerformClick();
         }
 
         /// <summary>
