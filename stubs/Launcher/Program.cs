@@ -15,6 +15,7 @@ using Android.Views;
 using Android.Widget;
 using MelneTix.Droid;
 using MelneTix.Server;
+using MvvmCross.Platforms.Android.Binding.Views;
 
 namespace MelneTix.Launcher
 {
@@ -46,7 +47,7 @@ namespace MelneTix.Launcher
             // The first screen's own loads are let land before it is shown.
             Thread.Sleep(1000);
             PrintScreen();
-            // What a user does on the screen, one line each: click <id>, tap <text>, type <id> <text>, row <id> <n>, ok, cancel, back;
+            // What a user does on the screen, one line each: click <id>, tap <text>, type <id> <text>, row <id> <n> [<view id>], ok, cancel, back;
             // push <click_action> (Firebase delivers a message), notification <id> (a tap on it).
             string line;
             while (screen != null && screen != splash && (line = Console.ReadLine()) != null && line != "quit")
@@ -59,7 +60,7 @@ namespace MelneTix.Launcher
                 }
                 catch (Exception e) when (e is IndexOutOfRangeException or NullReferenceException or FormatException or ArgumentException or System.Collections.Generic.KeyNotFoundException)
                 {
-                    Console.WriteLine("? click <id> | tap <text> | type <id> <text> | row <id> <n> | ok | cancel | back | push <click_action> | notification <id> | quit");
+                    Console.WriteLine("? click <id> | tap <text> | type <id> <text> | row <id> <n> [<view id>] | ok | cancel | back | push <click_action> | notification <id> | quit");
                 }
                 Thread.Sleep(1000);
                 PrintScreen();
@@ -76,7 +77,12 @@ namespace MelneTix.Launcher
             {
                 case "click": view().PerformClick(); break;
                 case "type": ((EditText)view()).Text = words.Length > 2 ? words[2] : ""; break;
-                case "row": ((ViewGroup)view()).GetChildAt(int.Parse(words[2])).PerformClick(); break;
+                case "row":
+                    // row <id> <n> taps row n itself; row <id> <n> <view id> taps that view inside row n.
+                    var target = words[2].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    var row = ((ViewGroup)view()).GetChildAt(int.Parse(target[0]));
+                    (target.Length > 1 ? row.FindViewById<View>(ResourceIdManager.GetId("id", target[1])) : row).PerformClick();
+                    break;
                 case "ok": case "cancel": ActivityHost.TopDialog.GetButton((int)(words[0] == "ok" ? DialogButtonType.Positive : DialogButtonType.Negative)).PerformClick(); break;
                 case "tap": ActivityHost.Tap(string.Join(" ", words.Skip(1))); break;
                 case "back": ActivityHost.Back(); break;
@@ -159,7 +165,7 @@ namespace MelneTix.Launcher
             }
         }
 
-        private static void Print(View view, string indent)
+        private static void Print(View view, string indent, bool chosen = false)
         {
             if (view == null || view.Visibility != ViewStates.Visible)
             {
@@ -170,13 +176,15 @@ namespace MelneTix.Launcher
             var name = view.Id != 0 ? ResourceIdManager.GetName(view.Id) : null;
             if (!string.IsNullOrEmpty(text) || name != null)
             {
-                var state = view is CheckBox box ? (box.Checked ? " [x]" : " [ ]") : "";
+                var state = view is CheckBox box ? (box.Checked ? " [x]" : " [ ]") : view.Parent is MvxSpinner ? (chosen ? " [x]" : " [ ]") : "";
                 Console.WriteLine(indent + view.GetType().Name + (name != null ? " " + name : "") + state + (string.IsNullOrEmpty(text) ? "" : ": " + text));
             }
+            // A spinner's chosen item is marked as a check box's state is.
             var group = view as ViewGroup;
+            var choice = (view as MvxSpinner)?.ItemsSource?.Cast<object>().ToList().IndexOf(((MvxSpinner)view).SelectedItem) ?? -1;
             for (var i = 0; group != null && i < group.ChildCount; i++)
             {
-                Print(group.GetChildAt(i), indent + "  ");
+                Print(group.GetChildAt(i), indent + "  ", i == choice);
             }
         }
     }
