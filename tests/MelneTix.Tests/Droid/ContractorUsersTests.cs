@@ -222,9 +222,14 @@ namespace MelneTix.Tests.Droid
                 await Screen<UserDetailsView>();
                 await Until(() => View<EditText>(Resource.Id.txtName).Text == "New Person");
                 Type(Resource.Id.txtAddress, "Baner, Pune");
+                Type(Resource.Id.txtPhoneNo, "9000000055");
                 Click(Resource.Id.btnSave);
                 await Screen<UserListView>();
                 Assert.Equal("Baner, Pune", (string)app.ServerUser("new.person@melnetix.test")["Address"]);
+                Assert.Equal("9000000055", (string)app.ServerUser("new.person@melnetix.test")["PhoneNo"]);
+                await Tap("New Person");
+                await Screen<UserDetailsView>();
+                await Until(() => View<EditText>(Resource.Id.txtPhoneNo).Text == "9000000055");
             }
         }
 

@@ -265,11 +265,9 @@ namespace MelneTix.Core.ViewModels.Employee.Users
             {
                 if (IsNewUser)
                 {
-                    // A new user gets fresh DTOs. PhoneNumber is copied only here, so editing the
-                    // phone number of an existing user is not sent to the server.
+                    // A new user gets fresh DTOs.
                     UserEntry = new UserEntryDto();
                     User = new UserDto();
-                    User.PhoneNo = PhoneNumber;
                 }
                 // The form fields are copied into User just before sending, so the server always
                 // receives the values currently shown on the form.
@@ -277,6 +275,7 @@ namespace MelneTix.Core.ViewModels.Employee.Users
                 User.Name = Name;
                 User.Address = Address;
                 User.Email = Email;
+                User.PhoneNo = PhoneNumber;
                 User.ParentId = CurrentUserId;
                 // A null Manager leaves ManagerId as it was. Clearing the selection therefore does
                 // not remove an existing manager.
