@@ -181,7 +181,7 @@ namespace MelneTix.Launcher
             }
             // A spinner's chosen item is marked as a check box's state is.
             var group = view as ViewGroup;
-            var choice = (view as MvxSpinner)?.ItemsSource?.Cast<object>().ToList().IndexOf(((MvxSpinner)view).SelectedItem) ?? -1;
+            var choice = view is MvxSpinner { ItemsSource: not null } spinner ? spinner.ItemsSource.Cast<object>().ToList().IndexOf(spinner.SelectedItem) : -1;
             for (var i = 0; group != null && i < group.ChildCount; i++)
             {
                 Print(group.GetChildAt(i), indent + "  ", i == choice);
