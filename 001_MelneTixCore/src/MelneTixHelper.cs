@@ -129,8 +129,9 @@ namespace MelneTix.Core
                         }
                         else
                         {
-                            // Other punctuation is kept but also followed by a space.
-                            returnList.Add(new StringBuilder(c.ToString()));
+                            // Other symbols are kept whole (both halves of a surrogate pair) but also
+                            // followed by a space.
+                            returnList.Add(new StringBuilder(char.ConvertFromUtf32(key)));
                             returnList.Add(new StringBuilder(" "));
                         }
                     }
@@ -149,8 +150,8 @@ namespace MelneTix.Core
         }
 
         /// <summary>
-        /// Reverses EncodeEmoji: splits on spaces and turns hex tokens in the listed ranges back
-        /// into characters. Any exception yields an empty string.
+        /// Reverses EncodeEmoji: splits on spaces and turns the encoder's 0x tokens in the listed
+        /// ranges back into characters. Any exception yields an empty string.
         /// </summary>
         public static string DecodeEmoji(string txt)
         {
@@ -166,7 +167,9 @@ namespace MelneTix.Core
                     // Empty tokens come from consecutive spaces and are kept as single spaces.
                     if (value != "")
                     {
-                        if (OnlyHexInString(value))
+                        // Only the encoder's 0x tokens, so a plain number or a word such as "face"
+                        // stays a word.
+                        if (value.StartsWith("0x", StringComparison.Ordinal) && OnlyHexInString(value))
                         {
                             // Convert.ToInt32 with base 16 accepts an optional 0x prefix, e.g.
                             // "0x1F600" gives 0x1F600.
@@ -203,15 +206,24 @@ namespace MelneTix.Core
                         }
                         else
                         {
-                            // Plain words get their separating space back.
+                            // Plain words get their separating space back, unless they end in a
+                            // symbol, whose following space the encoder added.
                             returnList.Add(value);
-                            returnList.Add(" ");
+                            if (Char.IsLetterOrDigit(value[value.Length - 1]) || char.IsWhiteSpace(value[value.Length - 1]))
+                            {
+                                returnList.Add(" ");
+                            }
                         }
                     }
                     else
                     {
                         returnList.Add(" ");
                     }
+                }
+                // The last token has no separator after it.
+                if (returnList.LastOrDefault() == " ")
+                {
+                    returnList.RemoveAt(returnList.Count - 1);
                 }
                 decodedEmoji = string.Join("", returnList);
 
