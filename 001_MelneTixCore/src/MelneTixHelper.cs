@@ -430,7 +430,7 @@ namespace MelneTix.Core
 
         public static bool IsValidEmail(string email)
         {
-            const string expresion = @"^[a-z][a-z|0-9|]*([_][a-z|0-9]+)*([.][a-z|0-9]+([_][a-z|0-9]+)*)?@[a-z][a-z|0-9|]*\.([a-z][a-z|0-9]*(\.[a-z][a-z|0-9]*)?)$";
+            const string expresion = @"^[a-z][a-z0-9+-]*([_][a-z0-9+-]+)*([.][a-z0-9+-]+([_][a-z0-9+-]+)*)?@[a-z][a-z0-9-]*\.([a-z][a-z0-9-]*(\.[a-z][a-z0-9-]*)?)$";
             var result = Regex.Match(email.Trim(), expresion, RegexOptions.IgnoreCase);
             if (result.Success)
             {

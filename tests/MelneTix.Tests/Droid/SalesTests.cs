@@ -330,7 +330,8 @@ namespace MelneTix.Tests.Droid
                 await Screen<AddNewBuyerView>();
                 Refused(Resource.Id.btnSubmit, (0, null, "Please enter name"), (Resource.Id.txtName, "Om Builders", "Please enter contact person"),
                     (Resource.Id.txtContactPerson, "Anil", "Please enter email address"), (Resource.Id.txtEmail, "anil.at.om", "Please enter a valid email address"),
-                    (Resource.Id.txtEmail, "anil@om.test", "Please enter GST number"), (Resource.Id.txtGSTNumber, "27XYZ", "Please enter credit limit"));
+                    (Resource.Id.txtEmail, "anil|om@om.test", "Please enter a valid email address"),
+                    (Resource.Id.txtEmail, "anil+sales@om-builders.test", "Please enter GST number"), (Resource.Id.txtGSTNumber, "27XYZ", "Please enter credit limit"));
                 Type(Resource.Id.txtCreditLimit, "100000");
                 Click(Resource.Id.btnSubmit);
                 await Screen<BuyersView>();
