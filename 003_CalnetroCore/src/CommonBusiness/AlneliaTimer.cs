@@ -2,6 +2,7 @@ namespace Calnetro.Core.CommonBusiness
 {
 	using System;
 	using System.Threading.Tasks;
+	using Calnetro.Core.ExceptionHandling;
 
 	/// <summary>
 	/// This is a polling timer built on Task.Delay. It waits one Interval before the first Tick,
@@ -18,6 +19,10 @@ namespace Calnetro.Core.CommonBusiness
 
         public Action Stopped { get; set; }
         public Action Started { get; set; }
+
+		// Counts the starts, so a loop still waiting from before a Stop and Start knows it is
+		// not the current one.
+		private int _run;
 		#endregion Setters
 
 		#region Construct
@@ -37,9 +42,9 @@ namespace Calnetro.Core.CommonBusiness
 			{
 				IsRunning = true;
 			    Started?.Invoke();
-				// The returned task is not awaited, so Start returns immediately and an exception
-				// thrown inside Tick is not seen here.
-				RunTimer();
+				// The returned task is not awaited, so Start returns immediately; an exception thrown
+				// inside Tick goes to the exception handler and stops the timer.
+				RunTimer(++_run);
 			}
 
 			return this;
@@ -54,19 +59,27 @@ namespace Calnetro.Core.CommonBusiness
 		#endregion Public Methods
 
         #region Private methods
-		private async Task RunTimer()
+		private async Task RunTimer(int run)
 		{
-			while (IsRunning)
+			while (IsRunning && run == _run)
 			{
 				await Task.Delay(Interval);
 
 				// This check after the delay keeps a Stop made during the wait from producing one
-				// last Tick.
-				if (IsRunning)
+				// last Tick, and a loop from before a Stop and Start from ticking beside the new one.
+				if (IsRunning && run == _run)
 				{
-					Tick?.Invoke();
-					if (RunOnce)
+					try
 					{
+						Tick?.Invoke();
+						if (RunOnce)
+						{
+							Stop();
+						}
+					}
+					catch (Exception ex)
+					{
+						ExceptionHandler.HandleException(ex);
 						Stop();
 					}
 				}
