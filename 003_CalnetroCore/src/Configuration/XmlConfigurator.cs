@@ -99,42 +99,47 @@ namespace Calnetro.Core.Configuration
             {
                 // Each <bind> needs "service" and "to" attributes holding type names that
                 // Type.GetType can resolve. A missing attribute causes a NullReferenceException,
-                // which the outer catch only tracks. Binds processed before that failure stay
-                // registered.
+                // which the catch in the loop tracks before it goes on with the next bind.
                 foreach (var bind in  Config.Root.Element("bindings").Elements("bind"))
                 {
-                    var serviceTypeName = bind.Attribute("service").Value;
-                    var implementTypeName = bind.Attribute("to").Value;
+                    try
+                    {
+                        var serviceTypeName = bind.Attribute("service").Value;
+                        var implementTypeName = bind.Attribute("to").Value;
 
-                    var serviceType = Type.GetType(serviceTypeName);
-                    var implementType = Type.GetType(implementTypeName);
-                    // An unresolvable name stops the loop at this bind. The exception is caught
-                    // below, so later binds are skipped silently apart from the tracked message.
-                    if (serviceType == null || implementType == null)
-                    {
-                        var msg = string.Format("Unable to load type {0} for {1}", 
-                            bind.Attribute("service").Value,
-                            bind.Attribute("to").Value);
-                        CalnetroEventHandler.CurrentHandler.Track(msg, CalnetroEventType.Diagnostic);
-                        throw new ArgumentNullException(msg);
+                        var serviceType = Type.GetType(serviceTypeName);
+                        var implementType = Type.GetType(implementTypeName);
+                        // An unresolvable name skips this bind. The exception is caught below and
+                        // tracked, and the later binds are still registered.
+                        if (serviceType == null || implementType == null)
+                        {
+                            var msg = string.Format("Unable to load type {0} for {1}", 
+                                bind.Attribute("service").Value,
+                                bind.Attribute("to").Value);
+                            CalnetroEventHandler.CurrentHandler.Track(msg, CalnetroEventType.Diagnostic);
+                            throw new ArgumentNullException(msg);
+                        }
+                        var singleton = bind.Attribute("singleton");
+                        // Only the exact, case-sensitive text "true" makes a singleton. Any other
+                        // value, or no attribute, registers a type that is constructed on each
+                        // resolve.
+                        if (singleton != null && singleton.Value == "true")
+                        {
+                            CalnetroEventHandler.CurrentHandler.Track(string.Format(
+                                "Registering {0}", serviceType.FullName), CalnetroEventType.Diagnostic);
+                            // The factory runs on first resolve, so the implementation's own
+                            // dependencies only need to be registered by then, not at this point.
+                            MvvmCross.Mvx.IoCProvider.RegisterSingleton(serviceType, () => MvvmCross.Mvx.IoCProvider.IoCConstruct(implementType));
+                        }
+                        else
+                        {
+                            MvvmCross.Mvx.IoCProvider.RegisterType(serviceType, implementType);
+                        }
                     }
-                    var singleton = bind.Attribute("singleton");
-                    // Only the exact, case-sensitive text "true" makes a singleton. Any other
-                    // value, or no attribute, registers a type that is constructed on each
-                    // resolve.
-                    if (singleton != null && singleton.Value == "true")
+                    catch (Exception ex)
                     {
-                        CalnetroEventHandler.CurrentHandler.Track(string.Format(
-                            "Registering {0}", serviceType.FullName), CalnetroEventType.Diagnostic);
-                        // The factory runs on first resolve, so the implementation's own
-                        // dependencies only need to be registered by then, not at this point.
-                        MvvmCross.Mvx.IoCProvider.RegisterSingleton(serviceType, () => MvvmCross.Mvx.IoCProvider.IoCConstruct(implementType));
+                        CalnetroEventHandler.CurrentHandler.Track(ex);
                     }
-                    else
-                    {
-                        MvvmCross.Mvx.IoCProvider.RegisterType(serviceType, implementType);
-                    }
-                    
                 }
             }
             catch (Exception ex)

@@ -47,14 +47,14 @@ namespace MelneTix.Tests.Calnetro
         }
 
         [Fact]
-        public void AnUnknownTypeStopsTheBindingsThatFollowIt()
+        public void AnUnknownTypeSkipsOnlyItsOwnBinding()
         {
             var configurator = Configurator(@"<config><bindings>
     <bind service=""Calnetro.Core.Security.ICryptoProvider"" to=""No.Such.Provider""/>
     <bind service=""Calnetro.Core.Localization.ILanguageProvider"" to=""Calnetro.Core.Localization.LanguageProvider""/>
   </bindings></config>");
             configurator.ConfigureBindings();
-            Assert.False(MvvmCross.Mvx.IoCProvider.CanResolve<ILanguageProvider>());
+            Assert.True(MvvmCross.Mvx.IoCProvider.CanResolve<ILanguageProvider>());
             Assert.Contains(TestSupport.Tracked, t => t.Contains("Unable to load type"));
         }
     }
