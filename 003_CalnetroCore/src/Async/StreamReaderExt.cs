@@ -29,10 +29,9 @@ namespace Calnetro.Core.Async
 		            if (enumerator.MoveNext()) {
 		                enumerator.Current.ContinueWith(o => nextOperation());
 		            } else {
-		                // The buffered bytes are decoded here by a fresh reader using its default
-		                // encoding, not the caller's reader settings. Position must be reset
-		                // before reading.
-		                using (var readerCopy = new StreamReader(writer)) {
+		                // The buffered bytes are decoded here by a fresh reader in the caller's reader's
+		                // encoding. Position must be reset before reading.
+		                using (var readerCopy = new StreamReader(writer, reader.CurrentEncoding)) {
 		                    writer.Position = 0;
 		
 		                    var result = readerCopy.ReadToEnd();
