@@ -68,6 +68,21 @@ namespace MelneTix.Tests.Droid
         }
 
         [Fact]
+        public async Task AnOrganizationWithoutPermissionsChecksInWithoutALocation()
+        {
+            using (var app = new AppRun())
+            {
+                app.Store.Table("Organizations")[0]["Permissions"] = null;
+                await app.StartSignedIn("admin@melnetix.test");
+                await Screen<EmployeeMainView>();
+                await Until(() => Shows(Resource.Id.btnCheckIn));
+                Click(Resource.Id.btnCheckIn);
+                await Until(() => Shows(Resource.Id.btnCheckOut));
+                Assert.Null(app.Store.Table("Attendance").Last().Str("CheckInAddress"));
+            }
+        }
+
+        [Fact]
         public async Task MarkingAttendanceNeedsGpsTheLocationPermissionAndAFacePhotoWhereAsked()
         {
             using (var app = new AppRun())

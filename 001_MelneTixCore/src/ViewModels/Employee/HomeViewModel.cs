@@ -705,7 +705,7 @@ namespace MelneTix.Core.ViewModels.Employee
         /// </summary>
         async void DoMarkAttendanceCommand(AttendanceType type)
         {
-            if (CurrentOrganization.Permissions.UseLocationForAttendance)
+            if (CurrentOrganization.Permissions != null && CurrentOrganization.Permissions.UseLocationForAttendance)
             {
                 if (!LocationService.IsLocationServicesEnabled)
                 {
@@ -754,7 +754,7 @@ namespace MelneTix.Core.ViewModels.Employee
 
             try
             {
-                if (CurrentOrganization.Permissions.UseLocationForAttendance)
+                if (CurrentOrganization.Permissions != null && CurrentOrganization.Permissions.UseLocationForAttendance)
                 {
                     var permission = await PermissionHelper.CheckLocationPermissionAsync();
 
