@@ -96,8 +96,7 @@ namespace MelneTix.Core.ViewModels.Common
         }
 
         /// <summary>
-        /// Unlike save and load, this always looks in "Images" with a "Product_" prefix, so it does
-        /// not match files written by SaveImageData.
+        /// Looks for the file SaveImageData writes to the default "Images" folder.
         /// </summary>
         public bool RemoveImageData(Guid id)
         {
@@ -105,10 +104,10 @@ namespace MelneTix.Core.ViewModels.Common
             {
                 while ((_savingId.HasValue && _savingId.Value == id) || (_readingId.HasValue && _readingId.Value == id)) ;
 
-                var pictureName = "Product_" + id.ToString() + ".jpg";
+                var pictureName = id.ToString() + ".jpg";
                 var path = FileStore.PathCombine("Images", pictureName);
                 if (!FileStore.Exists(path))
-                    throw new Exception("Product image does not exists for " + id.ToString());
+                    throw new Exception("Image does not exists for " + id.ToString());
                 FileStore.DeleteFile(path);
                 return true;
             }
