@@ -407,9 +407,8 @@ namespace MelneTix.Core.ViewModels.Common
                 {
                     try
                     {
-                        // TimeSpan.FromSeconds(5000) is 5000 seconds, not milliseconds, so a
-                        // single attempt can wait more than 80 minutes.
-                        var position = await locator.GetPositionAsync(TimeSpan.FromSeconds(5000));
+                        // Each attempt waits at most 5 seconds for a fix.
+                        var position = await locator.GetPositionAsync(TimeSpan.FromMilliseconds(5000));
                         return position;
                     }
                     catch (Exception ex)
