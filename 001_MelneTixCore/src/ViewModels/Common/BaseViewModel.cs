@@ -85,7 +85,7 @@ namespace MelneTix.Core.ViewModels.Common
 
         /// <summary>
         /// Constructor order matters: services are resolved before the user is restored, and the
-        /// stored user is copied into the session only when CurrentUser reads null.
+        /// stored user is copied into the session only when the session holds none.
         /// </summary>
         public BaseViewModel()
         {
@@ -101,7 +101,7 @@ namespace MelneTix.Core.ViewModels.Common
             // The handler attached here is detached in DisposeImpl; an instance that is never
             // disposed stays referenced by the static CrossConnectivity.Current.
             CrossConnectivity.Current.ConnectivityChanged += Current_ConnectivityChanged;
-            if (CurrentUser == null)
+            if (Session.Get<UserDto>(CurrentUserKey) == null)
             {
                 var user = KeyDataService.Find<UserDto>(CurrentUserKey);
                 if (user != null)
