@@ -163,11 +163,21 @@ namespace MelneTix.Core.ViewModels.Login
             var fileDto = await FilePicker.TakeVideo(true, 3);
             if (fileDto != null)
             {
-                // The busy indicator covers only compression. SaveFace raises its own indicator,
-                // and if compression throws, this one is never cleared.
+                // The busy indicator covers only compression. SaveFace raises its own indicator;
+                // a compression error clears this one, is reported and sends nothing.
                 Messenger.Publish(new BackgroundActivityMessage(this)
                 { IsActive = true });
-                File = await VideoHelper.CompressVideo(fileDto);
+                try
+                {
+                    File = await VideoHelper.CompressVideo(fileDto);
+                }
+                catch (Exception ex)
+                {
+                    Messenger.Publish(new BackgroundActivityMessage(this)
+                    { IsActive = false });
+                    ExceptionHandler.HandleException(ex, TextSource.GetText("msgUnableAddVideo"));
+                    return;
+                }
                 Messenger.Publish(new BackgroundActivityMessage(this)
                 { IsActive = false });
                 // Not awaited, because SaveFace is async void.
