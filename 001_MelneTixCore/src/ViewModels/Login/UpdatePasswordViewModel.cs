@@ -111,8 +111,8 @@ namespace MelneTix.Core.ViewModels.Login
                 // Both strings are equal at this point, so hashing ConfirmPassword gives the same
                 // result as hashing NewPassword.
                 var passwordHash = crypto.ComputeHash(ConfirmPassword);
-                // user is the same object as CurrentUser, so the hash is changed on it before the
-                // server answers, even if the update then fails.
+                // CurrentUser reads a fresh copy from the store, so the new hash is stored only
+                // when the server accepts the update.
                 UserDto user = CurrentUser;
                 user.PasswordHash = passwordHash;
                 ActionResultDto<UserDto> ret = await SecurityDelegate.UpdatePassword(user);
