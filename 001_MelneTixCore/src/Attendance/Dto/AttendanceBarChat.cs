@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace MelneTix.Core.Attendance.Dto
 {
@@ -20,9 +21,9 @@ namespace MelneTix.Core.Attendance.Dto
         /// </summary>
         public Attendance()
         {
-            // Some cultures print the "/" date separator as "-", so it is swapped back to keep one
-            // format.
-            Date = DateTime.Now.ToString("dd/MM/yyyy").Replace('-', '/');
+            // The invariant culture keeps the "/" separator and the Gregorian calendar whatever the
+            // device's culture.
+            Date = DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
         }
     }
 
