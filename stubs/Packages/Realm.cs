@@ -88,7 +88,7 @@ namespace Realms
         }
     }
 
-    public class Realm
+    public class Realm : IDisposable
     {
         private static readonly Dictionary<string, Realm> Instances = new Dictionary<string, Realm>();
         private readonly string _path;
@@ -118,6 +118,11 @@ namespace Realms
                 }
                 return realm;
             }
+        }
+
+        // Every GetInstance of a path shares one open store, which stays for the next one.
+        public void Dispose()
+        {
         }
 
         // Forgets the open stores, as a process restart does; the files stay.

@@ -28,7 +28,7 @@ namespace MelneTix.Core.CommonBusiness
         {
             try
             {
-                var realm = Realm.GetInstance(_realmConfiguration);
+                using var realm = Realm.GetInstance(_realmConfiguration);
                 var dataObj = realm.Find<KeyData>(key);
                 // A missing key and a failed read both return default(T), so callers cannot tell
                 // them apart.
@@ -46,7 +46,7 @@ namespace MelneTix.Core.CommonBusiness
         {
             try
             {
-                var realm = Realm.GetInstance(_realmConfiguration);
+                using var realm = Realm.GetInstance(_realmConfiguration);
                 var dataObj = realm.Find<KeyData>(key);
                 if (dataObj == null)
                 {
@@ -68,7 +68,7 @@ namespace MelneTix.Core.CommonBusiness
         {
             try
             {
-                var realm = Realm.GetInstance(_realmConfiguration);
+                using var realm = Realm.GetInstance(_realmConfiguration);
 
                 // Serializing before the write keeps the transaction short; a serialization error
                 // returns false without writing.

@@ -296,6 +296,7 @@ namespace MelneTix.Core.ViewModels.Common
                 // RemoveAll clears every object in the Realm, including the user, organization and
                 // permissions stored through KeyDataService.
                 currentRealm.Write(() => { currentRealm.RemoveAll(); });
+                currentRealm.Dispose();
 
                 // The language is saved back first so the login screen still shows the chosen
                 // language.
