@@ -71,7 +71,7 @@ namespace MelneTix.Core.FilePicker
                 {
                     // The whole stream is copied into memory, so a large image is held twice while
                     // it is converted to a byte array.
-                    var imageStream = imageFile.GetStream();
+                    using var imageStream = imageFile.GetStream();
                     MemoryStream ms = new MemoryStream();
                     imageStream.CopyTo(ms);
                     byte[] bytes = ms.ToArray();
@@ -136,7 +136,7 @@ namespace MelneTix.Core.FilePicker
 
                 if (imageFile != null)
                 {
-                    var imageStream = imageFile.GetStream();
+                    using var imageStream = imageFile.GetStream();
                     MemoryStream ms = new MemoryStream();
                     imageStream.CopyTo(ms);
                     byte[] bytes = ms.ToArray();
@@ -185,7 +185,7 @@ namespace MelneTix.Core.FilePicker
                 if (videoFile != null)
                 {
 
-                    var imageStream = videoFile.GetStream();
+                    using var imageStream = videoFile.GetStream();
                     MemoryStream ms = new MemoryStream();
                     imageStream.CopyTo(ms);
                     byte[] bytes = ms.ToArray();
@@ -244,7 +244,7 @@ namespace MelneTix.Core.FilePicker
 
                 if (videoFile != null)
                 {
-                    var imageStream = videoFile.GetStream();
+                    using var imageStream = videoFile.GetStream();
                     MemoryStream ms = new MemoryStream();
                     imageStream.CopyTo(ms);
                     byte[] bytes = ms.ToArray();
