@@ -540,15 +540,15 @@ namespace MelneTix.Core.ViewModels.Employee
         }
 
         /// <summary>
-        /// Adds the seconds since the last check-in on top of the current TotalTime without
-        /// resetting it first. Repeated calls therefore add the same span again.
+        /// Sets TotalTime to the day's total plus the seconds since the last check-in, so repeated
+        /// calls give the same count.
         /// </summary>
         void DoRefreshTimerCommand()
         {
             if (LastEntry != null && LastEntry.AttendanceType == AttendanceType.CheckIn)
             {
                 var seconds = (DateTime.UtcNow - LastEntry.CheckInTime.Value).TotalSeconds;
-                TotalTime = TotalTime + seconds;
+                TotalTime = HomeData.TotalDuration + seconds;
                 Timer.Start();
             }
         }
@@ -936,6 +936,7 @@ namespace MelneTix.Core.ViewModels.Employee
         {
             _getRequestToken?.Dispose();
             _refreshHomeDataToken?.Dispose();
+            Timer.Dispose();
             base.DisposeImpl();
         }
         #endregion
