@@ -326,7 +326,7 @@ namespace MelneTix.Core.ViewModels.Employee.Users
             try
             {
                 // The stored record is fetched only for an existing user. If the fetch fails, the
-                // form fields stay empty and no alert is shown.
+                // form fields stay empty and the server's error is shown.
                 if (!IsNewUser)
                 {
                     // Only Id and OrganizationId are sent, which is enough for the server to find
@@ -348,7 +348,11 @@ namespace MelneTix.Core.ViewModels.Employee.Users
                         Address = User.Address;
                         PhoneNumber = User.PhoneNo;
                     }
-                    
+                    else
+                    {
+                        var str = MelneTixHelper.GetErrorMessage(userEntryActionResult.ErrorMessages);
+                        Prompt.Alert(str, null);
+                    }
                 }
 
                 var dtoManager = new UserDto() { OrganizationId = CurrentOrganizationId };
