@@ -167,9 +167,6 @@ namespace MelneTix.Core.ViewModels.Common
                 FileStore.EnsureFolderExists(folderName);
                 var filePath = FileStore.PathCombine(folderName, fileWithExtention);
                 FileStore.WriteFile(filePath, fileData);
-                // Clears the saving id even though this overload never set it, which can release a
-                // wait held by the Guid overload.
-                _savingId = null;
                 return true;
             }
             catch (Exception e)
