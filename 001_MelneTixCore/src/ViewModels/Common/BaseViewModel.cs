@@ -85,7 +85,7 @@ namespace MelneTix.Core.ViewModels.Common
 
         /// <summary>
         /// Constructor order matters: services are resolved before the user is restored, and the
-        /// stored user is copied into the session only when CurrentUser reads null.
+        /// stored user is copied into the session only when the session holds none.
         /// </summary>
         public BaseViewModel()
         {
@@ -101,7 +101,7 @@ namespace MelneTix.Core.ViewModels.Common
             // The handler attached here is detached in DisposeImpl; an instance that is never
             // disposed stays referenced by the static CrossConnectivity.Current.
             CrossConnectivity.Current.ConnectivityChanged += Current_ConnectivityChanged;
-            if (CurrentUser == null)
+            if (Session.Get<UserDto>(CurrentUserKey) == null)
             {
                 var user = KeyDataService.Find<UserDto>(CurrentUserKey);
                 if (user != null)
@@ -296,6 +296,7 @@ namespace MelneTix.Core.ViewModels.Common
                 // RemoveAll clears every object in the Realm, including the user, organization and
                 // permissions stored through KeyDataService.
                 currentRealm.Write(() => { currentRealm.RemoveAll(); });
+                currentRealm.Dispose();
 
                 // The language is saved back first so the login screen still shows the chosen
                 // language.
@@ -407,9 +408,8 @@ namespace MelneTix.Core.ViewModels.Common
                 {
                     try
                     {
-                        // TimeSpan.FromSeconds(5000) is 5000 seconds, not milliseconds, so a
-                        // single attempt can wait more than 80 minutes.
-                        var position = await locator.GetPositionAsync(TimeSpan.FromSeconds(5000));
+                        // Each attempt waits at most 5 seconds for a fix.
+                        var position = await locator.GetPositionAsync(TimeSpan.FromMilliseconds(5000));
                         return position;
                     }
                     catch (Exception ex)

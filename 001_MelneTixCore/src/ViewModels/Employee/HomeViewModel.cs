@@ -540,15 +540,15 @@ namespace MelneTix.Core.ViewModels.Employee
         }
 
         /// <summary>
-        /// Adds the seconds since the last check-in on top of the current TotalTime without
-        /// resetting it first. Repeated calls therefore add the same span again.
+        /// Sets TotalTime to the day's total plus the seconds since the last check-in, so repeated
+        /// calls give the same count.
         /// </summary>
         void DoRefreshTimerCommand()
         {
             if (LastEntry != null && LastEntry.AttendanceType == AttendanceType.CheckIn)
             {
                 var seconds = (DateTime.UtcNow - LastEntry.CheckInTime.Value).TotalSeconds;
-                TotalTime = TotalTime + seconds;
+                TotalTime = HomeData.TotalDuration + seconds;
                 Timer.Start();
             }
         }
@@ -705,7 +705,7 @@ namespace MelneTix.Core.ViewModels.Employee
         /// </summary>
         async void DoMarkAttendanceCommand(AttendanceType type)
         {
-            if (CurrentOrganization.Permissions.UseLocationForAttendance)
+            if (CurrentOrganization.Permissions != null && CurrentOrganization.Permissions.UseLocationForAttendance)
             {
                 if (!LocationService.IsLocationServicesEnabled)
                 {
@@ -754,7 +754,7 @@ namespace MelneTix.Core.ViewModels.Employee
 
             try
             {
-                if (CurrentOrganization.Permissions.UseLocationForAttendance)
+                if (CurrentOrganization.Permissions != null && CurrentOrganization.Permissions.UseLocationForAttendance)
                 {
                     var permission = await PermissionHelper.CheckLocationPermissionAsync();
 
@@ -936,6 +936,7 @@ namespace MelneTix.Core.ViewModels.Employee
         {
             _getRequestToken?.Dispose();
             _refreshHomeDataToken?.Dispose();
+            Timer.Dispose();
             base.DisposeImpl();
         }
         #endregion
