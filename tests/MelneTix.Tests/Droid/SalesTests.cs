@@ -103,7 +103,7 @@ namespace MelneTix.Tests.Droid
         }
 
         [Fact]
-        public async Task ASaleNeedsAVehicleSendsTheDriverAnOtpAndKeepsTheDriversPhoto()
+        public async Task ASaleNeedsAVehicleAndTheOtpSentToTheDriverAndKeepsTheDriversPhoto()
         {
             using (var app = await Open("Sales"))
             {
@@ -114,6 +114,7 @@ namespace MelneTix.Tests.Droid
                 await Tap("MH12AB1234");
                 Assert.Equal("Suresh Jadhav", View<EditText>(Resource.Id.txtDriverName).Text);
                 Assert.Equal("Shree Ganesh Traders", View<TextView>(Resource.Id.txtBuyer).Text);
+                Refused(Resource.Id.btnSubmit, (0, null, "Please enter a valid OTP"));
 
                 foreach (var (phone, alert) in new[] { ("", "Please enter a phone number to continue!"), ("98765", "Please try again!"), ("9876543210", "OTP sent successfully!") })
                 {
@@ -125,6 +126,8 @@ namespace MelneTix.Tests.Droid
                 var sms = app.Store.Table("Outbox").Single();
                 Assert.Equal("9876543210", (string)sms["To"]);
                 Assert.Contains((string)sms["Otp"], (string)sms["Body"]);
+                Refused(Resource.Id.btnSubmit, (Resource.Id.txtOtp, "000000", "Please enter a valid OTP"));
+                Type(Resource.Id.txtOtp, (string)sms["Otp"]);
 
                 await TakePhoto(Resource.Id.btnDriverPhoto, Resource.Id.txtDriverPhoto);
                 await Tap("Gravel");

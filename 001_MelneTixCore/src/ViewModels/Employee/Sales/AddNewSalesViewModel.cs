@@ -710,6 +710,12 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
                 return false;
             }
 
+            if (string.IsNullOrEmpty(ReceivedOTP) || OTP != ReceivedOTP)
+            {
+                Prompt.AlertAsync("Please enter a valid OTP");
+                return false;
+            }
+
             return true;
         }
 
