@@ -103,7 +103,7 @@ namespace MelneTix.Tests.Droid
         }
 
         [Fact]
-        public async Task ASaleNeedsAVehicleAndTheOtpSentToTheDriverAndKeepsTheDriversPhoto()
+        public async Task ASaleNeedsAVehicleAndTheOtpSentToTheDriverAndKeepsItsPhotos()
         {
             using (var app = await Open("Sales"))
             {
@@ -129,6 +129,7 @@ namespace MelneTix.Tests.Droid
                 Refused(Resource.Id.btnSubmit, (Resource.Id.txtOtp, "000000", "Please enter a valid OTP"));
                 Type(Resource.Id.txtOtp, (string)sms["Otp"]);
 
+                await TakePhoto(Resource.Id.btnVehiclePhoto, Resource.Id.txtVehiclePhoto);
                 await TakePhoto(Resource.Id.btnDriverPhoto, Resource.Id.txtDriverPhoto);
                 await Tap("Gravel");
                 Click(Resource.Id.btnSubmit);
@@ -138,6 +139,7 @@ namespace MelneTix.Tests.Droid
                 Assert.Equal("MH12AB1234", (string)sale["Vehicle"]["RegNumber"]);
                 Assert.Equal("9876543210", (string)sale["DriverPhoneNo"]);
                 Assert.Equal(Jpeg, await new HttpClient().GetByteArrayAsync((string)sale["DriverPictureUrl"]));
+                Assert.Equal(Jpeg, await new HttpClient().GetByteArrayAsync((string)sale["VehiclePictureUrl"]));
 
                 // The chosen material goes with the sale, and its invoice takes that material's rate.
                 await Tap("S-0001");

@@ -746,6 +746,13 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
                 sales.Buyer = SelectedBuyer;
                 sales.MaterialType = SelectedMaterialType;
                 sales.DriverName = DriverName;
+                sales.TicketNumber = TicketNumber;
+                sales.Supplier = Supplier;
+                sales.EmptyWeight = EmptyWeight;
+                sales.LoadedWeight = LoadedWeight;
+                sales.NetWeight = NetWeight;
+                sales.VehiclePictureBytes = VehiclePhoto?.Bytes;
+                sales.TicketPhotoBytes = TicketPhoto?.Bytes;
                 if (DriverPhoto != null)
                 {
                     sales.DriverPictureBytes = DriverPhoto.Bytes;
