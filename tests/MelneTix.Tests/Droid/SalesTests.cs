@@ -325,6 +325,39 @@ namespace MelneTix.Tests.Droid
             }
         }
 
+        /// <summary>A tablet's home button keeps the screens below it, so the first buyer's details hear the second buyer's edit.</summary>
+        [Fact]
+        public async Task OnATabletABuyersDetailsKeepTheirBuyerWhenAnotherBuyerIsEdited()
+        {
+            using (await Open("Buyer", store =>
+            {
+                StandIn.Device.Idiom = "Tablet";
+                store.Insert("Buyers", new JObject { ["OrganizationId"] = store.Table("Buyers")[0]["OrganizationId"], ["Name"] = "Om Builders", ["Status"] = 1 });
+            }))
+            {
+                await Tap("Om Builders");
+                await Screen<BuyerDetailsView>();
+                Click(Resource.Id.btnHome);
+                await Screen<EmployeeMainView>();
+                await Tap("Buyer");
+                await Tap("Shree Ganesh Traders");
+                await Screen<BuyerDetailsView>();
+                Click(Resource.Id.btnEditBuyer);
+                await Screen<AddNewBuyerView>();
+                Type(Resource.Id.txtNote, "Pays weekly");
+                Click(Resource.Id.btnSubmit);
+                await Screen<BuyerDetailsView>();
+                await Until(() => View<TextView>(Resource.Id.txtNote).Text == "Pays weekly");
+                ActivityHost.Back();
+                await Screen<BuyersView>();
+                ActivityHost.Back();
+                await Screen<EmployeeMainView>();
+                ActivityHost.Back();
+                await Screen<BuyerDetailsView>();
+                Assert.Equal(("Om Builders", "-"), (View<TextView>(Resource.Id.txtName).Text, View<TextView>(Resource.Id.txtNote).Text));
+            }
+        }
+
         [Fact]
         public async Task ANewBuyerNeedsANameAContactAValidEmailAGstNumberAndACreditLimit()
         {

@@ -25,11 +25,10 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
         {
             Title = "Buyer details";
 
-            // The message buyer is taken without matching its identity against the shown buyer.
-            // Any buyer update replaces the one shown, as long as one is already loaded.
+            // An update of the shown buyer replaces it, as long as one is already loaded.
             _reloadRequests = Messenger.Subscribe<BuyerUpdatedMessage>((BuyerUpdatedMessage message) =>
             {
-                if (message.Buyer != null && Buyer != null)
+                if (message.Buyer != null && Buyer != null && message.Buyer.Id == Buyer.Id)
                 {
                     Buyer = message.Buyer;
 
