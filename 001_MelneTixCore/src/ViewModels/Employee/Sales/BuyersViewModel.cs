@@ -120,11 +120,11 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
                 Buyers = AllBuyers;
                 return;
             }
-            // The search is a case-insensitive substring match on name, contact person or phone. A
-            // buyer with any of these null makes ToLower throw.
+            // The search is a case-insensitive substring match on name, contact person or phone; a
+            // missing contact person or phone matches nothing.
             Buyers = AllBuyers.Where(x => x.Name.ToLower().Contains(SearchString.ToLower())
-                                            || x.ContactPerson.ToLower().Contains(SearchString.ToLower())
-                                            || x.PhoneNumber.ToLower().Contains(SearchString.ToLower())
+                                            || (x.ContactPerson ?? "").ToLower().Contains(SearchString.ToLower())
+                                            || (x.PhoneNumber ?? "").ToLower().Contains(SearchString.ToLower())
                                         ).ToList();
         }
 
@@ -148,14 +148,13 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
                 // A new command object is made on every read of this property.
                 return new MvxCommand(() =>
                 {
-                    // The load is started without waiting, so IsRefreshing goes back to false
-                    // right away, not when loading ends.
+                    // The load is started without waiting; it sets IsRefreshing back to false
+                    // when it ends.
                     IsRefreshing = true;
                     Task.Run(() =>
                     {
                         DoLoadCommand(true);
                     });
-                    IsRefreshing = false;
                 });
             }
         }
@@ -249,6 +248,7 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
             {
                 Messenger.Publish(new BackgroundActivityMessage(this) { IsActive = false });
             }
+            IsRefreshing = false;
         }
         #endregion
 
