@@ -696,7 +696,7 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
             }
             catch (Exception ex)
             {
-                ExceptionHandler.HandleException(ex, "msgConnectionError");
+                ExceptionHandler.HandleException(ex, TextSource.GetText("msgConnectionError"));
             }
 
             Messenger.Publish(new BackgroundActivityMessage(this) { IsActive = false });

@@ -27,13 +27,13 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
             SalesDelegate = salesDelegate;
             Title = "Invoice List";
             // Status changes are applied in place to the cached entry, which avoids a server round
-            // trip. An unknown id triggers a silent reload, and null payloads are ignored. The
-            // lookup assumes AllSalesInvoice has been loaded.
+            // trip. An unknown id, or no list loaded yet, triggers a silent reload, and null
+            // payloads are ignored.
             _reloadRequests = Messenger.Subscribe<SalesInvoiceStatusUpdatedMessage>((message) =>
             {
                 if (message.SalesInvoice != null)
                 {
-                    var invoice = AllSalesInvoice.FirstOrDefault(x => x.Id == message.SalesInvoice.Id);
+                    var invoice = AllSalesInvoice?.FirstOrDefault(x => x.Id == message.SalesInvoice.Id);
                     if (invoice != null)
                     {
                         // Only Status is copied. The object changes in place with no collection or

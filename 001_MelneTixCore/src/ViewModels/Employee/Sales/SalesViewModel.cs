@@ -35,16 +35,14 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
                     Task.Run(() => { DoLoadCommand(false); });
                 }
             });
-            // A new sale is put at the top of the shown list without a reload. When nothing is
-            // loaded yet, or the payload is null, it reloads instead.
+            // A new sale is put at the top of the full list without a reload, and the search is
+            // applied again. When nothing is loaded yet, or the payload is null, it reloads instead.
             _reloadRequests = Messenger.Subscribe<SalesAddedMessage>((message) =>
             {
                 if (message.NewSales != null && Sales != null)
                 {
-                    // Insert changes only Sales, not AllSales. After a filter run, or when Sales
-                    // is a filtered copy, the new entry can vanish or be missing from searches
-                    // until the next load.
-                    Sales.Insert(0, message.NewSales);
+                    AllSales.Insert(0, message.NewSales);
+                    FilterSales();
                 }
                 else
                 {
@@ -206,6 +204,7 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
                 {
                     AllSales = result.Data;
                     Sales = AllSales;
+                    FilterSales();
                 }
                 else
                 {
