@@ -103,7 +103,7 @@ namespace MelneTix.Tests.Droid
         }
 
         [Fact]
-        public async Task ASaleNeedsAVehicleSendsTheDriverAnOtpAndKeepsTheDriversPhoto()
+        public async Task ASaleNeedsAVehicleAndTheOtpSentToTheDriverAndKeepsItsPhotos()
         {
             using (var app = await Open("Sales"))
             {
@@ -114,6 +114,7 @@ namespace MelneTix.Tests.Droid
                 await Tap("MH12AB1234");
                 Assert.Equal("Suresh Jadhav", View<EditText>(Resource.Id.txtDriverName).Text);
                 Assert.Equal("Shree Ganesh Traders", View<TextView>(Resource.Id.txtBuyer).Text);
+                Refused(Resource.Id.btnSubmit, (0, null, "Please enter a valid OTP"));
 
                 foreach (var (phone, alert) in new[] { ("", "Please enter a phone number to continue!"), ("98765", "Please try again!"), ("9876543210", "OTP sent successfully!") })
                 {
@@ -125,7 +126,10 @@ namespace MelneTix.Tests.Droid
                 var sms = app.Store.Table("Outbox").Single();
                 Assert.Equal("9876543210", (string)sms["To"]);
                 Assert.Contains((string)sms["Otp"], (string)sms["Body"]);
+                Refused(Resource.Id.btnSubmit, (Resource.Id.txtOtp, "000000", "Please enter a valid OTP"));
+                Type(Resource.Id.txtOtp, (string)sms["Otp"]);
 
+                await TakePhoto(Resource.Id.btnVehiclePhoto, Resource.Id.txtVehiclePhoto);
                 await TakePhoto(Resource.Id.btnDriverPhoto, Resource.Id.txtDriverPhoto);
                 await Tap("Gravel");
                 Click(Resource.Id.btnSubmit);
@@ -135,6 +139,7 @@ namespace MelneTix.Tests.Droid
                 Assert.Equal("MH12AB1234", (string)sale["Vehicle"]["RegNumber"]);
                 Assert.Equal("9876543210", (string)sale["DriverPhoneNo"]);
                 Assert.Equal(Jpeg, await new HttpClient().GetByteArrayAsync((string)sale["DriverPictureUrl"]));
+                Assert.Equal(Jpeg, await new HttpClient().GetByteArrayAsync((string)sale["VehiclePictureUrl"]));
 
                 // The chosen material goes with the sale, and its invoice takes that material's rate.
                 await Tap("S-0001");
@@ -317,6 +322,39 @@ namespace MelneTix.Tests.Droid
                 await Screen<BuyerDetailsView>();
                 await Until(() => View<TextView>(Resource.Id.txtNote).Text == "Pays monthly");
                 Assert.Equal("Pays monthly", (string)app.Store.Table("Buyers")[0]["Note"]);
+            }
+        }
+
+        /// <summary>A tablet's home button keeps the screens below it, so the first buyer's details hear the second buyer's edit.</summary>
+        [Fact]
+        public async Task OnATabletABuyersDetailsKeepTheirBuyerWhenAnotherBuyerIsEdited()
+        {
+            using (await Open("Buyer", store =>
+            {
+                StandIn.Device.Idiom = "Tablet";
+                store.Insert("Buyers", new JObject { ["OrganizationId"] = store.Table("Buyers")[0]["OrganizationId"], ["Name"] = "Om Builders", ["Status"] = 1 });
+            }))
+            {
+                await Tap("Om Builders");
+                await Screen<BuyerDetailsView>();
+                Click(Resource.Id.btnHome);
+                await Screen<EmployeeMainView>();
+                await Tap("Buyer");
+                await Tap("Shree Ganesh Traders");
+                await Screen<BuyerDetailsView>();
+                Click(Resource.Id.btnEditBuyer);
+                await Screen<AddNewBuyerView>();
+                Type(Resource.Id.txtNote, "Pays weekly");
+                Click(Resource.Id.btnSubmit);
+                await Screen<BuyerDetailsView>();
+                await Until(() => View<TextView>(Resource.Id.txtNote).Text == "Pays weekly");
+                ActivityHost.Back();
+                await Screen<BuyersView>();
+                ActivityHost.Back();
+                await Screen<EmployeeMainView>();
+                ActivityHost.Back();
+                await Screen<BuyerDetailsView>();
+                Assert.Equal(("Om Builders", "-"), (View<TextView>(Resource.Id.txtName).Text, View<TextView>(Resource.Id.txtNote).Text));
             }
         }
 

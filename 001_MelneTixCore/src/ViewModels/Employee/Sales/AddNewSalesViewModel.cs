@@ -696,7 +696,7 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
             }
             catch (Exception ex)
             {
-                ExceptionHandler.HandleException(ex, "msgConnectionError");
+                ExceptionHandler.HandleException(ex, TextSource.GetText("msgConnectionError"));
             }
 
             Messenger.Publish(new BackgroundActivityMessage(this) { IsActive = false });
@@ -707,6 +707,12 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
             if (SelectedVehicle == null || SelectedVehicle.RegNumber == null)
             {
                 Prompt.AlertAsync("Please select a vehicle");
+                return false;
+            }
+
+            if (string.IsNullOrEmpty(ReceivedOTP) || OTP != ReceivedOTP)
+            {
+                Prompt.AlertAsync("Please enter a valid OTP");
                 return false;
             }
 
@@ -740,6 +746,13 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
                 sales.Buyer = SelectedBuyer;
                 sales.MaterialType = SelectedMaterialType;
                 sales.DriverName = DriverName;
+                sales.TicketNumber = TicketNumber;
+                sales.Supplier = Supplier;
+                sales.EmptyWeight = EmptyWeight;
+                sales.LoadedWeight = LoadedWeight;
+                sales.NetWeight = NetWeight;
+                sales.VehiclePictureBytes = VehiclePhoto?.Bytes;
+                sales.TicketPhotoBytes = TicketPhoto?.Bytes;
                 if (DriverPhoto != null)
                 {
                     sales.DriverPictureBytes = DriverPhoto.Bytes;
