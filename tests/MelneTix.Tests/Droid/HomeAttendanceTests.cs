@@ -1,9 +1,12 @@
 using System;
 using System.Linq;
+using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Views;
 using Android.Widget;
+using Calnetro.Core.Network;
 using MelneTix.Core.ViewModels.Employee;
 using MelneTix.Droid;
 using MelneTix.Droid.Views.Employee;
@@ -34,6 +37,21 @@ namespace MelneTix.Tests.Droid
             ["CycleId"] = app.ServerUser("employee@melnetix.test")["CurrentCycleId"], ["Date"] = day, ["InTime"] = day.AddHours(8),
             ["OutTime"] = day.AddHours(17), ["Reason"] = "Late bus", ["Status"] = status, ["CreatedDate"] = created
         });
+
+        /// <summary>
+        /// The phone's network, on which each call to one of those endpoints fails to connect; set
+        /// once the app has started, it holds until the app starts again.
+        /// </summary>
+        internal class Unreachable(params string[] endpoints) : BaseNetworkScopeFactory
+        {
+            protected override HttpMessageHandler CreateHandler() => new Failing(endpoints) { InnerHandler = base.CreateHandler() };
+
+            private class Failing(string[] endpoints) : DelegatingHandler
+            {
+                protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken token) =>
+                    endpoints.Any(request.RequestUri.AbsolutePath.EndsWith) ? throw new HttpRequestException("unreachable") : base.SendAsync(request, token);
+            }
+        }
 
         [Fact]
         public async Task TheHomeChecksInAndOutWhereTheUserIsAndCountsTheWorkedTime()
@@ -187,6 +205,48 @@ namespace MelneTix.Tests.Droid
                 await Until(() => request.Num("Status") == 3);
                 Assert.NotNull(app.Notification("admin@melnetix.test", 6));
                 await Until(() => Views<TextView>(Resource.Id.txtCancel).Count == 0);
+            }
+        }
+
+        [Fact]
+        public async Task ALogIsRegularizedWhileTheSummaryCannotLoad()
+        {
+            using (var app = new AppRun())
+            {
+                await app.StartEmployee();
+                BaseNetworkScopeFactory.Factory = new Unreachable("GetUserAttendanceSummary");
+                await Tap("Attendance");
+                await Screen<AttendanceMainView>();
+                Click(Resource.Id.btnTabSummary);
+                await Until(() => View<TextView>(Resource.Id.txtRemainingRegularizations) != null);
+                Click(Resource.Id.btnTabLogs);
+                await Until(() => Views<TextView>(Resource.Id.txtRegularize).Count > 1);
+                Views<TextView>(Resource.Id.txtRegularize)[1].PerformClick();
+                await Screen<CreateRegularizationRequestView>();
+                Type(Resource.Id.txtCheckInTime, "09:00");
+                Type(Resource.Id.txtReason, "Forgot to check in");
+                Click(Resource.Id.btnSubmit);
+                await Screen<AttendanceMainView>();
+            }
+        }
+
+        [Fact]
+        public async Task ARequestIsCancelledWhileTheLogsAndSummaryCannotLoad()
+        {
+            using (var app = new AppRun())
+            {
+                var request = Regularization(app, 0, DateTime.Now.Date, DateTime.UtcNow);
+                await app.StartEmployee();
+                BaseNetworkScopeFactory.Factory = new Unreachable("GetAttendanceLogs", "GetUserAttendanceSummary");
+                await Tap("Attendance");
+                await Screen<AttendanceMainView>();
+                Click(Resource.Id.btnTabSummary);
+                await Until(() => View<TextView>(Resource.Id.txtRemainingRegularizations) != null);
+                Click(Resource.Id.btnTabRegularizations);
+                await Until(() => Views<TextView>(Resource.Id.txtCancel).Count == 1);
+                Views<TextView>(Resource.Id.txtCancel).Single().PerformClick();
+                Ok();
+                await Until(() => request.Num("Status") == 3 && AndroidHUD.AndHUD.Shared.History.Contains("Request cancelled successfully."));
             }
         }
 

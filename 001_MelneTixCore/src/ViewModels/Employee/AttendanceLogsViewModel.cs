@@ -45,8 +45,8 @@ namespace MelneTix.Core.ViewModels.Employee
             _reloadLogsToken = Messenger.Subscribe<RegularizationRequestCancelledMessage>((message) =>
             {
                 // The button comes back only for a log on the cancelled date and only if that date
-                // is within the last 7 days by UTC.
-                var selectedLog = AttendanceLogs.FirstOrDefault(x => (x.Date == message.CancelledDate.Date && message.CancelledDate >= DateTime.UtcNow.Date.AddDays(-7)));
+                // is within the last 7 days by UTC. Logs not loaded yet have no such log.
+                var selectedLog = AttendanceLogs?.FirstOrDefault(x => (x.Date == message.CancelledDate.Date && message.CancelledDate >= DateTime.UtcNow.Date.AddDays(-7)));
                 if (selectedLog != null)
                 {
                     selectedLog.RegularizationButtonStatus = RegularizationButtonStatus.Visible;

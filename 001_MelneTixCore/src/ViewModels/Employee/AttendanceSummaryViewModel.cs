@@ -41,12 +41,12 @@ namespace MelneTix.Core.ViewModels.Employee
             // Both tokens are kept in fields so the weakly held subscriptions stay alive.
             _requestAddedToken = Messenger.Subscribe<RegularizationRequestAddedMessage>((message) =>
             {
-                // A known new request lowers the count locally, with no reload. A message without
-                // a request reloads the summary without the busy indicator.
-                if (message.NewRequest != null)
+                // A known new request lowers the count of a loaded summary locally, with no
+                // reload. A message without a request, or with no summary yet, reloads the summary
+                // without the busy indicator.
+                if (message.NewRequest != null && AttendanceSummary != null)
                 {
-                    // This throws if the summary has not loaded yet. Nothing limits the count at
-                    // zero.
+                    // Nothing limits the count at zero.
                     AttendanceSummary.RemainingRegularizationRequests--;
                     RaisePropertyChanged(() => AttendanceSummary);
                 }
@@ -59,11 +59,11 @@ namespace MelneTix.Core.ViewModels.Employee
             _requestCancelledToken = Messenger.Subscribe<RegularizationRequestCancelledMessage>((message) =>
             {
                 // Only a cancellation inside the current local month returns a request to the
-                // count, which suggests the allowance is per month. Other dates trigger a full
-                // reload.
+                // count of a loaded summary, which suggests the allowance is per month. Other
+                // dates, or no summary yet, trigger a full reload.
                 DateTime startDate = DateTime.Now.Date.StartOfMonth();
                 DateTime endDate = DateTime.Now.Date.EndOfMonth();
-                if (message.CancelledDate >= startDate && message.CancelledDate <= endDate)
+                if (AttendanceSummary != null && message.CancelledDate >= startDate && message.CancelledDate <= endDate)
                 {
                     AttendanceSummary.RemainingRegularizationRequests++;
                     RaisePropertyChanged(() => AttendanceSummary);
