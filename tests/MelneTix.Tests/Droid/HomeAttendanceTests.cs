@@ -328,5 +328,23 @@ namespace MelneTix.Tests.Droid
                 await Until(() => Views<TextView>(Resource.Id.txtLeave).Count == 1);
             }
         }
+
+        [Fact]
+        public async Task AnAbsenceTypeIsPickedWhileTheBalanceCannotLoad()
+        {
+            using (var app = new AppRun())
+            {
+                await app.OpenTeamScreen<TeamAttendanceLogsView>(Resource.Id.btnTeamAttendanceLogs);
+                BaseNetworkScopeFactory.Factory = new Unreachable("GetUserLeavesSummary");
+                await Until(() => Texts(Resource.Id.txtName).SequenceEqual(new[] { "Field Employee" }));
+                Click(Resource.Id.btnMarkAbsent);
+                await Screen<MarkAbsentView>();
+                View<MvxSpinner>(Resource.Id.spnLeaveType).SetSelection(1);
+                Assert.Equal("Remaining : ", View<TextView>(Resource.Id.txtRemainingLeaves).Text);
+                Type(Resource.Id.txtReason, "Did not come");
+                Click(Resource.Id.btnSubmit);
+                Assert.Equal(Text("msgConnectionError"), LastAlert());
+            }
+        }
     }
 }

@@ -77,18 +77,18 @@ namespace MelneTix.Core.ViewModels.Employee
             set
             {
                 _selectedLeavetype = value;
-                // LeavesSummary is read here with no null check. Choosing a type before
-                // DoLoadCommand has finished makes this line throw.
+                // While DoLoadCommand has not loaded LeavesSummary, the remaining count is left
+                // blank.
                 if (_selectedLeavetype == "PL")
                 {
                     LeaveType = LeaveType.PL;
                     // Shows, for example, "Remaining : 3" for the type that is selected.
-                    RemainingLeavesText = $"Remaining : {LeavesSummary.RemainingPL}";
+                    RemainingLeavesText = $"Remaining : {LeavesSummary?.RemainingPL}";
                 }
                 else if (_selectedLeavetype == "LoP")
                 {
                     LeaveType = LeaveType.LoP;
-                    RemainingLeavesText = $"Remaining : {LeavesSummary.RemainingLoP}";
+                    RemainingLeavesText = $"Remaining : {LeavesSummary?.RemainingLoP}";
                 }
                 RaisePropertyChanged(() => SelectedLeaveType);
             }
