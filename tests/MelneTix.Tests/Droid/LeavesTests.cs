@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Widget;
+using Calnetro.Core.Network;
 using Calnetro.Core.Session;
 using MelneTix.Core.Attendance.Dto;
 using MelneTix.Droid;
@@ -12,6 +13,7 @@ using MvvmCross.Platforms.Android.Binding.Views;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static MelneTix.Tests.AppRun;
+using static MelneTix.Tests.Droid.HomeAttendanceTests;
 
 namespace MelneTix.Tests.Droid
 {
@@ -84,6 +86,23 @@ namespace MelneTix.Tests.Droid
         }
 
         [Fact]
+        public async Task TheLeaveFormAsksToTryAgainWhenTheBalanceCouldNotLoad()
+        {
+            using (var app = new AppRun())
+            {
+                await app.StartEmployee();
+                BaseNetworkScopeFactory.Factory = new Unreachable("GetUserLeavesSummary");
+                await Tap("Leaves");
+                await Screen<LeavesMainView>();
+                Click(Resource.Id.btnApplyForLeave);
+                await Screen<CreateLeaveRequestView>();
+                Click(Resource.Id.btnSubmit);
+                Assert.Equal(Text("msgConnectionError"), LastAlert());
+                Assert.Empty(app.Store.Table("LeaveRequests"));
+            }
+        }
+
+        [Fact]
         public async Task TheLeaveFormAnswersEachCheckWithItsOwnMessage()
         {
             using (var app = new AppRun())
@@ -114,6 +133,11 @@ namespace MelneTix.Tests.Droid
                 duration.SetSelection(0);
                 type.SetSelection(0);
                 Type(Resource.Id.txtToDate, "2027-01-08");
+                // A detour through an optional holiday leaves PL counting the days of the range.
+                type.SetSelection(2);
+                await Until(() => View<MvxSpinner>(Resource.Id.spnOptionalLeave).ChildCount == 1);
+                View<MvxSpinner>(Resource.Id.spnOptionalLeave).SetSelection(0);
+                type.SetSelection(0);
                 await Answers("You don't have 13 PL leaves");
                 Type(Resource.Id.txtToDate, "2026-12-28");
                 Type(Resource.Id.txtReason, "Wedding");

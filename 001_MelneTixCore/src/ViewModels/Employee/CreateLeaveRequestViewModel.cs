@@ -110,6 +110,8 @@ namespace MelneTix.Core.ViewModels.Employee
             set
             {
                 _leaveType = value;
+                // Optional is always one day, so the count follows the type as well.
+                CalculateNumberOfDays();
                 RaisePropertyChanged(() => LeaveType);
             }
         }
@@ -330,10 +332,14 @@ namespace MelneTix.Core.ViewModels.Employee
         /// </summary>
         bool CheckPendingLeaves()
         {
+            // With no summary in the session cache there is no balance to check against.
+            if (LeavesSummary == null)
+            {
+                Prompt.Alert(TextSource.GetText("msgConnectionError"));
+                return false;
+            }
             if (LeaveType == MelneTix.Core.Attendance.Dto.LeaveType.PL)
             {
-                // Each branch reads LeavesSummary, which may be null when the session cache had no
-                // summary.
                 if (LeavesSummary.RemainingPL == 0)
                 {
                     Prompt.Alert("You don't have any PL leaves");
