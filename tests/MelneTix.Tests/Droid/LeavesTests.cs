@@ -226,6 +226,7 @@ namespace MelneTix.Tests.Droid
                 Ok();
 
                 var leaves = new[] { Leave(app, 0, new DateTime(2026, 12, 1)), Leave(app, 0, new DateTime(2026, 12, 2)) };
+                Leave(app, 2, new DateTime(2026, 12, 3));
                 ActivityHost.Back();
                 await Screen<TeamRequestsView>();
                 Click(Resource.Id.btnTeamLeaves);
@@ -234,6 +235,7 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.btnApproveAll);
                 await Confirm("Are you sure you want to approve all the requests?");
                 await Until(() => leaves.All(l => l.Num("Status") == 1) && Views<Button>(Resource.Id.btnApprove).Count == 0);
+                Assert.Equal(new[] { "Approved", "Approved", "Rejected" }, Texts(Resource.Id.txtStatus));
                 Assert.Equal(2, app.Store.Table("Notifications").Count(n => n.Num("ObjectType") == 4));
             }
         }

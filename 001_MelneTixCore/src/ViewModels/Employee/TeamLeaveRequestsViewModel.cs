@@ -138,19 +138,18 @@ namespace MelneTix.Core.ViewModels.Employee
                 var response = await AttendanceDelegate.ApproveAllLeaveRequests(new UserSearchDto { UserId = CurrentUserId });
                 if (response.IsValid)
                 {
-                    // On success every item in AllRequests is marked Approved, not only the
-                    // pending ones, so rejected or cancelled items also move to ApprovedRequests
-                    // until the next load.
-                    foreach (var leaveRequest in AllRequests)
+                    // On success the pending items are marked Approved; rejected or cancelled
+                    // items keep their status.
+                    foreach (var leaveRequest in PendingRequests)
                     {
                         leaveRequest.Status = LeaveRequestStatus.Approved;
                     }
                     FilterRequests();
 
                     // The success notice goes out as a background activity message with IsActive
-                    // true and type Error. The IsActive false message published after the try
+                    // true and type Success. The IsActive false message published after the try
                     // block follows it.
-                    Messenger.Publish(new Calnetro.Core.Messages.BackgroundActivityMessage(this) { MessageType = Calnetro.Core.Messages.MessageType.Error, IsActive = true, Message = "All requests have been approved." });
+                    Messenger.Publish(new Calnetro.Core.Messages.BackgroundActivityMessage(this) { MessageType = Calnetro.Core.Messages.MessageType.Success, IsActive = true, Message = "All requests have been approved." });
                 }
                 else
                 {
