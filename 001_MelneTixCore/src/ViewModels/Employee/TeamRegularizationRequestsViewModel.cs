@@ -148,10 +148,9 @@ namespace MelneTix.Core.ViewModels.Employee
 
                 if (response.IsValid)
                 {
-                    // Every request in AllRequests is marked approved, including ones already
-                    // rejected or cancelled, so after this step the rejected list is empty until
-                    // the next load.
-                    foreach (var requestDto in AllRequests)
+                    // The pending requests are marked approved; rejected or cancelled ones keep
+                    // their status.
+                    foreach (var requestDto in PendingRequests)
                     {
                         requestDto.Status = RegularizationRequestStatus.Approved;
                     }
