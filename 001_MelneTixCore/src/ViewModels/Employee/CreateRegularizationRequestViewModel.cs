@@ -210,7 +210,7 @@ namespace MelneTix.Core.ViewModels.Employee
                     if (response.ErrorMessages != null && response.ErrorMessages.Count > 0)
                     {
                         var message = response.ErrorMessages.FirstOrDefault();
-                        Messenger.Publish(new BackgroundActivityMessage(this) { MessageType = MessageType.Success, IsActive = true, Message = message });
+                        Messenger.Publish(new BackgroundActivityMessage(this) { MessageType = MessageType.Error, IsActive = true, Message = message });
                     }
                     else
                     {
