@@ -180,10 +180,12 @@ namespace MelneTix.Tests.Droid
                 await Until(() => LastAlert() == "Only a pending leave request can be changed.");
                 Ok();
                 Assert.Equal(0, pending.Num("Status"));
+                // The list is loaded again, where the approved leave offers no cancel.
+                await Until(() => Views<TextView>(Resource.Id.txtCancel).Count == 1);
 
                 Views<TextView>(Resource.Id.txtCancel)[0].PerformClick();
                 await Confirm("Are you sure you want to cancel this leave request?");
-                await Until(() => pending.Num("Status") == 3 && Views<TextView>(Resource.Id.txtCancel).Count == 1);
+                await Until(() => pending.Num("Status") == 3 && Views<TextView>(Resource.Id.txtCancel).Count == 0);
                 Assert.Equal((7, app.ServerUser("admin@melnetix.test").Guid("Id")), ((int)LastNotification(app)["ObjectType"], LastNotification(app).Guid("UserId")));
                 Click(Resource.Id.btnTabSummary);
                 await Until(() => View<TextView>(Resource.Id.txtRemainingPL)?.Text == "11");

@@ -8,6 +8,7 @@ namespace MelneTix.Core.ViewModels.Employee
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Threading;
     using System.Threading.Tasks;
     using System.Windows.Input;
     using Messages;
@@ -31,8 +32,8 @@ namespace MelneTix.Core.ViewModels.Employee
             _reloadRequests = Messenger.Subscribe<LeaveRequestAddedMessage>((message) =>
             {
                 // A request that arrives while a list exists goes to the top, so the newest shows
-                // first without a round trip. Otherwise the list is loaded again quietly, with no
-                // progress indicator.
+                // first without a round trip. Otherwise the list is loaded again from the first
+                // page quietly, with no progress indicator.
                 if (message.NewRequest != null && LeaveRequests != null)
                 {
                     LeaveRequests.Insert(0, message.NewRequest);
@@ -41,7 +42,7 @@ namespace MelneTix.Core.ViewModels.Employee
                 {
                     Task.Run(() =>
                     {
-                        DoLoadCommand(showProgress: false);
+                        LoadFromStart(showProgress: false);
                     });
                 }
                 RaisePropertyChanged(() => LeaveRequests);
@@ -58,6 +59,10 @@ namespace MelneTix.Core.ViewModels.Employee
             }
         }
         public bool StopLoading { get; set; }
+        /// <summary>
+        /// Lets one load run at a time, so each one reads the cursor the one before it left.
+        /// </summary>
+        private readonly SemaphoreSlim _loading = new SemaphoreSlim(1, 1);
         private MvxSubscriptionToken _reloadRequests;
         private DateTime? _lastLeaveDate;
         public DateTime? LastLeaveDate
@@ -89,7 +94,7 @@ namespace MelneTix.Core.ViewModels.Employee
         {
             get
             {
-                // A new command is created on every read of this property. DoLoadCommand is async
+                // A new command is created on every read of this property. LoadFromStart is async
                 // void, so Task.Run returns without waiting for the load, and IsRefreshing is set
                 // back to false almost at once.
                 return new MvxCommand(() =>
@@ -97,7 +102,7 @@ namespace MelneTix.Core.ViewModels.Employee
                     IsRefreshing = true;
                     Task.Run(() =>
                     {
-                        DoLoadCommand();
+                        LoadFromStart(true);
                     });
                     IsRefreshing = false;
                 });
@@ -157,12 +162,11 @@ namespace MelneTix.Core.ViewModels.Employee
                 {
                     var errMsg = MelneTixHelper.GetErrorMessage(result.ErrorMessages);
                     Prompt.Alert(errMsg);
-                    // When the server rejects the change, the list is loaded again. Note that this
-                    // adds the next page using the current LastLeaveDate; it does not rebuild the
-                    // list from the start.
+                    // When the server rejects the change, the list is loaded again from the first
+                    // page.
                     Task.Run(() =>
                     {
-                        DoLoadCommand();
+                        LoadFromStart(true);
                     });
                 }
             }
@@ -185,6 +189,7 @@ namespace MelneTix.Core.ViewModels.Employee
             {
                 return;
             }
+            await _loading.WaitAsync();
             if (showProgress)
             {
                 Messenger.Publish(new BackgroundActivityMessage(this)
@@ -214,7 +219,7 @@ namespace MelneTix.Core.ViewModels.Employee
                     else
                     {
                         // An empty page marks the end of the data. From then on every call returns
-                        // at once until StopLoading is cleared.
+                        // at once until LoadFromStart clears StopLoading.
                         StopLoading = true;
                     }
                     await RaisePropertyChanged(() => LeaveRequests);
@@ -238,6 +243,22 @@ namespace MelneTix.Core.ViewModels.Employee
                     IsActive = false,
                 });
             }
+            _loading.Release();
+        }
+
+        /// <summary>
+        /// Empties the list and loads it again from the first page, once a load under way has
+        /// ended.
+        /// </summary>
+        private async void LoadFromStart(bool showProgress)
+        {
+            await _loading.WaitAsync();
+            LeaveRequests = new List<LeaveRequestDto>();
+            LastLeaveDate = null;
+            StopLoading = false;
+            _loading.Release();
+
+            DoLoadCommand(showProgress);
         }
 
         /// <summary>
