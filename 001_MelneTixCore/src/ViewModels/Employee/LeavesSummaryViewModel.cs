@@ -107,12 +107,13 @@ namespace MelneTix.Core.ViewModels.Employee
             {
                 return new MvxCommand(() =>
                 {
+                    // The load is started without waiting; it sets IsRefreshing back to false
+                    // when it ends.
                     IsRefreshing = true;
                     Task.Run(() =>
                     {
                         DoLoadCommand();
                     });
-                    IsRefreshing = false;
                 });
             }
         }
@@ -157,6 +158,7 @@ namespace MelneTix.Core.ViewModels.Employee
             {
                 IsActive = false,
             });
+            IsRefreshing = false;
         }
 
         /// <summary>
