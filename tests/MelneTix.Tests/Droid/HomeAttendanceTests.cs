@@ -1,9 +1,12 @@
 using System;
 using System.Linq;
+using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Views;
 using Android.Widget;
+using Calnetro.Core.Network;
 using MelneTix.Core.ViewModels.Employee;
 using MelneTix.Droid;
 using MelneTix.Droid.Views.Employee;
@@ -34,6 +37,21 @@ namespace MelneTix.Tests.Droid
             ["CycleId"] = app.ServerUser("employee@melnetix.test")["CurrentCycleId"], ["Date"] = day, ["InTime"] = day.AddHours(8),
             ["OutTime"] = day.AddHours(17), ["Reason"] = "Late bus", ["Status"] = status, ["CreatedDate"] = created
         });
+
+        /// <summary>
+        /// The phone's network, on which each call to one of those endpoints fails to connect; set
+        /// once the app has started, it holds until the app starts again.
+        /// </summary>
+        internal class Unreachable(params string[] endpoints) : BaseNetworkScopeFactory
+        {
+            protected override HttpMessageHandler CreateHandler() => new Failing(endpoints) { InnerHandler = base.CreateHandler() };
+
+            private class Failing(string[] endpoints) : DelegatingHandler
+            {
+                protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken token) =>
+                    endpoints.Any(request.RequestUri.AbsolutePath.EndsWith) ? throw new HttpRequestException("unreachable") : base.SendAsync(request, token);
+            }
+        }
 
         [Fact]
         public async Task TheHomeChecksInAndOutWhereTheUserIsAndCountsTheWorkedTime()
@@ -206,6 +224,48 @@ namespace MelneTix.Tests.Droid
         }
 
         [Fact]
+        public async Task ALogIsRegularizedWhileTheSummaryCannotLoad()
+        {
+            using (var app = new AppRun())
+            {
+                await app.StartEmployee();
+                BaseNetworkScopeFactory.Factory = new Unreachable("GetUserAttendanceSummary");
+                await Tap("Attendance");
+                await Screen<AttendanceMainView>();
+                Click(Resource.Id.btnTabSummary);
+                await Until(() => View<TextView>(Resource.Id.txtRemainingRegularizations) != null);
+                Click(Resource.Id.btnTabLogs);
+                await Until(() => Views<TextView>(Resource.Id.txtRegularize).Count > 1);
+                Views<TextView>(Resource.Id.txtRegularize)[1].PerformClick();
+                await Screen<CreateRegularizationRequestView>();
+                Type(Resource.Id.txtCheckInTime, "09:00");
+                Type(Resource.Id.txtReason, "Forgot to check in");
+                Click(Resource.Id.btnSubmit);
+                await Screen<AttendanceMainView>();
+            }
+        }
+
+        [Fact]
+        public async Task ARequestIsCancelledWhileTheLogsAndSummaryCannotLoad()
+        {
+            using (var app = new AppRun())
+            {
+                var request = Regularization(app, 0, DateTime.Now.Date, DateTime.UtcNow);
+                await app.StartEmployee();
+                BaseNetworkScopeFactory.Factory = new Unreachable("GetAttendanceLogs", "GetUserAttendanceSummary");
+                await Tap("Attendance");
+                await Screen<AttendanceMainView>();
+                Click(Resource.Id.btnTabSummary);
+                await Until(() => View<TextView>(Resource.Id.txtRemainingRegularizations) != null);
+                Click(Resource.Id.btnTabRegularizations);
+                await Until(() => Views<TextView>(Resource.Id.txtCancel).Count == 1);
+                Views<TextView>(Resource.Id.txtCancel).Single().PerformClick();
+                Ok();
+                await Until(() => request.Num("Status") == 3 && AndroidHUD.AndHUD.Shared.History.Contains("Request cancelled successfully."));
+            }
+        }
+
+        [Fact]
         public async Task TheManagerApprovesRejectsAndApprovesAllTeamRegularizations()
         {
             using (var app = new AppRun())
@@ -281,6 +341,24 @@ namespace MelneTix.Tests.Droid
                 Assert.Equal(app.ServerUser("admin@melnetix.test").Guid("Id"), leave.Guid("ActionBy"));
                 Assert.NotNull(app.Notification("employee@melnetix.test", 4));
                 await Until(() => Views<TextView>(Resource.Id.txtLeave).Count == 1);
+            }
+        }
+
+        [Fact]
+        public async Task AnAbsenceTypeIsPickedWhileTheBalanceCannotLoad()
+        {
+            using (var app = new AppRun())
+            {
+                await app.OpenTeamScreen<TeamAttendanceLogsView>(Resource.Id.btnTeamAttendanceLogs);
+                BaseNetworkScopeFactory.Factory = new Unreachable("GetUserLeavesSummary");
+                await Until(() => Texts(Resource.Id.txtName).SequenceEqual(new[] { "Field Employee" }));
+                Click(Resource.Id.btnMarkAbsent);
+                await Screen<MarkAbsentView>();
+                View<MvxSpinner>(Resource.Id.spnLeaveType).SetSelection(1);
+                Assert.Equal("Remaining : ", View<TextView>(Resource.Id.txtRemainingLeaves).Text);
+                Type(Resource.Id.txtReason, "Did not come");
+                Click(Resource.Id.btnSubmit);
+                Assert.Equal(Text("msgConnectionError"), LastAlert());
             }
         }
     }

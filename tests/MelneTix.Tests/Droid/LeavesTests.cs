@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Widget;
+using Calnetro.Core.Network;
 using Calnetro.Core.Session;
 using MelneTix.Core.Attendance.Dto;
 using MelneTix.Droid;
@@ -12,6 +13,7 @@ using MvvmCross.Platforms.Android.Binding.Views;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static MelneTix.Tests.AppRun;
+using static MelneTix.Tests.Droid.HomeAttendanceTests;
 
 namespace MelneTix.Tests.Droid
 {
@@ -84,6 +86,23 @@ namespace MelneTix.Tests.Droid
         }
 
         [Fact]
+        public async Task TheLeaveFormAsksToTryAgainWhenTheBalanceCouldNotLoad()
+        {
+            using (var app = new AppRun())
+            {
+                await app.StartEmployee();
+                BaseNetworkScopeFactory.Factory = new Unreachable("GetUserLeavesSummary");
+                await Tap("Leaves");
+                await Screen<LeavesMainView>();
+                Click(Resource.Id.btnApplyForLeave);
+                await Screen<CreateLeaveRequestView>();
+                Click(Resource.Id.btnSubmit);
+                Assert.Equal(Text("msgConnectionError"), LastAlert());
+                Assert.Empty(app.Store.Table("LeaveRequests"));
+            }
+        }
+
+        [Fact]
         public async Task TheLeaveFormAnswersEachCheckWithItsOwnMessage()
         {
             using (var app = new AppRun())
@@ -114,6 +133,11 @@ namespace MelneTix.Tests.Droid
                 duration.SetSelection(0);
                 type.SetSelection(0);
                 Type(Resource.Id.txtToDate, "2027-01-08");
+                // A detour through an optional holiday leaves PL counting the days of the range.
+                type.SetSelection(2);
+                await Until(() => View<MvxSpinner>(Resource.Id.spnOptionalLeave).ChildCount == 1);
+                View<MvxSpinner>(Resource.Id.spnOptionalLeave).SetSelection(0);
+                type.SetSelection(0);
                 await Answers("You don't have 13 PL leaves");
                 Type(Resource.Id.txtToDate, "2026-12-28");
                 Type(Resource.Id.txtReason, "Wedding");
@@ -156,10 +180,12 @@ namespace MelneTix.Tests.Droid
                 await Until(() => LastAlert() == "Only a pending leave request can be changed.");
                 Ok();
                 Assert.Equal(0, pending.Num("Status"));
+                // The list is loaded again, where the approved leave offers no cancel.
+                await Until(() => Views<TextView>(Resource.Id.txtCancel).Count == 1);
 
                 Views<TextView>(Resource.Id.txtCancel)[0].PerformClick();
                 await Confirm("Are you sure you want to cancel this leave request?");
-                await Until(() => pending.Num("Status") == 3 && Views<TextView>(Resource.Id.txtCancel).Count == 1);
+                await Until(() => pending.Num("Status") == 3 && Views<TextView>(Resource.Id.txtCancel).Count == 0);
                 Assert.Equal((7, app.ServerUser("admin@melnetix.test").Guid("Id")), ((int)LastNotification(app)["ObjectType"], LastNotification(app).Guid("UserId")));
                 Click(Resource.Id.btnTabSummary);
                 await Until(() => View<TextView>(Resource.Id.txtRemainingPL)?.Text == "11");
@@ -202,6 +228,7 @@ namespace MelneTix.Tests.Droid
                 Ok();
 
                 var leaves = new[] { Leave(app, 0, new DateTime(2026, 12, 1)), Leave(app, 0, new DateTime(2026, 12, 2)) };
+                Leave(app, 2, new DateTime(2026, 12, 3));
                 ActivityHost.Back();
                 await Screen<TeamRequestsView>();
                 Click(Resource.Id.btnTeamLeaves);
@@ -210,6 +237,7 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.btnApproveAll);
                 await Confirm("Are you sure you want to approve all the requests?");
                 await Until(() => leaves.All(l => l.Num("Status") == 1) && Views<Button>(Resource.Id.btnApprove).Count == 0);
+                Assert.Equal(new[] { "Approved", "Approved", "Rejected" }, Texts(Resource.Id.txtStatus));
                 Assert.Equal(2, app.Store.Table("Notifications").Count(n => n.Num("ObjectType") == 4));
             }
         }
