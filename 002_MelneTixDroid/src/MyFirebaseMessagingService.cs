@@ -105,11 +105,12 @@ namespace MelneTix.Droid
                             resultIntent.PutExtra("FromNotification", true);
                             var stackBuilder = TaskStackBuilder.Create(this);
                             stackBuilder.AddNextIntent(resultIntent);
-                            // This is the intent the notification opens. Every branch uses request
-                            // code 0, so the system may match and reuse one pending intent across
-                            // types that share a target screen.
+                            // This is the intent the notification opens. Each branch uses its
+                            // notification id as request code, so types that share a target screen
+                            // keep their own pending intent, and UpdateCurrent gives a newer alert of
+                            // the same type its own extras.
                             PendingIntent pending = PendingIntent
-                                .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                                .GetActivity(this, 1, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                             var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 
@@ -158,7 +159,7 @@ namespace MelneTix.Droid
                             var stackBuilder = TaskStackBuilder.Create(this);
                             stackBuilder.AddNextIntent(resultIntent);
                             PendingIntent pending = PendingIntent
-                                .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                                .GetActivity(this, 2, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                             var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 
@@ -198,7 +199,7 @@ namespace MelneTix.Droid
                             var stackBuilder = TaskStackBuilder.Create(this);
                             stackBuilder.AddNextIntent(resultIntent);
                             PendingIntent pending = PendingIntent
-                                .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                                .GetActivity(this, 3, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                             var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 
@@ -238,7 +239,7 @@ namespace MelneTix.Droid
                             var stackBuilder = TaskStackBuilder.Create(this);
                             stackBuilder.AddNextIntent(resultIntent);
                             PendingIntent pending = PendingIntent
-                                .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                                .GetActivity(this, 4, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                             var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 
@@ -278,7 +279,7 @@ namespace MelneTix.Droid
                             var stackBuilder = TaskStackBuilder.Create(this);
                             stackBuilder.AddNextIntent(resultIntent);
                             PendingIntent pending = PendingIntent
-                                .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                                .GetActivity(this, 5, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                             var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 
@@ -318,7 +319,7 @@ namespace MelneTix.Droid
                             var stackBuilder = TaskStackBuilder.Create(this);
                             stackBuilder.AddNextIntent(resultIntent);
                             PendingIntent pending = PendingIntent
-                                .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                                .GetActivity(this, 6, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                             var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 
@@ -358,7 +359,7 @@ namespace MelneTix.Droid
                             var stackBuilder = TaskStackBuilder.Create(this);
                             stackBuilder.AddNextIntent(resultIntent);
                             PendingIntent pending = PendingIntent
-                                .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                                .GetActivity(this, 7, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                             var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 
@@ -398,7 +399,7 @@ namespace MelneTix.Droid
                             var stackBuilder = TaskStackBuilder.Create(this);
                             stackBuilder.AddNextIntent(resultIntent);
                             PendingIntent pending = PendingIntent
-                                .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                                .GetActivity(this, 8, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                             var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 
@@ -438,7 +439,7 @@ namespace MelneTix.Droid
                             var stackBuilder = TaskStackBuilder.Create(this);
                             stackBuilder.AddNextIntent(resultIntent);
                             PendingIntent pending = PendingIntent
-                                .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                                .GetActivity(this, 9, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                             var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 
@@ -478,7 +479,7 @@ namespace MelneTix.Droid
                             var stackBuilder = TaskStackBuilder.Create(this);
                             stackBuilder.AddNextIntent(resultIntent);
                             PendingIntent pending = PendingIntent
-                                .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                                .GetActivity(this, 10, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                             var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 
@@ -518,7 +519,7 @@ namespace MelneTix.Droid
                         var stackBuilder = TaskStackBuilder.Create(this);
                         stackBuilder.AddNextIntent(resultIntent);
                         PendingIntent pending = PendingIntent
-                            .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                            .GetActivity(this, 11, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                         var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 
@@ -558,7 +559,7 @@ namespace MelneTix.Droid
                         var stackBuilder = TaskStackBuilder.Create(this);
                         stackBuilder.AddNextIntent(resultIntent);
                         PendingIntent pending = PendingIntent
-                            .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                            .GetActivity(this, 12, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                         var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 
@@ -598,7 +599,7 @@ namespace MelneTix.Droid
                             var stackBuilder = TaskStackBuilder.Create(this);
                             stackBuilder.AddNextIntent(resultIntent);
                             PendingIntent pending = PendingIntent
-                                .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                                .GetActivity(this, 13, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                             var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 
@@ -638,7 +639,7 @@ namespace MelneTix.Droid
                             var stackBuilder = TaskStackBuilder.Create(this);
                             stackBuilder.AddNextIntent(resultIntent);
                             PendingIntent pending = PendingIntent
-                                .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                                .GetActivity(this, 14, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                             var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 
@@ -678,7 +679,7 @@ namespace MelneTix.Droid
                             var stackBuilder = TaskStackBuilder.Create(this);
                             stackBuilder.AddNextIntent(resultIntent);
                             PendingIntent pending = PendingIntent
-                                .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                                .GetActivity(this, 15, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                             var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 
@@ -718,7 +719,7 @@ namespace MelneTix.Droid
                             var stackBuilder = TaskStackBuilder.Create(this);
                             stackBuilder.AddNextIntent(resultIntent);
                             PendingIntent pending = PendingIntent
-                                .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                                .GetActivity(this, 16, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                             var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 
@@ -764,7 +765,7 @@ namespace MelneTix.Droid
                     var stackBuilder = TaskStackBuilder.Create(this);
                     stackBuilder.AddNextIntent(resultIntent);
                     PendingIntent pending = PendingIntent
-                        .GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
+                        .GetActivity(this, 100, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                     var resultPendingIntent = stackBuilder.GetPendingIntent(0, PendingIntentFlags.UpdateCurrent);
 

@@ -159,6 +159,10 @@ namespace Android.App
                 Dialog.Shown.Clear();
             }
             NotificationManager.Shared.Clear();
+            lock (PendingIntent.Held)
+            {
+                PendingIntent.Held.Clear();
+            }
         }
 
         public static Bundle ReadApplicationMetaData()

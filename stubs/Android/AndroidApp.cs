@@ -130,6 +130,8 @@ namespace Android.App
 
     public sealed class PendingIntent : Java.Lang.Object
     {
+        // The activity pending intents the system still holds; a one-shot one leaves once sent.
+        internal static readonly List<PendingIntent> Held = new List<PendingIntent>();
         bool sent;
 
         internal PendingIntent(int requestCode, Intent intent, PendingIntentFlags flags) => (RequestCode, Intent, Flags) = (requestCode, intent, flags);
@@ -138,7 +140,26 @@ namespace Android.App
         public Intent Intent { get; }
         public PendingIntentFlags Flags { get; }
 
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(requestCode, intent, flags);
+        /// <summary>
+        /// As the system does, the same request code and an intent that differs only in its extras give
+        /// the pending intent already held, with its first extras unless UpdateCurrent puts in the new ones.
+        /// </summary>
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+        {
+            lock (Held)
+            {
+                var held = Held.Find(p => p.RequestCode == requestCode && p.Intent.FilterEquals(intent));
+                if (held == null)
+                {
+                    Held.Add(held = new PendingIntent(requestCode, intent, flags));
+                }
+                else if (flags.HasFlag(PendingIntentFlags.UpdateCurrent))
+                {
+                    held.Intent.Extras = intent.Extras;
+                }
+                return held;
+            }
+        }
 
         public void Send()
         {
@@ -147,6 +168,13 @@ namespace Android.App
                 throw new InvalidOperationException("This one-shot PendingIntent was already sent.");
             }
             sent = true;
+            if (Flags.HasFlag(PendingIntentFlags.OneShot))
+            {
+                lock (Held)
+                {
+                    Held.Remove(this);
+                }
+            }
             ActivityHost.StartActivity(null, Intent);
         }
     }

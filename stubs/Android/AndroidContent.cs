@@ -72,7 +72,7 @@ namespace Android.Content
         public string Type { get; set; }
         public ActivityFlags Flags { get; set; }
         public System.Type ComponentType { get; set; }
-        public Bundle Extras { get; private set; }
+        public Bundle Extras { get; internal set; }
 
         public Intent AddFlags(ActivityFlags flags) => this.With(() => Flags |= flags);
 
@@ -83,6 +83,8 @@ namespace Android.Content
         public Intent PutExtra(string name, bool value) => this.With(() => (Extras ??= new Bundle()).PutBoolean(name, value));
 
         public string GetStringExtra(string name) => Extras?.GetString(name);
+
+        public bool FilterEquals(Intent other) => other != null && (Action, Data?.ToString(), Type, ComponentType) == (other.Action, other.Data?.ToString(), other.Type, other.ComponentType);
 
         public override string ToString() => $"Intent {{ act={Action} dat={Data} typ={Type} cmp={ComponentType?.FullName} flg={Flags} {Extras} }}";
     }

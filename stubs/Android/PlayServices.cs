@@ -127,6 +127,9 @@ namespace Firebase.Messaging
         public const string TrayChannelId = "fcm_fallback_notification_channel";
         public const int TrayId = 0;
 
+        // Firebase gives each tray notification's pending intent a request code of its own.
+        static int requestCodes;
+
         public static void IssueToken(string token) => Service().OnNewToken(token);
 
         public static void Send(RemoteMessage message)
@@ -147,7 +150,7 @@ namespace Firebase.Messaging
             manager.Notify(TrayId, new Notification
             {
                 ChannelId = TrayChannelId, Title = notification.Title, Text = notification.Body, AutoCancel = true,
-                ContentIntent = PendingIntent.GetActivity(null, 0, intent, PendingIntentFlags.OneShot)
+                ContentIntent = PendingIntent.GetActivity(null, System.Threading.Interlocked.Increment(ref requestCodes), intent, PendingIntentFlags.OneShot)
             });
         }
 

@@ -96,6 +96,26 @@ namespace MelneTix.Tests.Droid
         }
 
         [Fact]
+        public async Task PushesForOneScreenEachOpenItWithTheirOwnData()
+        {
+            using (var app = new AppRun())
+            {
+                await app.StartSignedIn("admin@melnetix.test");
+                await Screen<EmployeeMainView>();
+                CloudMessaging.Send(Push("RegularizationApproved"));
+                CloudMessaging.Send(Push("RegularizationRejected"));
+                Posted[3].ContentIntent.Send();
+                Assert.Equal("RegularizationRejected", (await Screen<AttendanceMainView>()).Intent.GetStringExtra("click_action"));
+
+                var (first, second) = (Push("LeaveRequest"), Push("LeaveRequest"));
+                CloudMessaging.Send(first);
+                CloudMessaging.Send(second);
+                Posted[4].ContentIntent.Send();
+                Assert.Equal(second.Data["ObjectId"], (await Screen<TeamLeaveRequestsView>()).Intent.GetStringExtra("ObjectId"));
+            }
+        }
+
+        [Fact]
         public async Task TheProfileIsSavedFromTheSideMenuAndTheNewPictureShows()
         {
             using (var app = new AppRun())
