@@ -52,6 +52,10 @@ namespace MelneTix.Tests.Droid
 
         static void Pick(int spinner, int row) => View<MvxSpinner>(spinner).GetChildAt(row).PerformClick();
 
+        /// <summary>Where PdfContentView keeps its download of the attachment with that key.</summary>
+        static string CachedPdf(AppRun app, string key) => Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/PDFView/"
+            + new global::Calnetro.Core.Security.Sha256CryptoProvider().ComputeHash(ServerHost.BaseUrl(app.Server) + "/s3/expenses/" + key) + ".pdf";
+
         [Fact]
         public async Task MyTasksAreTheOpenOnesAndThoseDoneToday()
         {
@@ -389,7 +393,33 @@ namespace MelneTix.Tests.Droid
                 await Tap("Sheet");
                 await Until(() => StandIn.Device.OpenedUrls.SingleOrDefault() == ServerHost.BaseUrl(app.Server) + "/s3/expenses/" + name + ".xlsx");
                 // The viewer keeps its download where PdfContentView puts it.
-                File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/PDFView/" + Path.GetFileName(name) + ".pdf");
+                File.Delete(CachedPdf(app, name + ".pdf"));
+            }
+        }
+
+        [Fact]
+        public async Task AttachmentsOfOneFileNameShowTheirOwnDocument()
+        {
+            using (var app = new AppRun())
+            {
+                var (first, second) = ("Expense/" + Guid.NewGuid() + "/bill.pdf", "Expense/" + Guid.NewGuid() + "/bill.pdf");
+                app.Store.Files["expenses/" + first] = (System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 first"), "application/pdf");
+                app.Store.Files["expenses/" + second] = (System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 second"), "application/pdf");
+                AddExpense(app, "First", 1, 0, first);
+                AddExpense(app, "Second", 1, 0, second, 1);
+                await app.StartEmployee();
+                await Tap("Expenses");
+                await Screen<ExpensesMainView>();
+                Click(Resource.Id.btnTabRequests);
+                foreach (var (merchant, key) in new[] { ("First", first), ("Second", second) })
+                {
+                    await Tap(merchant);
+                    await Screen<PdfContentView>();
+                    await Until(() => View<Syncfusion.SfPdfViewer.Android.SfPdfViewer>(Resource.Id.pdfviewer).Document?.SequenceEqual(app.Store.Files["expenses/" + key].Bytes) == true);
+                    ActivityHost.Back();
+                    await Screen<ExpensesMainView>();
+                    File.Delete(CachedPdf(app, key));
+                }
             }
         }
 

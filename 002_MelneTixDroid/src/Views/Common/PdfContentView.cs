@@ -37,9 +37,9 @@ namespace MelneTix.Droid.Views.Common
 
             SetContentView(Resource.Layout.PdfContentLayout);
 
-            // Cache file name is everything after the last '/', e.g. ".../docs/a.pdf" gives
-            // "a.pdf", so different URLs ending in the same name share one cached file.
-            String _fileName = ViewModel.Url.Substring(ViewModel.Url.LastIndexOf('/') + 1);
+            // Cache file name is the hash of the whole URL, so different URLs ending in the same
+            // name keep a cached file each.
+            String _fileName = Resolver.CurrentResolver.Resolve<Calnetro.Core.Security.ICryptoProvider>().ComputeHash(ViewModel.Url) + ".pdf";
             // Same folder as _pdfPath, which the download handler creates when it is missing.
             _pdfFilePath = System.IO.Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/PDFView", _fileName);
             GetReferences();
@@ -87,7 +87,7 @@ namespace MelneTix.Droid.Views.Common
         {
             try
             {
-                // On a download error nothing is written or loaded.
+                // On a download error nothing is written or loaded, and the error is shown.
                 if (e.Error == null)
                 {
                     // If directory is not present then create directory
@@ -116,10 +116,15 @@ namespace MelneTix.Droid.Views.Common
                         _pdfViewer.LoadDocument(stream);
                     }
                 }
+                else
+                {
+                    Calnetro.Core.ExceptionHandling.ExceptionHandler.HandleException(e.Error);
+                }
 
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                Calnetro.Core.ExceptionHandling.ExceptionHandler.HandleException(ex);
             }
             // Runs after success, error and caught exceptions alike, so the busy indicator always
             // ends.
