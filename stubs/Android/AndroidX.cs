@@ -275,6 +275,8 @@ namespace AndroidX.RecyclerView.Widget
 {
     public class RecyclerView(Context context, IAttributeSet attrs = null) : ViewGroup(context, attrs)
     {
+        public const int NoPosition = -1;
+
         readonly List<ViewHolder> holders = new List<ViewHolder>();
         Adapter adapter;
 

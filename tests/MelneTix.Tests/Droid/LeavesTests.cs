@@ -192,6 +192,24 @@ namespace MelneTix.Tests.Droid
         }
 
         [Fact]
+        public async Task ATapOnATeamLeaveRowAsItGoesDoesNothing()
+        {
+            using (var app = new AppRun())
+            {
+                Leave(app, 0, new DateTime(2026, 12, 1));
+                Leave(app, 0, new DateTime(2026, 12, 2));
+                await app.OpenTeamScreen<TeamLeaveRequestsView>(Resource.Id.btnTeamLeaves);
+                await Until(() => Views<Button>(Resource.Id.btnApprove).Count == 2);
+                var going = Views<Button>(Resource.Id.btnApprove)[1];
+                Views<Button>(Resource.Id.btnApprove)[0].PerformClick();
+                await Confirm("Are you sure you want to approve this leave request?");
+                await Until(() => Views<Button>(Resource.Id.btnApprove).Count == 1);
+                going.PerformClick();
+                Assert.Null(ActivityHost.TopDialog);
+            }
+        }
+
+        [Fact]
         public async Task ApproveAllApprovesEveryPendingTeamLeave()
         {
             using (var app = new AppRun())

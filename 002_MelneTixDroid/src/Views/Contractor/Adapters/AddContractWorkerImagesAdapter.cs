@@ -39,7 +39,11 @@ namespace MelneTix.Droid.Views.Contractor.Adapters
             // The position is read at tap time, so a recycled row previews the image it shows now.
             viewHolder.ItemView.Click += (s, e) =>
             {
-                _vm.PreviewImageCommand.Execute(_vm.Images[viewHolder.AdapterPosition]);
+                // A row being removed or rebound has no position, and its tap does nothing.
+                if (viewHolder.AdapterPosition != RecyclerView.NoPosition)
+                {
+                    _vm.PreviewImageCommand.Execute(_vm.Images[viewHolder.AdapterPosition]);
+                }
             };
             return viewHolder;
         }

@@ -29,7 +29,11 @@ namespace MelneTix.Droid.Views.Employee.Adapters
             var viewHolder = new ExpenseRequestViewHolder(InflateViewForHolder(parent, viewType, bindingContext), bindingContext, _vm, _activity);
             viewHolder._txtCancel.Click += delegate
             {
-                _vm.CancelRequestCommand.Execute(_vm.Requests[viewHolder.AdapterPosition]);
+                // A row being removed or rebound has no position, and its tap does nothing.
+                if (viewHolder.AdapterPosition != RecyclerView.NoPosition)
+                {
+                    _vm.CancelRequestCommand.Execute(_vm.Requests[viewHolder.AdapterPosition]);
+                }
             };
             return viewHolder;
         }

@@ -34,7 +34,11 @@ namespace MelneTix.Droid.Views.Employee.Adapters
             // cancels the request it currently shows.
             viewHolder._txtCancel.Click += delegate 
             {
-                _vm.CancelRequestCommand.Execute(_vm.LeaveRequests[viewHolder.AdapterPosition]);
+                // A row being removed or rebound has no position, and its tap does nothing.
+                if (viewHolder.AdapterPosition != RecyclerView.NoPosition)
+                {
+                    _vm.CancelRequestCommand.Execute(_vm.LeaveRequests[viewHolder.AdapterPosition]);
+                }
             };
             return viewHolder;
         }

@@ -33,8 +33,11 @@ namespace MelneTix.Droid.Views.Employee.Adapters
             viewHolder._txtCancel.Click += delegate 
             {
                 // The position is read at tap time, so the view model's list must still match the
-                // adapter's rows.
-                _vm.CancelRequestCommand.Execute(_vm.RegularizationRequests[viewHolder.AdapterPosition]);
+                // adapter's rows; a row being removed or laid out has none, and its tap does nothing.
+                if (viewHolder.AdapterPosition != RecyclerView.NoPosition)
+                {
+                    _vm.CancelRequestCommand.Execute(_vm.RegularizationRequests[viewHolder.AdapterPosition]);
+                }
             };
             return viewHolder;
         }

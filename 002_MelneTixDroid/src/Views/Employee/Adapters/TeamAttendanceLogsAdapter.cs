@@ -49,9 +49,12 @@ namespace MelneTix.Droid.Views.Employee.Adapters
             viewHolder._btnMarkAbsent.Click += (sender, e) =>
             {
                 // The position is resolved when tapped, so the log always matches the row
-                // currently shown.
-                var log = _vm.AttendanceLogs[viewHolder.AdapterPosition];
-                _vm.MarkAsAbsentCommand.Execute(log);
+                // currently shown; a row being rebound has none, and its tap does nothing.
+                if (viewHolder.AdapterPosition != RecyclerView.NoPosition)
+                {
+                    var log = _vm.AttendanceLogs[viewHolder.AdapterPosition];
+                    _vm.MarkAsAbsentCommand.Execute(log);
+                }
             };
             return viewHolder;
         }

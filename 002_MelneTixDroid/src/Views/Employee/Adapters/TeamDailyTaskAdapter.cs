@@ -49,8 +49,12 @@ namespace MelneTix.Droid.Views.Employee.Adapters
             viewHolder._checkBox.Click += (s, e) => {
                 // The position is read at click time, not captured at creation, because a recycled
                 // holder shows a different task later. The item comes from the view model's list,
-                // so that list must stay in step with the adapter's items.
-                _vm.UpdateStatusCommand.Execute(_vm.DailyTasks[viewHolder.BindingAdapterPosition]);
+                // so that list must stay in step with the adapter's items. A row being removed or
+                // rebound has no position, and its tap does nothing.
+                if (viewHolder.BindingAdapterPosition != RecyclerView.NoPosition)
+                {
+                    _vm.UpdateStatusCommand.Execute(_vm.DailyTasks[viewHolder.BindingAdapterPosition]);
+                }
             };
 
             return viewHolder;

@@ -39,11 +39,18 @@ namespace MelneTix.Droid.Views.Employee.Adapters
             // one holder shows many different rows over its life.
             viewHolder.BtnApprove.Click += (s, e) => {
                 // The request is taken from the view model's PendingRequests by adapter position,
-                // so that list must be in the same order as the bound items.
-                _vm.ApproveCommand.Execute(_vm.PendingRequests[viewHolder.AdapterPosition]);
+                // so that list must be in the same order as the bound items. A row being removed
+                // has no position, and its tap does nothing.
+                if (viewHolder.AdapterPosition != RecyclerView.NoPosition)
+                {
+                    _vm.ApproveCommand.Execute(_vm.PendingRequests[viewHolder.AdapterPosition]);
+                }
             };
             viewHolder.BtnReject.Click += (s, e) => {
-                _vm.RejectCommand.Execute(_vm.PendingRequests[viewHolder.AdapterPosition]);
+                if (viewHolder.AdapterPosition != RecyclerView.NoPosition)
+                {
+                    _vm.RejectCommand.Execute(_vm.PendingRequests[viewHolder.AdapterPosition]);
+                }
             };
             // The header passes the request stored on the holder at its last bind, not one looked
             // up by position.

@@ -38,12 +38,19 @@ namespace MelneTix.Droid.Views.Employee.Adapters
             // another row since it was created.
             viewHolder.BtnApprove.Click += (s, e) => {
                 // The request comes from PendingRequests by adapter position, so that list must
-                // match the order of the bound items.
-                _vm.ApproveCommand.Execute(_vm.PendingRequests[viewHolder.AdapterPosition]);
+                // match the order of the bound items. A row being removed has no position, and its
+                // tap does nothing.
+                if (viewHolder.AdapterPosition != RecyclerView.NoPosition)
+                {
+                    _vm.ApproveCommand.Execute(_vm.PendingRequests[viewHolder.AdapterPosition]);
+                }
             };
 
             viewHolder.BtnReject.Click += (s, e) => {
-                _vm.RejectCommand.Execute(_vm.PendingRequests[viewHolder.AdapterPosition]);
+                if (viewHolder.AdapterPosition != RecyclerView.NoPosition)
+                {
+                    _vm.RejectCommand.Execute(_vm.PendingRequests[viewHolder.AdapterPosition]);
+                }
             };
 
             return viewHolder;
