@@ -85,14 +85,19 @@ namespace MelneTix.Droid.Controls.Common
 
         void OnTimedEvent(object sender, ElapsedEventArgs e)
         {
-            // One second is taken off per tick regardless of the refresh interval.
-            _totalDuration--;
+            // The screen is gone: the timer ends and lets it go, and no alert follows.
+            if (_activity.IsDestroyed)
+            {
+                Timer.Dispose();
+                return;
+            }
+            // Each tick takes off the seconds of its refresh interval, down to zero.
+            _totalDuration = Math.Max(0, _totalDuration - _refreshInterval);
             _activity.RunOnUiThread(() =>
             {
                 TimeLabel.Text = GetTime(_totalDuration);
             });
-            // Only an exact zero stops the timer; a starting duration of zero first goes to -1 and
-            // keeps counting down.
+            // Zero stops the timer, also after a starting duration of zero.
             if (_totalDuration == 0)
             {
                 Timer.Stop();
