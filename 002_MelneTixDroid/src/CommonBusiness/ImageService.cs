@@ -39,9 +39,8 @@ namespace MelneTix.Droid.CommonBusiness
                 try
                 {
                     var oldFileJ = new Java.IO.File(file.FilePath);
-                    // Only the ".mp4" substring in the path is replaced; a path without it gives a
-                    // new path equal to the input.
-                    var newFilePath = oldFileJ.CanonicalPath.Replace( ".mp4", "_720p.mp4");
+                    // The output sits beside the input, with "_720p.mp4" in place of its extension.
+                    var newFilePath = System.IO.Path.ChangeExtension(oldFileJ.CanonicalPath, null) + "_720p.mp4";
                     var newVideo = new Java.IO.File(newFilePath);
                     await Xamarin.MP4Transcoder.Transcoder.For720pFormat().ConvertAsync(oldFileJ, newVideo);
 
