@@ -22,6 +22,8 @@ namespace Android.Gms.Common.Apis
 
         public void Connect() => IsConnected = true;
 
+        public void Disconnect() => IsConnected = false;
+
         public class Builder(Context context) : Java.Lang.Object
         {
             readonly GoogleApiClient client = new GoogleApiClient(context);

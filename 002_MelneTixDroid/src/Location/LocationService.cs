@@ -121,6 +121,7 @@ namespace MelneTix.Droid.Location {
 
                 builder.SetAlwaysShow(false);
                 var result = await Android.Gms.Location.LocationServices.SettingsApi.CheckLocationSettingsAsync(googleApiClient, builder.Build());
+                googleApiClient.Disconnect();
                 const int RESOLVABLE_ERROR_CODE = 6;
                 var status = result.Status;
 

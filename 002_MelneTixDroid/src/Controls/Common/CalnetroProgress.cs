@@ -78,9 +78,9 @@ namespace MelneTix.Droid.Controls.Common
                         return;
                     }
 
-                    // An active message with no text always shows the generic loading overlay,
-                    // whatever its type.
-                    if (string.IsNullOrEmpty(message.Message))
+                    // An active loading message with no text shows the generic loading overlay;
+                    // the one-shot types below undo their increment, with or without text.
+                    if (string.IsNullOrEmpty(message.Message) && message.MessageType == MessageType.None)
                     {
                         AndHUD.Shared.Show(Helper.CurrentActivity, TextSource.GetText("msgLoading"), -1, (AndroidHUD.MaskType)message.MaskType);
                         return;

@@ -295,6 +295,11 @@ namespace MelneTix.Droid.Views.Common
                             intent.AddFlags(ActivityFlags.ClearTop);
                             StartActivity(intent);
                         }
+                        else
+                        {
+                            // The app is already running, so this empty activity closes onto it.
+                            Finish();
+                        }
                     }                
                 }
                 else
