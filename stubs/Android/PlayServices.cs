@@ -22,6 +22,8 @@ namespace Android.Gms.Common.Apis
 
         public void Connect() => IsConnected = true;
 
+        public void Disconnect() => IsConnected = false;
+
         public class Builder(Context context) : Java.Lang.Object
         {
             readonly GoogleApiClient client = new GoogleApiClient(context);
@@ -127,6 +129,9 @@ namespace Firebase.Messaging
         public const string TrayChannelId = "fcm_fallback_notification_channel";
         public const int TrayId = 0;
 
+        // Firebase gives each tray notification's pending intent a request code of its own.
+        static int requestCodes;
+
         public static void IssueToken(string token) => Service().OnNewToken(token);
 
         public static void Send(RemoteMessage message)
@@ -147,7 +152,7 @@ namespace Firebase.Messaging
             manager.Notify(TrayId, new Notification
             {
                 ChannelId = TrayChannelId, Title = notification.Title, Text = notification.Body, AutoCancel = true,
-                ContentIntent = PendingIntent.GetActivity(null, 0, intent, PendingIntentFlags.OneShot)
+                ContentIntent = PendingIntent.GetActivity(null, System.Threading.Interlocked.Increment(ref requestCodes), intent, PendingIntentFlags.OneShot)
             });
         }
 
