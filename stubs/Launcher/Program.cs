@@ -1,7 +1,7 @@
 // Stand-in for the host's part: starts the backend stand-in and the app's MainLauncher activity, as
 // Android would (on a tablet with --tablet), and prints the screen that comes up; lines typed on its
 // input then tap and type on the screen as a user would, and each prints the screen again, with the toasts,
-// overlays and browser pages shown meanwhile. --app-version sets the phone's app version. Firebase
+// overlays, browser pages and the backend's outgoing messages (an OTP, a reset code) shown meanwhile. --app-version sets the phone's app version. Firebase
 // gives the app its token once it is up, and "push" sends it a message as Firebase would.
 using System;
 using System.Diagnostics;
@@ -21,8 +21,9 @@ namespace MelneTix.Launcher
 {
     public static class Program
     {
-        // How many toasts, overlays and browser visits were printed already.
-        private static int _toasts, _overlays, _urls;
+        // How many toasts, overlays, browser visits and outgoing messages were printed already.
+        private static int _toasts, _overlays, _urls, _messages;
+        private static Store _store;
 
         public static int Main(string[] args)
         {
@@ -30,6 +31,7 @@ namespace MelneTix.Launcher
             var version = Array.IndexOf(args, "--app-version");
             StandIn.Device.AppVersion = version >= 0 && version + 1 < args.Length ? args[version + 1] : StandIn.Device.AppVersion;
             var server = ServerHost.Start();
+            _store = ServerHost.GetStore(server);
             ActivityHost.MetaDataOverrides["BaseUrl"] = ServerHost.BaseUrl(server);
             // The app's store lives with the device's data, so removing that folder starts the phone afresh.
             Realms.RealmConfiguration.DefaultDirectory = Path.Combine(ActivityHost.DataDirectory, "realm");
@@ -152,6 +154,10 @@ namespace MelneTix.Launcher
                 Console.WriteLine("Overlay: " + hud.CurrentStatus);
             }
             PrintNew("Browser: ", StandIn.Device.OpenedUrls, ref _urls);
+            lock (_store.Lock)
+            {
+                PrintNew("Message to ", _store.Table("Outbox").Select(m => m["To"] + ": " + m["Body"]).ToList(), ref _messages);
+            }
         }
 
         private static bool PrintNew(string label, System.Collections.Generic.List<string> shown, ref int printed)
