@@ -17,9 +17,9 @@ namespace MelneTix.Server
 
         public static void Register(Dictionary<string, Func<Call, JObject>> routes)
         {
-            routes["Tasks.GetTasks"] = c => Reply.Ok(Out(c.Store, c.Store.Table("Tasks").Where(t => t.Guid("UserId") == c.Body.Guid("UserId")
-                && (t.Status() == 0 || t.Status() == 1 && t.Date("CompletedDate")?.Date == DateTime.UtcNow.Date)).OrderBy(t => t.Date("CreatedDate"))));
-            routes["Tasks.GetTasksHistory"] = c => Reply.Ok(Out(c.Store, c.Store.Table("Tasks").Where(t => t.Guid("UserId") == c.Body.Guid("UserId") && t.Status() == 1)
+            routes["Tasks.GetTasks"] = c => Reply.Ok(Out(c.Store, Whose(c)
+                .Where(t => t.Status() == 0 || t.Status() == 1 && t.Date("CompletedDate")?.Date == DateTime.UtcNow.Date).OrderBy(t => t.Date("CreatedDate"))));
+            routes["Tasks.GetTasksHistory"] = c => Reply.Ok(Out(c.Store, Whose(c).Where(t => t.Status() == 1)
                 .OrderByDescending(t => t.Date("CompletedDate"))));
             routes["Tasks.GetTeamMembers"] = c => Reply.Ok(new JArray(Team(c).Where(u => u.Guid("Id") != c.Body.Guid("ManagerId")
                 && u.Guid("RoleId") != Store.ContractorRoleId && u.Num("Status") == 1).OrderBy(u => u.Str("Name")).Select(c.Store.UserOut)));
@@ -33,6 +33,13 @@ namespace MelneTix.Server
             var managerId = c.Body.Guid("ManagerId");
             orgId = orgId != Guid.Empty ? orgId : c.Store.User(managerId).Guid("OrganizationId");
             return c.Store.Table("Users").Where(u => c.Body.Bool("AllEmployees") ? u.Guid("OrganizationId") == orgId : u.Guid("ManagerId") == managerId);
+        }
+
+        /// <summary>The UserId's tasks; with AllEmployees those of everyone in the OrganizationId.</summary>
+        static IEnumerable<JObject> Whose(Call c)
+        {
+            var users = c.Body.Bool("AllEmployees") ? Team(c, c.Body.Guid("OrganizationId")).Select(u => u.Guid("Id")).ToList() : new List<Guid> { c.Body.Guid("UserId") };
+            return c.Store.Table("Tasks").Where(t => users.Contains(t.Guid("UserId")));
         }
 
         /// <summary>Copies of tasks with User and CreatedByUser filled.</summary>

@@ -117,6 +117,49 @@ namespace MelneTix.Tests.Droid
         }
 
         [Fact]
+        public async Task AManagerSeesEveryonesTasksWithAllEmployees()
+        {
+            using (var app = new AppRun())
+            {
+                AddTask(app, "Sweep the yard");
+                AddTask(app, "Swept", 1);
+                AddTask(app, "Mine", 0, 0, Admin, Admin);
+                await app.StartSignedIn(Admin);
+                await Tap("Tasks");
+                await Screen<TasksView>();
+                await Until(() => Texts(Resource.Id.txtTitle).OrderBy(t => t).SequenceEqual(new[] { "Mine", "Sweep the yard", "Swept" }));
+                Click(Resource.Id.checkBoxAllEmployees);
+                await Until(() => Texts(Resource.Id.txtTitle).SequenceEqual(new[] { "Mine" }));
+
+                Click(Resource.Id.btnTaskHistory);
+                await Screen<TaskHistoryView>();
+                await Until(() => Texts(Resource.Id.txtTitle).SequenceEqual(new[] { "Swept" }));
+                Click(Resource.Id.checkBoxAllEmployees);
+                await Until(() => Texts(Resource.Id.txtTitle).Count == 0);
+            }
+        }
+
+        [Fact]
+        public async Task AManagersEditOfAnotherOnesTaskLeavesItTheirs()
+        {
+            using (var app = new AppRun())
+            {
+                var task = AddTask(app, "Sweep the yard");
+                await app.StartSignedIn(Admin);
+                await Tap("Tasks");
+                await Screen<TasksView>();
+                await Tap("Sweep the yard");
+                await Screen<CreateTaskView>();
+                await Until(() => View<MvxSpinner>(Resource.Id.spUsers).ChildCount == 2);
+                Type(Resource.Id.txtTaskTitle, "Sweep the whole yard");
+                Click(Resource.Id.btnSubmit);
+                await Screen<TasksView>();
+                await Until(() => task.Str("Title") == "Sweep the whole yard");
+                Assert.Equal(app.ServerUser(Employee).Guid("Id"), task.Guid("UserId"));
+            }
+        }
+
+        [Fact]
         public async Task ATaskIsAddedAndEditedInThePopup()
         {
             using (var app = new AppRun())

@@ -395,12 +395,16 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
                     list.Insert(0, user);
                     this.Users = list;
 
-                    // An edited task keeps SelectedUser as it was; the backing field is set
-                    // directly and the change is raised by hand.
+                    // A new task starts on the current user, with the backing field set directly
+                    // and the change raised by hand; an edited task starts on its own member.
                     if (IsNewTask)
                     {
                         _selectedUser = Users.First();
                         RaisePropertyChanged(() => SelectedUser);
+                    }
+                    else
+                    {
+                        SelectedUser = Users.FirstOrDefault(u => u.Id == Task.UserId);
                     }
                 }
                 else

@@ -177,9 +177,8 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
 
             try
             {
-                // The query always uses the current user and organization; ShowAllEmployees is not
-                // passed in the search.
-                DailyReportSearchDto dto = new DailyReportSearchDto { UserId = CurrentUserId, OrganizationId = CurrentOrganization.Id };
+                // The current user's tasks, or with ShowAllEmployees those of the whole organization.
+                DailyReportSearchDto dto = new DailyReportSearchDto { UserId = CurrentUserId, OrganizationId = CurrentOrganization.Id, AllEmployees = ShowAllEmployees };
                 
                 var result = await TasksDelegate.GetTasksHistory(dto);
                 if (result.IsValid)

@@ -61,8 +61,7 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
                 _showAllEmployees = value;
                 RaisePropertyChanged(() => ShowAllEmployees);
 
-                // Every assignment reloads, even when the value is unchanged; the value is not
-                // passed into the search below.
+                // Every assignment reloads, even when the value is unchanged.
                 DoLoadCommand(true);
             }
         }
@@ -239,7 +238,7 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
 
             try
             {
-                var s = new DailyReportSearchDto() { UserId = CurrentUserId, OrganizationId = CurrentOrganization.Id };
+                var s = new DailyReportSearchDto() { UserId = CurrentUserId, OrganizationId = CurrentOrganization.Id, AllEmployees = ShowAllEmployees };
 
                 var result = await TasksDelegate.GetTasks(s);
 
