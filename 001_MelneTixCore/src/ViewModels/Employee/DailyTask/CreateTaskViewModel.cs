@@ -154,8 +154,8 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
         public List<string> Statuses { get => _statuses; set { _statuses = value; RaisePropertyChanged(() => Statuses); } }
 
         /// <summary>
-        /// Setting the text also sets TaskStatus and raises IsDurationLayoutVisible, whose value
-        /// depends on TaskStatus.
+        /// Setting the text also sets TaskStatus and raises IsDurationLayoutVisible and
+        /// IsCompletedTaskVisible, whose values depend on TaskStatus.
         /// </summary>
         public string SelectedStatus
         {
@@ -173,6 +173,7 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
                 }
                 RaisePropertyChanged(() => SelectedStatus);
                 RaisePropertyChanged(() => IsDurationLayoutVisible);
+                RaisePropertyChanged(() => IsCompletedTaskVisible);
             }
             get => _selectedStatus;
         }
