@@ -407,8 +407,8 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
                     var users = membersResult.Data;
 
                     var me = CurrentUser;
-                    // Renames the CurrentUser instance itself, so anything else that reads
-                    // CurrentUser.Name will also see "Me".
+                    // CurrentUser is read afresh from the store on each get, so only this list's
+                    // copy is renamed "Me".
                     me.Name = "Me";
 
                     users.Insert(0, me);
