@@ -482,9 +482,10 @@ namespace MelneTix.Tests.Droid
                 ActivityHost.Back();
 
                 var requests = new[] { AddExpense(app, "Hotel", 90), AddExpense(app, "Taxi", 40, 0, "", 1) };
+                AddExpense(app, "Lunch", 15, 2, "", 2);
                 await Screen<TeamRequestsView>();
                 Click(Resource.Id.btnTeamExpenses);
-                await Screen<TeamExpenseRequestsView>();
+                var screen = await Screen<TeamExpenseRequestsView>();
                 await Until(() => Texts(Resource.Id.txtMerchant).Count == 2);
                 Click(Resource.Id.btnApproveAll);
                 await Confirm("Are you sure you want to approve all the requests?", false);
@@ -495,6 +496,8 @@ namespace MelneTix.Tests.Droid
                 await Until(() => Texts(Resource.Id.txtMerchant).Count == 0);
                 Assert.All(requests, r => Assert.Equal(1, r.Num("Status")));
                 Assert.Equal(2, app.Store.Table("Notifications").Count(n => n.Num("ObjectType") == 9));
+                // The rejected request stays rejected on the screen too.
+                Assert.Equal(new[] { "Lunch" }, screen.ViewModel.RejectedRequests.Select(r => r.Merchant));
             }
         }
     }

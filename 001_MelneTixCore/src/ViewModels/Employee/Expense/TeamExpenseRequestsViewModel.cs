@@ -188,10 +188,9 @@ namespace MelneTix.Core.ViewModels.Employee.Expense
 
                 if (actionResult.IsValid)
                 {
-                    // Every loaded request is marked approved, not only the pending ones, so
-                    // previously rejected or cancelled requests move to the approved list locally
-                    // until the next load.
-                    foreach(ExpenseRequestDto request in AllRequests)
+                    // Only the pending requests are marked approved; rejected and cancelled ones
+                    // keep their status.
+                    foreach(ExpenseRequestDto request in PendingRequests)
                     {
                         request.Status = ExpenseRequestStatus.Approved;
                     }
