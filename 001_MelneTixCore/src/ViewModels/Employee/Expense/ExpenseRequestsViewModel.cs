@@ -9,6 +9,7 @@ using MelneTix.Core.ViewModels.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Calnetro.Core.Core.Dto;
@@ -30,7 +31,7 @@ namespace MelneTix.Core.ViewModels.Employee.Expense
             ExpenseDelegate = expenseDelegate;
 
             // A new request goes to the top of the list so it shows without a reload; with no
-            // request or no list, the list is fetched from the server in the background instead.
+            // request or no list, the list is fetched again from the first page in the background.
             _reloadRequests = Messenger.Subscribe<ExpenseRequestAddedMessage>(message =>
             {
                 if (message.NewRequest != null && Requests != null)
@@ -40,7 +41,7 @@ namespace MelneTix.Core.ViewModels.Employee.Expense
                 else
                 {
                     // This background load passes false, so no progress indicator is shown for it.
-                    Task.Run(() => DoLoadCommand(false));
+                    Task.Run(() => LoadFromStart(false));
                 }
 
                 RaisePropertyChanged(()
@@ -69,10 +70,15 @@ namespace MelneTix.Core.ViewModels.Employee.Expense
 
 
         /// <summary>
-        /// Set once a page comes back empty; after that DoLoadCommand returns at once and nothing
-        /// sets it back to false here.
+        /// Set once a page comes back empty; after that DoLoadCommand returns at once until
+        /// LoadFromStart sets it back to false.
         /// </summary>
         public bool StopLoading { get; set; }
+
+        /// <summary>
+        /// Lets one load run at a time, so each one reads the cursor the one before it left.
+        /// </summary>
+        readonly SemaphoreSlim _loading = new SemaphoreSlim(1, 1);
 
         private DateTime? _lastLeaveDate;
         /// <summary>
@@ -117,9 +123,7 @@ namespace MelneTix.Core.ViewModels.Employee.Expense
                     =>
                 {
                     IsRefreshing = true;
-                    // The cursor and StopLoading are not reset and rows are appended, so this
-                    // fetches the next page rather than starting over.
-                    Task.Run(() => DoLoadCommand(true));
+                    Task.Run(() => LoadFromStart(true));
 
                     IsRefreshing = false;
                 });
@@ -217,9 +221,9 @@ namespace MelneTix.Core.ViewModels.Employee.Expense
                     string str = MelneTixHelper.GetErrorMessage(result.ErrorMessages);
                     Prompt.Alert(str, null, "", "OK");
 
-                    // On rejection, a load is started to show server state. It uses the same
-                    // cursor, so only rows after the last loaded one are fetched.
-                    Task.Run(() => DoLoadCommand(true));
+                    // On rejection, the list is loaded again from the first page to show server
+                    // state.
+                    Task.Run(() => LoadFromStart(true));
                 }
             }
             catch (Exception ex)
@@ -249,6 +253,8 @@ namespace MelneTix.Core.ViewModels.Employee.Expense
         {
             if (StopLoading)
                 return;
+
+            await _loading.WaitAsync();
 
             if (showProgress)
                 Messenger.Publish(new BackgroundActivityMessage(this) { IsActive = true });
@@ -287,6 +293,23 @@ namespace MelneTix.Core.ViewModels.Employee.Expense
 
             if (showProgress)
                 Messenger.Publish(new BackgroundActivityMessage(this) { IsActive = false });
+
+            _loading.Release();
+        }
+
+        /// <summary>
+        /// Empties the list and loads it again from the first page, once a load under way has
+        /// ended.
+        /// </summary>
+        async void LoadFromStart(bool showProgress)
+        {
+            await _loading.WaitAsync();
+            Requests = new List<ExpenseRequestDto>();
+            LastLeaveDate = null;
+            StopLoading = false;
+            _loading.Release();
+
+            DoLoadCommand(showProgress);
         }
 
         public override void DisposeImpl()
