@@ -121,6 +121,49 @@ namespace MelneTix.Tests.Droid
         }
 
         [Fact]
+        public async Task AManagerSeesEveryonesTasksWithAllEmployees()
+        {
+            using (var app = new AppRun())
+            {
+                AddTask(app, "Sweep the yard");
+                AddTask(app, "Swept", 1);
+                AddTask(app, "Mine", 0, 0, Admin, Admin);
+                await app.StartSignedIn(Admin);
+                await Tap("Tasks");
+                await Screen<TasksView>();
+                await Until(() => Texts(Resource.Id.txtTitle).OrderBy(t => t).SequenceEqual(new[] { "Mine", "Sweep the yard", "Swept" }));
+                Click(Resource.Id.checkBoxAllEmployees);
+                await Until(() => Texts(Resource.Id.txtTitle).SequenceEqual(new[] { "Mine" }));
+
+                Click(Resource.Id.btnTaskHistory);
+                await Screen<TaskHistoryView>();
+                await Until(() => Texts(Resource.Id.txtTitle).SequenceEqual(new[] { "Swept" }));
+                Click(Resource.Id.checkBoxAllEmployees);
+                await Until(() => Texts(Resource.Id.txtTitle).Count == 0);
+            }
+        }
+
+        [Fact]
+        public async Task AManagersEditOfAnotherOnesTaskLeavesItTheirs()
+        {
+            using (var app = new AppRun())
+            {
+                var task = AddTask(app, "Sweep the yard");
+                await app.StartSignedIn(Admin);
+                await Tap("Tasks");
+                await Screen<TasksView>();
+                await Tap("Sweep the yard");
+                await Screen<CreateTaskView>();
+                await Until(() => View<MvxSpinner>(Resource.Id.spUsers).ChildCount == 2);
+                Type(Resource.Id.txtTaskTitle, "Sweep the whole yard");
+                Click(Resource.Id.btnSubmit);
+                await Screen<TasksView>();
+                await Until(() => task.Str("Title") == "Sweep the whole yard");
+                Assert.Equal(app.ServerUser(Employee).Guid("Id"), task.Guid("UserId"));
+            }
+        }
+
+        [Fact]
         public async Task ATaskIsAddedAndEditedInThePopup()
         {
             using (var app = new AppRun())
@@ -469,9 +512,10 @@ namespace MelneTix.Tests.Droid
                 ActivityHost.Back();
 
                 var requests = new[] { AddExpense(app, "Hotel", 90), AddExpense(app, "Taxi", 40, 0, "", 1) };
+                AddExpense(app, "Lunch", 15, 2, "", 2);
                 await Screen<TeamRequestsView>();
                 Click(Resource.Id.btnTeamExpenses);
-                await Screen<TeamExpenseRequestsView>();
+                var screen = await Screen<TeamExpenseRequestsView>();
                 await Until(() => Texts(Resource.Id.txtMerchant).Count == 2);
                 Click(Resource.Id.btnApproveAll);
                 await Confirm("Are you sure you want to approve all the requests?", false);
@@ -482,6 +526,8 @@ namespace MelneTix.Tests.Droid
                 await Until(() => Texts(Resource.Id.txtMerchant).Count == 0);
                 Assert.All(requests, r => Assert.Equal(1, r.Num("Status")));
                 Assert.Equal(2, app.Store.Table("Notifications").Count(n => n.Num("ObjectType") == 9));
+                // The rejected request stays rejected on the screen too.
+                Assert.Equal(new[] { "Lunch" }, screen.ViewModel.RejectedRequests.Select(r => r.Merchant));
             }
         }
     }

@@ -154,8 +154,8 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
         public List<string> Statuses { get => _statuses; set { _statuses = value; RaisePropertyChanged(() => Statuses); } }
 
         /// <summary>
-        /// Setting the text also sets TaskStatus and raises IsDurationLayoutVisible, whose value
-        /// depends on TaskStatus.
+        /// Setting the text also sets TaskStatus and raises IsDurationLayoutVisible and
+        /// IsCompletedTaskVisible, whose values depend on TaskStatus.
         /// </summary>
         public string SelectedStatus
         {
@@ -173,6 +173,7 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
                 }
                 RaisePropertyChanged(() => SelectedStatus);
                 RaisePropertyChanged(() => IsDurationLayoutVisible);
+                RaisePropertyChanged(() => IsCompletedTaskVisible);
             }
             get => _selectedStatus;
         }
@@ -395,12 +396,16 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
                     list.Insert(0, user);
                     this.Users = list;
 
-                    // An edited task keeps SelectedUser as it was; the backing field is set
-                    // directly and the change is raised by hand.
+                    // A new task starts on the current user, with the backing field set directly
+                    // and the change raised by hand; an edited task starts on its own member.
                     if (IsNewTask)
                     {
                         _selectedUser = Users.First();
                         RaisePropertyChanged(() => SelectedUser);
+                    }
+                    else
+                    {
+                        SelectedUser = Users.FirstOrDefault(u => u.Id == Task.UserId);
                     }
                 }
                 else
