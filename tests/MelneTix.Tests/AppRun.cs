@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
+using Calnetro.Core.Network;
 using Calnetro.Core.Session;
 using MelneTix.Core.CommonBusiness;
 using MelneTix.Core.Security.Contract.Dto;
@@ -271,13 +272,15 @@ namespace MelneTix.Tests
 
         /// <summary>
         /// The server goes first, so no reply can reach the app after this run; the screens' last
-        /// replies are given a moment to land before the next run lays a new store.
+        /// replies are given a moment to land before the next run lays a new store. A network that a
+        /// test made fail is whole again for the next run.
         /// </summary>
         public void Dispose()
         {
             ServerHost.Stop(Server);
-            System.Threading.Thread.Sleep(200);
+            System.Threading.Thread.Sleep(500);
             ActivityHost.Reset();
+            BaseNetworkScopeFactory.Factory = new BaseNetworkScopeFactory();
         }
     }
 }

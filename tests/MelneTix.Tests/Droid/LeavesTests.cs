@@ -255,7 +255,7 @@ namespace MelneTix.Tests.Droid
                 Click(Resource.Id.btnApproveAll);
                 await Confirm("Are you sure you want to approve all the requests?");
                 await Until(() => leaves.All(l => l.Num("Status") == 1) && Views<Button>(Resource.Id.btnApprove).Count == 0);
-                Assert.Equal(new[] { "Approved", "Approved", "Rejected" }, Texts(Resource.Id.txtStatus));
+                await Until(() => Texts(Resource.Id.txtStatus).SequenceEqual(new[] { "Approved", "Approved", "Rejected" }));
                 Assert.Equal(2, app.Store.Table("Notifications").Count(n => n.Num("ObjectType") == 4));
             }
         }

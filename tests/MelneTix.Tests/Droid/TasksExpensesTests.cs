@@ -88,6 +88,7 @@ namespace MelneTix.Tests.Droid
                 await Until(() => task.Num("Status") == 1 && View<CheckBox>(Resource.Id.checkBox).Checked);
                 Assert.NotNull(task.Date("CompletedDate"));
                 Assert.NotNull(app.Notification(Admin, 15));
+                await Until(() => !AndroidHUD.AndHUD.Shared.IsShowing);
 
                 Click(Resource.Id.checkBox);
                 await Until(() => task.Num("Status") == 0 && !View<CheckBox>(Resource.Id.checkBox).Checked);
@@ -359,7 +360,7 @@ namespace MelneTix.Tests.Droid
                 await Tap("Expenses");
                 await Screen<ExpensesMainView>();
                 await Until(() => View<TextView>(Resource.Id.txtRequestedAmount)?.Text == "350");
-                Assert.Equal(new[] { "100", "200", "50" }, new[] { Resource.Id.txtPendingAmount, Resource.Id.txtApprovedAmount, Resource.Id.txtRejectedAmount }.Select(id => View<TextView>(id).Text));
+                await Until(() => new[] { Resource.Id.txtPendingAmount, Resource.Id.txtApprovedAmount, Resource.Id.txtRejectedAmount }.Select(id => View<TextView>(id).Text).SequenceEqual(new[] { "100", "200", "50" }));
             }
         }
 
