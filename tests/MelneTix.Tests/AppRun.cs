@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Calnetro.Core.Network;
@@ -267,6 +269,21 @@ namespace MelneTix.Tests
             lock (Dialog.Shown)
             {
                 return (Dialog.Shown.LastOrDefault() as AndroidX.AppCompat.App.AlertDialog)?.Message;
+            }
+        }
+
+        /// <summary>
+        /// The phone's network, on which each call to one of those endpoints fails to connect; set
+        /// once the app has started, it holds until the run ends.
+        /// </summary>
+        internal class Unreachable(params string[] endpoints) : BaseNetworkScopeFactory
+        {
+            protected override HttpMessageHandler CreateHandler() => new Failing(endpoints) { InnerHandler = base.CreateHandler() };
+
+            private class Failing(string[] endpoints) : DelegatingHandler
+            {
+                protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken token) =>
+                    endpoints.Any(request.RequestUri.AbsolutePath.EndsWith) ? throw new HttpRequestException("unreachable") : base.SendAsync(request, token);
             }
         }
 

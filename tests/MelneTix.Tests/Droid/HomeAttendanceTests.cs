@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net.Http;
-using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Views;
@@ -37,21 +35,6 @@ namespace MelneTix.Tests.Droid
             ["CycleId"] = app.ServerUser("employee@melnetix.test")["CurrentCycleId"], ["Date"] = day, ["InTime"] = day.AddHours(8),
             ["OutTime"] = day.AddHours(17), ["Reason"] = "Late bus", ["Status"] = status, ["CreatedDate"] = created
         });
-
-        /// <summary>
-        /// The phone's network, on which each call to one of those endpoints fails to connect; set
-        /// once the app has started, it holds until the app starts again.
-        /// </summary>
-        internal class Unreachable(params string[] endpoints) : BaseNetworkScopeFactory
-        {
-            protected override HttpMessageHandler CreateHandler() => new Failing(endpoints) { InnerHandler = base.CreateHandler() };
-
-            private class Failing(string[] endpoints) : DelegatingHandler
-            {
-                protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken token) =>
-                    endpoints.Any(request.RequestUri.AbsolutePath.EndsWith) ? throw new HttpRequestException("unreachable") : base.SendAsync(request, token);
-            }
-        }
 
         [Fact]
         public async Task TheHomeChecksInAndOutWhereTheUserIsAndCountsTheWorkedTime()

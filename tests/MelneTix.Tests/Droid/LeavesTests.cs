@@ -13,7 +13,6 @@ using MvvmCross.Platforms.Android.Binding.Views;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static MelneTix.Tests.AppRun;
-using static MelneTix.Tests.Droid.HomeAttendanceTests;
 
 namespace MelneTix.Tests.Droid
 {
