@@ -25,27 +25,39 @@ namespace MvvmCross.DroidX.RecyclerView
             });
         }
 
+        // Items that a load sets from its own thread wait for an adapter change under way, as on Android's one UI thread.
+        readonly object gate = new object();
+
         // A new adapter takes over the items, template and item click the old one had, where it has none of its own.
         public new MvxRecyclerAdapter Adapter
         {
             get => GetAdapter() as MvxRecyclerAdapter;
             set
             {
-                var old = Adapter;
-                if (old != null && value != null && old != value)
+                lock (gate)
                 {
-                    value.ItemsSource ??= old.ItemsSource;
-                    value.ItemTemplateId = value.ItemTemplateId != 0 ? value.ItemTemplateId : old.ItemTemplateId;
-                    value.ItemClick ??= old.ItemClick;
+                    var old = Adapter;
+                    if (old != null && value != null && old != value)
+                    {
+                        value.ItemsSource ??= old.ItemsSource;
+                        value.ItemTemplateId = value.ItemTemplateId != 0 ? value.ItemTemplateId : old.ItemTemplateId;
+                        value.ItemClick ??= old.ItemClick;
+                    }
+                    SetAdapter(value);
                 }
-                SetAdapter(value);
             }
         }
 
         public IEnumerable ItemsSource
         {
             get => Adapter?.ItemsSource;
-            set => Adapter.ItemsSource = value;
+            set
+            {
+                lock (gate)
+                {
+                    Adapter.ItemsSource = value;
+                }
+            }
         }
 
         public ICommand ItemClick
