@@ -34,7 +34,7 @@ namespace Calnetro.Core.Configuration
         /// <summary>
         /// Gets or sets property placeholder object.
         /// </summary>
-        private IPropertyPlaceholder _pp;
+        private IPropertyPlaceholder _propertyPlaceholder;
 
         /// <summary>
         /// Gets the resource loader.
@@ -50,14 +50,14 @@ namespace Calnetro.Core.Configuration
         {
             // Resolved on first use rather than in the constructor, so the resolver only has to
             // hold an IPropertyPlaceholder by the time a string or primitive value is configured.
-            // The result is cached in _pp after that.
+            // The result is cached in _propertyPlaceholder after that.
             get
             {
-                if (_pp == null)
+                if (_propertyPlaceholder == null)
                 {
-                    _pp = Core.Resolver.CurrentResolver.Resolve<IPropertyPlaceholder>();
+                    _propertyPlaceholder = Core.Resolver.CurrentResolver.Resolve<IPropertyPlaceholder>();
                 }
-                return _pp;
+                return _propertyPlaceholder;
             }
         }
         #endregion Properties
@@ -176,22 +176,22 @@ namespace Calnetro.Core.Configuration
                 }
                 // A "name" that matches no public property makes prop null. The resulting
                 // exception ends the loop, and properties already set keep their values.
-                foreach (var ev in el.Elements("property"))
+                foreach (var propertyElement in el.Elements("property"))
                 {
                     // Process each property in the object that has child
                     // elements.
-                    PropertyInfo prop = type.GetProperty(ev.Attribute("name").Value);
+                    PropertyInfo prop = type.GetProperty(propertyElement.Attribute("name").Value);
                     if (prop.PropertyType == typeof(string))
                     {
                         // Every string value goes through the placeholder processor before
                         // assignment, so placeholder syntax in the XML is resolved here.
-                        prop.SetValue(obj, PropertyPlaceholder.ProcessProperty(ev.Element("value").Value), null);
+                        prop.SetValue(obj, PropertyPlaceholder.ProcessProperty(propertyElement.Element("value").Value), null);
                     }
                     else if (PCLSupport.Reflection.IsPrimitive(prop.PropertyType))
                     {
                         // Invariant culture makes "1.5" parse the same way on every device locale.
-                        var atype = Convert.ChangeType(PropertyPlaceholder.ProcessProperty(ev.Element("value").Value), prop.PropertyType, CultureInfo.InvariantCulture);
-                        prop.SetValue(obj, atype, null);
+                        var value = Convert.ChangeType(PropertyPlaceholder.ProcessProperty(propertyElement.Element("value").Value), prop.PropertyType, CultureInfo.InvariantCulture);
+                        prop.SetValue(obj, value, null);
                     }
                     else if (PCLSupport.Reflection.IsGenericType(prop.PropertyType))
                     {
@@ -203,7 +203,7 @@ namespace Calnetro.Core.Configuration
                             Type[] typeArgs = prop.PropertyType.GetGenericArguments();
                             var dictionary = (System.Collections.IDictionary)Activator.CreateInstance(gType.MakeGenericType(typeArgs));
 
-                            foreach (var entry in ev.Descendants("entry"))
+                            foreach (var entry in propertyElement.Descendants("entry"))
                             {
                                 // Keys are added as raw strings and values as processed strings. A
                                 // dictionary whose type arguments are not string can therefore
