@@ -12,12 +12,12 @@ namespace MelneTix.Core.ExceptionHandling
         /// Shows a message unless silent, then logs the exception; the exception comes back
         /// unchanged.
         /// </summary>
-        public override Exception Handle(Exception exception, string msgres)
+        public override Exception Handle(Exception exception, string message)
         {
             string displayMessage = "";
-            if (!string.IsNullOrEmpty(msgres))
+            if (!string.IsNullOrEmpty(message))
             {
-                displayMessage = msgres;
+                displayMessage = message;
             }
             else
             {

@@ -47,7 +47,7 @@ namespace Calnetro.Core.ExceptionHandling
             return Handle(exception, _message);
         }
 
-        public abstract Exception Handle(Exception exception, string msgres);
+        public abstract Exception Handle(Exception exception, string message);
 
         /// <summary>
         /// Silent when the caller asked for no message, or when this exception was shown already.
