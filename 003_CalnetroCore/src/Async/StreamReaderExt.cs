@@ -34,15 +34,13 @@ namespace Calnetro.Core.Async
 		                using (var readerCopy = new StreamReader(writer, reader.CurrentEncoding)) {
 		                    writer.Position = 0;
 		
-		                    var result = readerCopy.ReadToEnd();
-		
-		                    completion.TrySetResult(result);
+		                    completion.TrySetResult(readerCopy.ReadToEnd());
 		                }
 		                enumerator.Dispose();
 		            }
 					
-		        } catch (Exception o) {
-		            completion.TrySetException(o);
+		        } catch (Exception ex) {
+		            completion.TrySetException(ex);
 		        }
 		    };
 		
