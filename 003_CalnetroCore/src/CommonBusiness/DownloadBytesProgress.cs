@@ -25,7 +25,7 @@ namespace Calnetro.Core.CommonBusiness
 		/// Gets the percent complete.
 		/// </summary>
 		/// <value>The percent complete.</value>
-		public float PercentComplete { get { return (float) BytesReceived / (float) TotalBytes; } }
+		public float PercentComplete { get { return (float) BytesReceived / TotalBytes; } }
 		
 		/// <summary>
 		/// Gets the filename.

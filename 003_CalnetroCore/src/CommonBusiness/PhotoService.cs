@@ -43,9 +43,7 @@ namespace Calnetro.Core.CommonBusiness
                 buffer = memoryStream.ToArray();
             }
 
-            var result = new ImageFile { FileName = System.Guid.NewGuid().ToString(), FileData = buffer };
-
-            return result;
+            return new ImageFile { FileName = System.Guid.NewGuid().ToString(), FileData = buffer };
         }
     }
 }
