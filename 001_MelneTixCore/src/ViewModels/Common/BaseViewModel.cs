@@ -288,7 +288,7 @@ namespace MelneTix.Core.ViewModels.Common
                 // The language is cloned before the wipe because RemoveAll deletes the stored
                 // object, and a live reference to it could no longer be read afterwards.
                 Session.Clear();
-                var getToken = KeyDataService.Find<string>("FcmToken");
+                var getToken = KeyDataService.Find<string>(FcmTokenKey);
                 var getSelectedLanguage = MelneTixHelper.Clone(KeyDataService.Find<Language>(SelectedLanguageKey));
 
                 var configUser = new RealmConfiguration() { SchemaVersion = RealmSchemaVersion };
@@ -303,7 +303,7 @@ namespace MelneTix.Core.ViewModels.Common
                 KeyDataService.Save<Language>(SelectedLanguageKey, getSelectedLanguage);
                 if (!string.IsNullOrEmpty(getToken))
                 {
-                    KeyDataService.Save<string>("FcmToken", getToken);
+                    KeyDataService.Save<string>(FcmTokenKey, getToken);
                     // The token is saved back locally, then deleted on the server in the
                     // background; errors from the server call are handled inside DeleteFcmToken.
                     await Task.Run(() => { DeleteFcmToken(getToken); });
