@@ -142,8 +142,7 @@ namespace MelneTix.Core.ViewModels.Common
         {
             get
             {
-                var findUserDto = KeyDataService.Find<UserDto>(CurrentUserKey);
-                return findUserDto;
+                return KeyDataService.Find<UserDto>(CurrentUserKey);
             }
             // The setter writes the user both to persistent storage and to the session, keeping
             // the two in step.
@@ -161,8 +160,7 @@ namespace MelneTix.Core.ViewModels.Common
         {
             get
             {
-                var findToken = KeyDataService.Find<string>(FcmTokenKey);
-                return findToken;
+                return KeyDataService.Find<string>(FcmTokenKey);
             }
             set
             {
@@ -174,8 +172,7 @@ namespace MelneTix.Core.ViewModels.Common
         {
             get
             {
-                var findOrganizationDto = KeyDataService.Find<OrganizationDto>(CurrentOrganizationKey);
-                return findOrganizationDto;
+                return KeyDataService.Find<OrganizationDto>(CurrentOrganizationKey);
             }
             set
             {
@@ -191,8 +188,7 @@ namespace MelneTix.Core.ViewModels.Common
         {
             get
             {
-                var findCurrentOrganizationId = CurrentOrganization != null ? CurrentOrganization.Id : Guid.Empty;
-                return findCurrentOrganizationId;
+                return CurrentOrganization != null ? CurrentOrganization.Id : Guid.Empty;
             }
         }
 
@@ -202,8 +198,7 @@ namespace MelneTix.Core.ViewModels.Common
             {
                 // Find on a value type such as Guid or int gives the type's default when nothing
                 // is stored, so "unset" and "zero" cannot be told apart.
-                var findCurrentCycleId = KeyDataService.Find<Guid>(CurrentCycleIdKey);
-                return findCurrentCycleId;
+                return KeyDataService.Find<Guid>(CurrentCycleIdKey);
             }
             set
             {
@@ -214,8 +209,7 @@ namespace MelneTix.Core.ViewModels.Common
         {
             get
             {
-                var findPermissions = KeyDataService.Find<OrganizationPermissionDto>(PermissionsKey);
-                return findPermissions;
+                return KeyDataService.Find<OrganizationPermissionDto>(PermissionsKey);
             }
             set
             {
@@ -230,8 +224,7 @@ namespace MelneTix.Core.ViewModels.Common
         {
             get
             {
-                var findLatitude = KeyDataService.Find<double?>(OfficeLatitudeKey);
-                return findLatitude;
+                return KeyDataService.Find<double?>(OfficeLatitudeKey);
             }
             set
             {
@@ -243,8 +236,7 @@ namespace MelneTix.Core.ViewModels.Common
         {
             get
             {
-                var findLongitude = KeyDataService.Find<double?>(OfficeLongitudeKey);
-                return findLongitude;
+                return KeyDataService.Find<double?>(OfficeLongitudeKey);
             }
             set
             {
@@ -255,8 +247,7 @@ namespace MelneTix.Core.ViewModels.Common
         {
             get
             {
-                var findTime = KeyDataService.Find<int>(MinWorkingTimeKey);
-                return findTime;
+                return KeyDataService.Find<int>(MinWorkingTimeKey);
             }
             set
             {
@@ -409,8 +400,7 @@ namespace MelneTix.Core.ViewModels.Common
                     try
                     {
                         // Each attempt waits at most 5 seconds for a fix.
-                        var position = await locator.GetPositionAsync(TimeSpan.FromMilliseconds(5000));
-                        return position;
+                        return await locator.GetPositionAsync(TimeSpan.FromMilliseconds(5000));
                     }
                     catch (Exception ex)
                     {

@@ -207,9 +207,7 @@ namespace MelneTix.Core.ViewModels.Common
         /// </summary>
         public bool IsFileDownloaded(string path)
         {
-            var isDownloaded = FileStore.Exists(path);
-
-            return isDownloaded;
+            return FileStore.Exists(path);
         }
 
         /// <summary>

@@ -281,13 +281,12 @@ namespace MelneTix.Core.ViewModels.Employee
                 return null;
             }
 
-            var request = new VerifyUserRequestDto
+            return new VerifyUserRequestDto
             {
                 Bytes = Image.Bytes,
                 UserId = CurrentUserId.ToString(),
                 OrganizationId = CurrentOrganizationId.ToString(),
             };
-            return request;
         }
         #endregion
         #region Attendance

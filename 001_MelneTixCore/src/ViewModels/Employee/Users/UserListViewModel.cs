@@ -113,8 +113,7 @@ namespace MelneTix.Core.ViewModels.Employee.Users
                 filterByStatus = UserStatus.Inactive;
             }
 
-            var filteredUsers = users.Where(x => (filterByStatus == null || x.Status == filterByStatus.GetValueOrDefault())).ToList();
-            return filteredUsers;
+            return users.Where(x => (filterByStatus == null || x.Status == filterByStatus.GetValueOrDefault())).ToList();
         }
 
         private List<UserDto> FilterBySearchQuery(List<UserDto> users, string query)
@@ -125,8 +124,7 @@ namespace MelneTix.Core.ViewModels.Employee.Users
             if (string.IsNullOrEmpty(query)) return users;
             // Matching is a case-insensitive substring test. For example, "an" matches "Janet". A
             // user with a null Name would throw here.
-            var filteredUsers = users.Where(x => x.Name.ToLower().Contains(query.ToLower())).ToList();
-            return filteredUsers;
+            return users.Where(x => x.Name.ToLower().Contains(query.ToLower())).ToList();
         }
 
         public bool IsRefreshing
