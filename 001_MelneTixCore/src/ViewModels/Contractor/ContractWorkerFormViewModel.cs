@@ -216,9 +216,7 @@ namespace MelneTix.Core.ViewModels.Contractor
                 return;
             }
 
-            var valid = IsValid();
-
-            if (!valid)
+            if (!IsValid())
                 return;
 
             // The owner, status and organization are set here at submit time rather than taken

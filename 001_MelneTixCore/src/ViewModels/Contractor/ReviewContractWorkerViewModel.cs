@@ -37,8 +37,7 @@ namespace MelneTix.Core.ViewModels.Contractor
             {
                 if (parameters.TryGetValue("contractWorker", out object cw))
                 {
-                    var contractWorker = (UserDto)cw;
-                    this.ContractWorker = contractWorker;
+                    this.ContractWorker = (UserDto)cw;
                 }
 
                 if (parameters.TryGetValue("isViewOnly", out object viewOnly))

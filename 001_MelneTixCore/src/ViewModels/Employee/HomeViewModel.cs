@@ -770,19 +770,18 @@ namespace MelneTix.Core.ViewModels.Employee
                     if (location != null)
                     {
                         var address = await LocationService.GetAddress(location);
-                        var addressText = address;
 
                         if (type == AttendanceType.CheckIn)
                         {
                             entry.CheckInLatitude = location.Latitude;
                             entry.CheckInLongitude = location.Longitude;
-                            entry.CheckInAddress = addressText;
+                            entry.CheckInAddress = address;
                         }
                         else
                         {
                             entry.CheckOutLatitude = location.Latitude;
                             entry.CheckOutLongitude = location.Longitude;
-                            entry.CheckOutAddress = addressText;
+                            entry.CheckOutAddress = address;
                         }
 
                         if(OfficeLatitude != null && OfficeLongitude != null)

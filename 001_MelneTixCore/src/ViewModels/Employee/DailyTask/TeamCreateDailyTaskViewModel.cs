@@ -263,9 +263,7 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
         /// </summary>
         async void DoSubmitCommand()
         {
-            var isValid = IsValid();
-
-            if (!isValid)
+            if (!IsValid())
             {
                 return;
             }

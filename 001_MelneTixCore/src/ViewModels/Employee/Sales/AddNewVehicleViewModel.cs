@@ -315,8 +315,7 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
                     {
                         // Only active buyers can be picked. If none are active, Buyers is empty
                         // and SelectedBuyer becomes null.
-                        var result1 = result.Data.Where(x => x.Status == BuyerStatus.Active).ToList();
-                        Buyers = result1;
+                        Buyers = result.Data.Where(x => x.Status == BuyerStatus.Active).ToList();
                         
                         // In edit mode the buyer from the vehicle is kept. In add mode the first
                         // active buyer is preselected. The backing field is set directly and the
