@@ -314,7 +314,7 @@ namespace MelneTix.Core.ViewModels.Common
             try
             {
                 var setFcmTokenDto = new FcmTokenDto() { FcmToken = fcmToken };
-                var deleteToken = await SecurityDelegate.DeleteFcmToken(setFcmTokenDto);
+                await SecurityDelegate.DeleteFcmToken(setFcmTokenDto);
 
             }
             catch (Exception e)
@@ -489,7 +489,7 @@ namespace MelneTix.Core.ViewModels.Common
                 dto.User = new UserDto() { Id = userId };
                 dto.DeviceInfo =  MelneTixHelper.GetDeviceInfo();
 
-                var product = await SecurityDelegate.CreateLoginHistory(dto);
+                await SecurityDelegate.CreateLoginHistory(dto);
             }
             catch (Exception e)
             {

@@ -322,7 +322,7 @@ namespace MelneTix.Core.ViewModels.Contractor
             obj.Add("thumbnailImage", CurrentPreviewImage);
             obj.Add("userVideo", Video);
 
-            var mess = await NavigationService.Navigate<ContractWorkerFormViewModel, Dictionary<string, object>, object>(obj);
+            await NavigationService.Navigate<ContractWorkerFormViewModel, Dictionary<string, object>, object>(obj);
         }
 
         private MvxCommand _imageFullScreenCommand;

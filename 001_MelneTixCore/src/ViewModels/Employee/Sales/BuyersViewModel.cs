@@ -194,7 +194,7 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
         {
             var paramers = new Dictionary<string, object>();
             paramers.Add("buyer", buyer);
-            bool boolResult = await NavigationService.Navigate<BuyerDetailsViewModel, Dictionary<string, object>>(paramers);
+            await NavigationService.Navigate<BuyerDetailsViewModel, Dictionary<string, object>>(paramers);
         }
 
         #endregion

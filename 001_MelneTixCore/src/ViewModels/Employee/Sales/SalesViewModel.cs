@@ -174,7 +174,7 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
             var data = new Dictionary<string, object>();
             data.Add("sales", sales);
 
-            var success = await NavigationService.Navigate<SalesDetailsViewModel, Dictionary<string, object>>(data);
+            await NavigationService.Navigate<SalesDetailsViewModel, Dictionary<string, object>>(data);
         }
         #endregion SelectedVehicleList
 

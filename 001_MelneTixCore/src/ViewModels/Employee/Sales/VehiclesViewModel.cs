@@ -184,7 +184,7 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
         {
             var parameters = new Dictionary<string, object>();
             parameters.Add("vehicle", vehicle);
-            var checkIn = await NavigationService.Navigate<VehicleDetailsViewModel, Dictionary<string, object>>(parameters);
+            await NavigationService.Navigate<VehicleDetailsViewModel, Dictionary<string, object>>(parameters);
         }
         #endregion
 

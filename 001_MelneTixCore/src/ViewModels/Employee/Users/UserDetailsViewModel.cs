@@ -170,7 +170,7 @@ namespace MelneTix.Core.ViewModels.Employee.Users
         /// </summary>
         private async void DoSelectedUserLeavesCommand(UserDto user)
         {
-            var res = await NavigationService.Navigate<UserLeavesHistoryViewModel, Dictionary<string, object>, UserDto>(new Dictionary<string, object>()
+            await NavigationService.Navigate<UserLeavesHistoryViewModel, Dictionary<string, object>, UserDto>(new Dictionary<string, object>()
             {
                 { "User", user.Clone() }
             });
