@@ -218,9 +218,9 @@ namespace MelneTix.Core.ViewModels.Employee
         /// </summary>
         public async Task<bool> TakePicture()
         {
-            var _permission = await PermissionHelper.CheckCameraPermissionAsync();
+            var hasPermission = await PermissionHelper.CheckCameraPermissionAsync();
 
-            if (!_permission)
+            if (!hasPermission)
             {
                 await Prompt.AlertAsync("Please grant camera permission from privacy settings to take pictures for Contract Worker.", "", "OK");
                 return false;

@@ -42,12 +42,11 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
         {
             if (parameters != null)
             {
-                // The out variable shadows the _vehicle field, so the value is stored through the
-                // Vehicle property setter. A value that is not a VehicleDto leaves Vehicle null
-                // and the fields empty.
-                if (parameters.TryGetValue("Vehicle", out object _vehicle))
+                // The value is stored through the Vehicle property setter. A value that is not a
+                // VehicleDto leaves Vehicle null and the fields empty.
+                if (parameters.TryGetValue("Vehicle", out object vehicle))
                 {
-                    Vehicle = _vehicle as VehicleDto;
+                    Vehicle = vehicle as VehicleDto;
 
                     if (Vehicle != null)
                     {
@@ -59,11 +58,11 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
                         Note = Vehicle.Note;
                     }
                 }
-                if(parameters.TryGetValue("EditVehicle", out object _editemployee))
+                if(parameters.TryGetValue("EditVehicle", out object editVehicle))
                 {
                     // This is a direct cast, so an "EditVehicle" entry that is not a bool throws
                     // here.
-                    IsEditVehicle = (bool)_editemployee;
+                    IsEditVehicle = (bool)editVehicle;
                     Title = IsEditVehicle ? "Update vehicle" : "Add new vehicle";
                 }
             }

@@ -47,9 +47,9 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
         {
             if (paramerter != null)
             {
-                if (paramerter.TryGetValue("buyer", out object _buyer))
+                if (paramerter.TryGetValue("buyer", out object buyer))
                 {
-                    Buyer = _buyer as BuyerDto;
+                    Buyer = buyer as BuyerDto;
 
                 }
             }
