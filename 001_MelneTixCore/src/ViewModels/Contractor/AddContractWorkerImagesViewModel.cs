@@ -318,11 +318,11 @@ namespace MelneTix.Core.ViewModels.Contractor
             // to the form. Proceeding a second time without a new video stops at the check above.
             Video.Bytes = null;
 
-            var obj = new Dictionary<string, object>();
-            obj.Add("thumbnailImage", CurrentPreviewImage);
-            obj.Add("userVideo", Video);
+            var parameters = new Dictionary<string, object>();
+            parameters.Add("thumbnailImage", CurrentPreviewImage);
+            parameters.Add("userVideo", Video);
 
-            await NavigationService.Navigate<ContractWorkerFormViewModel, Dictionary<string, object>, object>(obj);
+            await NavigationService.Navigate<ContractWorkerFormViewModel, Dictionary<string, object>, object>(parameters);
         }
 
         private MvxCommand _imageFullScreenCommand;
@@ -341,9 +341,9 @@ namespace MelneTix.Core.ViewModels.Contractor
                 return;
 
             var bytes = CurrentPreviewImage.Bytes;
-            var obj = new Dictionary<string, object>();
-            obj.Add("bytes", bytes);
-            await NavigationService.Navigate<ImageFullScreenViewModel, Dictionary<string, object>>(obj);
+            var parameters = new Dictionary<string, object>();
+            parameters.Add("bytes", bytes);
+            await NavigationService.Navigate<ImageFullScreenViewModel, Dictionary<string, object>>(parameters);
         }
         #endregion
 

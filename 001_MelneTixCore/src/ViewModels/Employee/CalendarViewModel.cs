@@ -103,8 +103,8 @@ namespace MelneTix.Core.ViewModels.Employee
             Messenger.Publish(new BackgroundActivityMessage(this) { IsActive = true });
             try
             {
-                var d = new UserSearchDto() { UserId = CurrentUserId, CycleId = CurrentCycleId };
-                var res = await AttendanceDelegate.GetUpcomingEvents(d);
+                var search = new UserSearchDto() { UserId = CurrentUserId, CycleId = CurrentCycleId };
+                var res = await AttendanceDelegate.GetUpcomingEvents(search);
                 // A valid response with null data falls through to the error branch, so both lists
                 // keep their previous values.
                 if (res.IsValid && res.Data != null)

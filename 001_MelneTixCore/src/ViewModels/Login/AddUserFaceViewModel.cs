@@ -252,8 +252,8 @@ namespace MelneTix.Core.ViewModels.Login
                 // reports whether the server accepted the face media.
                 if (result.IsValid)
                 {
-                    AddUserResultDto dt = result.Data;
-                    if (!dt.IsValid)
+                    AddUserResultDto faceResult = result.Data;
+                    if (!faceResult.IsValid)
                     {
                         string message = isVideo ? TextSource.GetText("msgInvalidVideo") : TextSource.GetText("msgInvalidImage");
                         await Prompt.AlertAsync(message, "", "OK");
@@ -266,9 +266,9 @@ namespace MelneTix.Core.ViewModels.Login
 
                     // An already-registered face is rejected, and the server's Reason is appended
                     // to the message.
-                    if (dt.IsAlreadyPresent)
+                    if (faceResult.IsAlreadyPresent)
                     {
-                        string message = TextSource.GetText("msgUserAlreadyRegistered") + " - " + dt.Reason;
+                        string message = TextSource.GetText("msgUserAlreadyRegistered") + " - " + faceResult.Reason;
 
                         await Prompt.AlertAsync(message, "", "OK");
                         Messenger.Publish(new BackgroundActivityMessage(this)
@@ -282,9 +282,9 @@ namespace MelneTix.Core.ViewModels.Login
                     // thumbnail is returned, Bytes stays null, and both full screen and Proceed
                     // will then treat the face as missing.
                     byte[] bytes = null;
-                    if (isVideo && !string.IsNullOrEmpty(dt.Thumbnail))
+                    if (isVideo && !string.IsNullOrEmpty(faceResult.Thumbnail))
                     {
-                        bytes = Convert.FromBase64String(dt.Thumbnail);
+                        bytes = Convert.FromBase64String(faceResult.Thumbnail);
                     }
 
                     // Extension is always ".jpg" because the preview is a still image even when a

@@ -127,11 +127,11 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
 
         async void DoAddTaskCommand()
         {
-            var nav = new Dictionary<string, object>();
-            var b = new MvxBundle();
-            b.Data.Add("showAsPopup", "");
+            var parameters = new Dictionary<string, object>();
+            var bundle = new MvxBundle();
+            bundle.Data.Add("showAsPopup", "");
 
-            await NavigationService.Navigate<CreateTaskViewModel, Dictionary<string, object>>(nav, b);
+            await NavigationService.Navigate<CreateTaskViewModel, Dictionary<string, object>>(parameters, bundle);
         }
         #endregion
 
@@ -151,14 +151,14 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
         /// </summary>
         async void TaskSelected(DailyTaskDto dto)
         {
-            var nav = new Dictionary<string, object>();
+            var parameters = new Dictionary<string, object>();
 
-            nav.Add("Task", MelneTixHelper.Clone(dto));
+            parameters.Add("Task", MelneTixHelper.Clone(dto));
 
-            var b = new MvxBundle();
-            b.Data.Add("showAsPopup", "");
+            var bundle = new MvxBundle();
+            bundle.Data.Add("showAsPopup", "");
 
-            await NavigationService.Navigate<CreateTaskViewModel, Dictionary<string, object>>(nav, b);
+            await NavigationService.Navigate<CreateTaskViewModel, Dictionary<string, object>>(parameters, bundle);
         }
         #endregion
 
@@ -182,12 +182,12 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
             try
             {
                 // Works on a clone so a failed update leaves the listed item unchanged.
-                var t = MelneTixHelper.Clone(task);
-                t.Status = t.Status == DailyTaskStatus.Added ? DailyTaskStatus.Completed : DailyTaskStatus.Added;
+                var dto = MelneTixHelper.Clone(task);
+                dto.Status = dto.Status == DailyTaskStatus.Added ? DailyTaskStatus.Completed : DailyTaskStatus.Added;
 
-                t.UpdatedBy = CurrentUserId;
+                dto.UpdatedBy = CurrentUserId;
 
-                var result = await TasksDelegate.UpdateTask(t);
+                var result = await TasksDelegate.UpdateTask(dto);
 
                 if (result.IsValid)
                 {
@@ -238,9 +238,9 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
 
             try
             {
-                var s = new DailyReportSearchDto() { UserId = CurrentUserId, OrganizationId = CurrentOrganization.Id, AllEmployees = ShowAllEmployees };
+                var search = new DailyReportSearchDto() { UserId = CurrentUserId, OrganizationId = CurrentOrganization.Id, AllEmployees = ShowAllEmployees };
 
-                var result = await TasksDelegate.GetTasks(s);
+                var result = await TasksDelegate.GetTasks(search);
 
                 if (result.IsValid)
                 {

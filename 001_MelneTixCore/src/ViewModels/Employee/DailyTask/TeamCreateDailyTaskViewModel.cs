@@ -243,8 +243,8 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
         /// </summary>
         int CalulateDuration()
         {
-            TimeSpan t = new TimeSpan(Hours, Minutes, 0);
-            return (int)t.TotalMinutes;
+            TimeSpan span = new TimeSpan(Hours, Minutes, 0);
+            return (int)span.TotalMinutes;
         }
 
         #region Submit Command
@@ -272,30 +272,30 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
 
             try
             {
-                var t = new DailyTaskDto();
+                var dto = new DailyTaskDto();
 
                 if (!IsNewTask)
                 {
-                    t.Id = Task.Id;
+                    dto.Id = Task.Id;
                 }
 
-                t.Date = Date;
+                dto.Date = Date;
                 // SelectedUser is set by DoLoadCommand; it stays null until the team members load.
-                t.UserId = SelectedUser.Id;
-                t.CreatedBy = CurrentUser.Id;
-                t.OrganizationId = CurrentOrganization.Id;
-                t.Title = TaskTitle;
-                t.Description = Description;
-                t.Status = TaskStatus;
-                t.Duration = CalulateDuration();
+                dto.UserId = SelectedUser.Id;
+                dto.CreatedBy = CurrentUser.Id;
+                dto.OrganizationId = CurrentOrganization.Id;
+                dto.Title = TaskTitle;
+                dto.Description = Description;
+                dto.Status = TaskStatus;
+                dto.Duration = CalulateDuration();
 
                 // Added tasks have no time spent, so any hours and minutes entered are dropped.
                 if (TaskStatus == DailyTaskStatus.Added)
                 {
-                    t.Duration = null;
+                    dto.Duration = null;
                 }
 
-                var result = await TasksDelegate.UpdateTask(t);
+                var result = await TasksDelegate.UpdateTask(dto);
 
                 if (result.IsValid)
                 {
@@ -347,10 +347,10 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
             {
                 // This is the clone from the list screen, so marking it Deleted does not touch the
                 // list item. The status stays Deleted even if the call fails.
-                var t = Task;
-                t.Status = DailyTaskStatus.Deleted;
+                var dto = Task;
+                dto.Status = DailyTaskStatus.Deleted;
                 
-                var deleteResult = await TasksDelegate.UpdateTask(t);
+                var deleteResult = await TasksDelegate.UpdateTask(dto);
 
                 if (deleteResult.IsValid)
                 {
@@ -396,9 +396,9 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
 
             try
             {
-                var s = new DailyReportSearchDto() { ManagerId = CurrentUser.Id, AllEmployees = true };
+                var search = new DailyReportSearchDto() { ManagerId = CurrentUser.Id, AllEmployees = true };
 
-                var membersResult = await TasksDelegate.GetTeamMembers(s);
+                var membersResult = await TasksDelegate.GetTeamMembers(search);
 
                 if (membersResult.IsValid)
                 {

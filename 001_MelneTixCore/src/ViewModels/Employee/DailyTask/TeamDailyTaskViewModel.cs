@@ -148,15 +148,15 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
         }
         private async void TaskSelected(DailyTaskDto dto)
         {
-            Dictionary<string, object> obj = new Dictionary<string, object>();
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
             // A clone goes to the edit screen so changes there do not touch the item shown in this
             // list.
-            obj.Add("Task", MelneTixHelper.Clone(dto));
+            parameters.Add("Task", MelneTixHelper.Clone(dto));
             // Passes on the current filter so the edit screen knows which scope the list was
             // showing.
-            obj.Add("AllEmployees", ShowAllEmployees);
+            parameters.Add("AllEmployees", ShowAllEmployees);
 
-            await NavigationService.Navigate<TeamCreateDailyTaskViewModel, Dictionary<string, object>>(obj);
+            await NavigationService.Navigate<TeamCreateDailyTaskViewModel, Dictionary<string, object>>(parameters);
         }
 
         private MvxCommand<DailyTaskDto> _updateStatusCommand;
@@ -182,11 +182,11 @@ namespace MelneTix.Core.ViewModels.Employee.DailyTask
 
             try
             {
-                var dt = MelneTixHelper.Clone(task);
+                var dto = MelneTixHelper.Clone(task);
                 // Any status other than Added, not just Completed, becomes Added.
-                dt.Status = (dt.Status == DailyTaskStatus.Added ? DailyTaskStatus.Completed : DailyTaskStatus.Added);
+                dto.Status = (dto.Status == DailyTaskStatus.Added ? DailyTaskStatus.Completed : DailyTaskStatus.Added);
 
-                var result = await TasksDelegate.UpdateTask(dt);
+                var result = await TasksDelegate.UpdateTask(dto);
                 if (result.IsValid)
                 {
                     // The constructor's subscription catches this message, so a successful update

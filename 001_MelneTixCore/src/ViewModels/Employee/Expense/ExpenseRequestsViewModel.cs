@@ -218,8 +218,8 @@ namespace MelneTix.Core.ViewModels.Employee.Expense
                 }
                 else
                 {
-                    string str = MelneTixHelper.GetErrorMessage(result.ErrorMessages);
-                    Prompt.Alert(str, null, "", "OK");
+                    string errorMessage = MelneTixHelper.GetErrorMessage(result.ErrorMessages);
+                    Prompt.Alert(errorMessage, null, "", "OK");
 
                     // On rejection, the list is loaded again from the first page to show server
                     // state.

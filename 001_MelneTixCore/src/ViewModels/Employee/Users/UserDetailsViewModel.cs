@@ -211,8 +211,8 @@ namespace MelneTix.Core.ViewModels.Employee.Users
                 }
                 else
                 {
-                    var str = MelneTixHelper.GetErrorMessage(dto.ErrorMessages);
-                    Prompt.Alert(str, null);
+                    var errorMessage = MelneTixHelper.GetErrorMessage(dto.ErrorMessages);
+                    Prompt.Alert(errorMessage, null);
                 }
             }
             catch (Exception e)
@@ -298,8 +298,8 @@ namespace MelneTix.Core.ViewModels.Employee.Users
                 }
                 else
                 {
-                    var str = MelneTixHelper.GetErrorMessage(dto.ErrorMessages);
-                    Prompt.Alert(str, null);
+                    var errorMessage = MelneTixHelper.GetErrorMessage(dto.ErrorMessages);
+                    Prompt.Alert(errorMessage, null);
                 }
             }
             catch (Exception e)
@@ -350,8 +350,8 @@ namespace MelneTix.Core.ViewModels.Employee.Users
                     }
                     else
                     {
-                        var str = MelneTixHelper.GetErrorMessage(userEntryActionResult.ErrorMessages);
-                        Prompt.Alert(str, null);
+                        var errorMessage = MelneTixHelper.GetErrorMessage(userEntryActionResult.ErrorMessages);
+                        Prompt.Alert(errorMessage, null);
                     }
                 }
 
@@ -375,8 +375,8 @@ namespace MelneTix.Core.ViewModels.Employee.Users
                 }
                 else
                 {
-                    var str = MelneTixHelper.GetErrorMessage(userListDtoActionResult.ErrorMessages);
-                    Prompt.Alert(str, null);
+                    var errorMessage = MelneTixHelper.GetErrorMessage(userListDtoActionResult.ErrorMessages);
+                    Prompt.Alert(errorMessage, null);
                 }
             }
             catch (Exception e)

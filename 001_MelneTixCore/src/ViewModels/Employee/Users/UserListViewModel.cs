@@ -231,8 +231,8 @@ namespace MelneTix.Core.ViewModels.Employee.Users
                 }
                 else
                 {
-                    var str = MelneTixHelper.GetErrorMessage(actionResult.ErrorMessages);
-                    Prompt.Alert(str, null);
+                    var errorMessage = MelneTixHelper.GetErrorMessage(actionResult.ErrorMessages);
+                    Prompt.Alert(errorMessage, null);
                 }
             }
             catch (Exception e)
