@@ -171,12 +171,12 @@ namespace MelneTix.Core.ViewModels.Contractor
                 var response = await SecurityDelegate.GetShifts();
                 if (response.IsValid && response.Data != null)
                 {
-                    var shiftSelect = response.Data;
+                    var shifts = response.Data;
                     // A placeholder shift with an empty Id is put first so the picker opens on a
                     // "select" prompt; DoProceedCommand skips any shift whose Id is Guid.Empty, so
                     // choosing it leaves NewUser.Shift unset.
-                    shiftSelect.Insert(0, new ShiftDto { StartTime = TextSource.GetText("msgSelectShift") });
-                    Shifts = shiftSelect;
+                    shifts.Insert(0, new ShiftDto { StartTime = TextSource.GetText("msgSelectShift") });
+                    Shifts = shifts;
 
                     // Starts on the placeholder so no real shift is preselected.
                     SelectedShift = Shifts.First();

@@ -35,10 +35,10 @@ namespace MelneTix.Core.ViewModels.Employee
 
             // The balance comes from the session cache under "LeavesSummary". If it is absent,
             // LeavesSummary stays null.
-            var leavescount = Session.Get<LeavesSummaryDto>("LeavesSummary");
-            if (leavescount != null)
+            var leavesSummary = Session.Get<LeavesSummaryDto>("LeavesSummary");
+            if (leavesSummary != null)
             {
-                LeavesSummary = leavescount;
+                LeavesSummary = leavesSummary;
             }
         }
 
@@ -520,44 +520,44 @@ namespace MelneTix.Core.ViewModels.Employee
             Messenger.Publish(new BackgroundActivityMessage(this) { IsActive = true });
             try
             {
-                LeaveRequestDto searchDto = new LeaveRequestDto();
-                searchDto.User = CurrentUser;
-                searchDto.Cycle = new CycleDto { Id = CurrentCycleId };
-                searchDto.LeaveType = LeaveType;
-                searchDto.Reason = Reason; 
+                LeaveRequestDto leaveRequest = new LeaveRequestDto();
+                leaveRequest.User = CurrentUser;
+                leaveRequest.Cycle = new CycleDto { Id = CurrentCycleId };
+                leaveRequest.LeaveType = LeaveType;
+                leaveRequest.Reason = Reason; 
                 // Optional leave is always sent as a single full day on the holiday's date.
                 // NumberOfDays is reset here so the view matches what is sent.
-                if (searchDto.LeaveType == MelneTix.Core.Attendance.Dto.LeaveType.Optional)
+                if (leaveRequest.LeaveType == MelneTix.Core.Attendance.Dto.LeaveType.Optional)
                 {
                     NumberOfDays = 1;
-                    searchDto.NoOfDays =  NumberOfDays;
+                    leaveRequest.NoOfDays =  NumberOfDays;
                     // Dates are converted with ToLocalUnSpecified before being sent, for every
                     // leave type.
-                    searchDto.StartDate = SelectedOptionalLeave.Date.ToLocalUnSpecified();
-                    searchDto.EndDate = SelectedOptionalLeave.Date.ToLocalUnSpecified();
-                    searchDto.DurationType = MelneTix.Core.Attendance.Dto.DurationType.FullDay;
-                    searchDto.HalfType = null;
+                    leaveRequest.StartDate = SelectedOptionalLeave.Date.ToLocalUnSpecified();
+                    leaveRequest.EndDate = SelectedOptionalLeave.Date.ToLocalUnSpecified();
+                    leaveRequest.DurationType = MelneTix.Core.Attendance.Dto.DurationType.FullDay;
+                    leaveRequest.HalfType = null;
 
                 }
                 else
                 {
-                    searchDto.NoOfDays = NumberOfDays;
-                    searchDto.DurationType = DurationType;
+                    leaveRequest.NoOfDays = NumberOfDays;
+                    leaveRequest.DurationType = DurationType;
                     if (DurationType == MelneTix.Core.Attendance.Dto.DurationType.FullDay)
                     {
-                        searchDto.HalfType = null;
-                        searchDto.StartDate = FromDate.ToLocalUnSpecified();
-                        searchDto.EndDate = ToDate.ToLocalUnSpecified();
+                        leaveRequest.HalfType = null;
+                        leaveRequest.StartDate = FromDate.ToLocalUnSpecified();
+                        leaveRequest.EndDate = ToDate.ToLocalUnSpecified();
                     }
                     else
                     {
-                        searchDto.HalfType = HalfType;
-                        searchDto.StartDate = LeaveDate.ToLocalUnSpecified();
-                        searchDto.EndDate = LeaveDate.ToLocalUnSpecified();
+                        leaveRequest.HalfType = HalfType;
+                        leaveRequest.StartDate = LeaveDate.ToLocalUnSpecified();
+                        leaveRequest.EndDate = LeaveDate.ToLocalUnSpecified();
                     }
 
                 }
-                var res = await AttendanceDelegate.CreateLeaveRequest(searchDto);
+                var res = await AttendanceDelegate.CreateLeaveRequest(leaveRequest);
                 if (res.IsValid)
                 {
                     // Other view models learn about the new request through the messenger before

@@ -605,11 +605,11 @@ namespace MelneTix.Core.ViewModels.Employee
                     CycleId = CurrentCycleId
                 };
 
-                var employeeResult = await AttendanceDelegate.GetTeamRequestsCount(search);
+                var countResult = await AttendanceDelegate.GetTeamRequestsCount(search);
 
-                if (employeeResult.IsValid)
+                if (countResult.IsValid)
                 {
-                    RequestCount = employeeResult.Data.LeavesCount + employeeResult.Data.RegularizationCount + employeeResult.Data.ExpensesCount;
+                    RequestCount = countResult.Data.LeavesCount + countResult.Data.RegularizationCount + countResult.Data.ExpensesCount;
                 }
             }
             catch (Exception e)
@@ -786,12 +786,12 @@ namespace MelneTix.Core.ViewModels.Employee
 
                         if(OfficeLatitude != null && OfficeLongitude != null)
                         {
-                            var officeLtL = new Xamarin.Essentials.Location((double)OfficeLatitude,(double)OfficeLongitude);
-                            var curLtL = new Xamarin.Essentials.Location(location.Latitude, location.Longitude);
+                            var officeLocation = new Xamarin.Essentials.Location((double)OfficeLatitude,(double)OfficeLongitude);
+                            var currentLocation = new Xamarin.Essentials.Location(location.Latitude, location.Longitude);
                             // CalculateDistance returns kilometres, and this is turned into
                             // metres. For example, 0.35 km is stored as 350.
-                            var ft = Xamarin.Essentials.Location.CalculateDistance(officeLtL,curLtL, DistanceUnits.Kilometers);
-                            entry.DistanceFromOffice = ft * 1000;
+                            var distanceInKm = Xamarin.Essentials.Location.CalculateDistance(officeLocation,currentLocation, DistanceUnits.Kilometers);
+                            entry.DistanceFromOffice = distanceInKm * 1000;
                         }
                         else
                         {

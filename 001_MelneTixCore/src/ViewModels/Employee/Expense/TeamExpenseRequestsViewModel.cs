@@ -253,13 +253,13 @@ namespace MelneTix.Core.ViewModels.Employee.Expense
             {
                 // A fresh DTO carries only the ids and new status, so fields of the displayed
                 // request are not sent with the update.
-                ExpenseRequestDto searchDto = new ExpenseRequestDto();
-                searchDto.Id = request.Id;
-                searchDto.User = new UserDto { Id = request.User.Id };
-                searchDto.Manager = new UserDto { Id = CurrentUserId };
-                searchDto.Status = ExpenseRequestStatus.Approved;
+                ExpenseRequestDto updateRequest = new ExpenseRequestDto();
+                updateRequest.Id = request.Id;
+                updateRequest.User = new UserDto { Id = request.User.Id };
+                updateRequest.Manager = new UserDto { Id = CurrentUserId };
+                updateRequest.Status = ExpenseRequestStatus.Approved;
 
-                ActionResultDto actionResult = await ExpenseDelegate.UpdateExpenseRequest(searchDto);
+                ActionResultDto actionResult = await ExpenseDelegate.UpdateExpenseRequest(updateRequest);
 
                 if (actionResult.IsValid)
                 {
@@ -318,13 +318,13 @@ namespace MelneTix.Core.ViewModels.Employee.Expense
 
             try
             {
-                ExpenseRequestDto searchDto = new ExpenseRequestDto();
-                searchDto.Id = request.Id;
-                searchDto.User = new UserDto { Id = request.User.Id };
-                searchDto.Manager = new UserDto { Id = CurrentUserId };
-                searchDto.Status = ExpenseRequestStatus.Rejected;
+                ExpenseRequestDto updateRequest = new ExpenseRequestDto();
+                updateRequest.Id = request.Id;
+                updateRequest.User = new UserDto { Id = request.User.Id };
+                updateRequest.Manager = new UserDto { Id = CurrentUserId };
+                updateRequest.Status = ExpenseRequestStatus.Rejected;
 
-                ActionResultDto actionResult = await ExpenseDelegate.UpdateExpenseRequest(searchDto);
+                ActionResultDto actionResult = await ExpenseDelegate.UpdateExpenseRequest(updateRequest);
 
                 if (actionResult.IsValid)
                 {

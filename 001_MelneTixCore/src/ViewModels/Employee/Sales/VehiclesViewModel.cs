@@ -215,16 +215,16 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
             try
             {
                 // Vehicles are fetched for the signed-in user within their organization.
-                var parameters = new UserSearchDto()
+                var search = new UserSearchDto()
                 {
                     UserId = CurrentUserId,
                     OrganizationId = CurrentOrganizationId
                 };
-                var saveResult = await SalesDelegate.GetVehicles(parameters);
+                var result = await SalesDelegate.GetVehicles(search);
                 
-                if (saveResult.IsValid)
+                if (result.IsValid)
                 {
-                    AllVehicles = saveResult.Data;
+                    AllVehicles = result.Data;
                     // FilterVehicles below replaces this with the filtered list when search text
                     // is set, so a reload keeps the current search.
                     Vehicles = AllVehicles;
@@ -232,7 +232,7 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
                 }
                 else
                 {
-                    var errorMessage = MelneTixHelper.GetErrorMessage(saveResult.ErrorMessages);
+                    var errorMessage = MelneTixHelper.GetErrorMessage(result.ErrorMessages);
                     Prompt.Alert(errorMessage);
                 }
             }

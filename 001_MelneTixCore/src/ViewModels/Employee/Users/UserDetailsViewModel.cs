@@ -200,9 +200,9 @@ namespace MelneTix.Core.ViewModels.Employee.Users
 
             try
             {
-                var dto = await SecurityDelegate.DeleteUserEntry(User);
+                var result = await SecurityDelegate.DeleteUserEntry(User);
                 
-                if (dto.IsValid)
+                if (result.IsValid)
                 {
                     Messenger.Publish(new BackgroundActivityMessage(this) { MessageType = Calnetro.Core.Messages.MessageType.Info, IsActive = true, Message = "User deleted successfully." });
                     // The deleted User is returned as the result, and the list screen reloads
@@ -211,7 +211,7 @@ namespace MelneTix.Core.ViewModels.Employee.Users
                 }
                 else
                 {
-                    var errorMessage = MelneTixHelper.GetErrorMessage(dto.ErrorMessages);
+                    var errorMessage = MelneTixHelper.GetErrorMessage(result.ErrorMessages);
                     Prompt.Alert(errorMessage, null);
                 }
             }
@@ -288,8 +288,8 @@ namespace MelneTix.Core.ViewModels.Employee.Users
 
                 // CreateUser is called for both new and existing users. The Id carried in User is
                 // the only thing that tells the two cases apart.
-                var dto = await SecurityDelegate.CreateUser(UserEntry);
-                if (dto.IsValid)
+                var result = await SecurityDelegate.CreateUser(UserEntry);
+                if (result.IsValid)
                 {
                     // IsNewUser is evaluated here after User has been replaced with a new UserDto
                     // whose Id may still be Guid.Empty, so it reflects the state after the save.
@@ -298,7 +298,7 @@ namespace MelneTix.Core.ViewModels.Employee.Users
                 }
                 else
                 {
-                    var errorMessage = MelneTixHelper.GetErrorMessage(dto.ErrorMessages);
+                    var errorMessage = MelneTixHelper.GetErrorMessage(result.ErrorMessages);
                     Prompt.Alert(errorMessage, null);
                 }
             }

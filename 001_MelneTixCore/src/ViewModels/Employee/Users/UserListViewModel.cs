@@ -93,8 +93,8 @@ namespace MelneTix.Core.ViewModels.Employee.Users
         {
             // Status filtering runs first and search second. Both return a new list, so AllUsers
             // is never modified.
-            var filteredByActiveUsers = FilterByStatus(AllUsers, StatusFilter);
-            var filteredBySearchQuery = FilterBySearchQuery(filteredByActiveUsers, SearchString);
+            var filteredByStatus = FilterByStatus(AllUsers, StatusFilter);
+            var filteredBySearchQuery = FilterBySearchQuery(filteredByStatus, SearchString);
             Users = filteredBySearchQuery;
         }
 
