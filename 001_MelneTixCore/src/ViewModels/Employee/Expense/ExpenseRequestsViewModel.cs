@@ -80,20 +80,20 @@ namespace MelneTix.Core.ViewModels.Employee.Expense
         /// </summary>
         readonly SemaphoreSlim _loading = new SemaphoreSlim(1, 1);
 
-        private DateTime? _lastLeaveDate;
+        private DateTime? _lastRequestDate;
         /// <summary>
         /// Paging cursor sent as the search's last date; it holds the creation date of the last row
         /// loaded so the next call continues after it.
         /// </summary>
-        public DateTime? LastLeaveDate
+        public DateTime? LastRequestDate
         {
             get
             {
-                return _lastLeaveDate;
+                return _lastRequestDate;
             }
             set
             {
-                _lastLeaveDate = value;
+                _lastRequestDate = value;
             }
         }
 
@@ -246,7 +246,7 @@ namespace MelneTix.Core.ViewModels.Employee.Expense
             }
         }
         /// <summary>
-        /// Loads the next page after LastLeaveDate and appends it. An empty page ends paging. An
+        /// Loads the next page after LastRequestDate and appends it. An empty page ends paging. An
         /// invalid or null result changes nothing, so the same page can be asked for again.
         /// </summary>
         public async void DoLoadCommand(bool showProgress = true)
@@ -264,7 +264,7 @@ namespace MelneTix.Core.ViewModels.Employee.Expense
                 ExpenseSearchDto search = new ExpenseSearchDto();
                 search.UserId = CurrentUserId;
                 search.CycleId = CurrentCycleId;
-                search.LastDate = LastLeaveDate;
+                search.LastDate = LastRequestDate;
 
                 ActionResultDto<List<ExpenseRequestDto>> result = await ExpenseDelegate.GetUserExpenseRequests(search);
 
@@ -275,7 +275,7 @@ namespace MelneTix.Core.ViewModels.Employee.Expense
                         Requests.AddRange(result.Data);
                         // Taken from the last row, so the server's order decides where the next
                         // page begins.
-                        LastLeaveDate = result.Data.Last().CreatedDate;
+                        LastRequestDate = result.Data.Last().CreatedDate;
                     }
                     else
                     {
@@ -305,7 +305,7 @@ namespace MelneTix.Core.ViewModels.Employee.Expense
         {
             await _loading.WaitAsync();
             Requests = new List<ExpenseRequestDto>();
-            LastLeaveDate = null;
+            LastRequestDate = null;
             StopLoading = false;
             _loading.Release();
 
