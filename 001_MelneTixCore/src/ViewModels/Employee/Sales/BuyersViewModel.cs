@@ -22,8 +22,8 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
     /// </summary>
     public class BuyersViewModel : BaseViewModel
     {
-        MvxSubscriptionToken _reloadBuyer;
-        MvxSubscriptionToken _reloadBuyers;
+        MvxSubscriptionToken _buyerAddedToken;
+        MvxSubscriptionToken _buyerUpdatedToken;
 
         string _searchString;
         List<BuyerDto> _allBuyers;
@@ -37,7 +37,7 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
             SalesDelegate = salesDelegate;
 
             Title = "Buyers";
-            _reloadBuyer = Messenger.Subscribe<BuyerAddedMessage>((BuyerAddedMessage message) =>
+            _buyerAddedToken = Messenger.Subscribe<BuyerAddedMessage>((BuyerAddedMessage message) =>
             {
                 // A new buyer is put at the top of the cached list and the search is applied
                 // again. If nothing is loaded yet, a full reload runs in the background instead,
@@ -58,7 +58,7 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
             });
 
             // After any buyer update the whole list is fetched again, not patched.
-            _reloadBuyers = Messenger.Subscribe<BuyerUpdatedMessage>((BuyerUpdatedMessage message) =>
+            _buyerUpdatedToken = Messenger.Subscribe<BuyerUpdatedMessage>((BuyerUpdatedMessage message) =>
             {
                 Task.Run(() =>
                 {
@@ -256,8 +256,8 @@ namespace MelneTix.Core.ViewModels.Employee.Sales
         {
             // Both subscriptions are disposed here, so messages stop reaching this screen once it
             // is closed.
-            _reloadBuyers.Dispose();
-            _reloadBuyer.Dispose();
+            _buyerUpdatedToken.Dispose();
+            _buyerAddedToken.Dispose();
 
             base.DisposeImpl();
         }
