@@ -185,7 +185,7 @@ namespace MelneTix.Core.ViewModels.Employee
         /// </summary>
         public async void DoLoadCommand()
         {
-            if ((_isFirstLoad))
+            if (_isFirstLoad)
                 Messenger.Publish(new BackgroundActivityMessage(this) { IsActive = true });
             try
             {
@@ -212,7 +212,7 @@ namespace MelneTix.Core.ViewModels.Employee
             {
                 ExceptionHandler.HandleException(exception, TextSource.GetText("msgConnectionError"), false);
             }
-            if ((_isFirstLoad))
+            if (_isFirstLoad)
                 Messenger.Publish(new BackgroundActivityMessage(this) { IsActive = false });
 
             // Cleared after the whole load, success or not, so a failed first load still turns
