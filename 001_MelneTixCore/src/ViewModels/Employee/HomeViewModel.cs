@@ -218,9 +218,9 @@ namespace MelneTix.Core.ViewModels.Employee
         /// </summary>
         public async Task<bool> TakePicture()
         {
-            var _permission = await PermissionHelper.CheckCameraPermissionAsync();
+            var hasPermission = await PermissionHelper.CheckCameraPermissionAsync();
 
-            if (!_permission)
+            if (!hasPermission)
             {
                 await Prompt.AlertAsync("Please grant camera permission from privacy settings to take pictures for Contract Worker.", "", "OK");
                 return false;
@@ -281,13 +281,12 @@ namespace MelneTix.Core.ViewModels.Employee
                 return null;
             }
 
-            var request = new VerifyUserRequestDto
+            return new VerifyUserRequestDto
             {
                 Bytes = Image.Bytes,
                 UserId = CurrentUserId.ToString(),
                 OrganizationId = CurrentOrganizationId.ToString(),
             };
-            return request;
         }
         #endregion
         #region Attendance
@@ -606,11 +605,11 @@ namespace MelneTix.Core.ViewModels.Employee
                     CycleId = CurrentCycleId
                 };
 
-                var employeeResult = await AttendanceDelegate.GetTeamRequestsCount(search);
+                var countResult = await AttendanceDelegate.GetTeamRequestsCount(search);
 
-                if (employeeResult.IsValid)
+                if (countResult.IsValid)
                 {
-                    RequestCount = employeeResult.Data.LeavesCount + employeeResult.Data.RegularizationCount + employeeResult.Data.ExpensesCount;
+                    RequestCount = countResult.Data.LeavesCount + countResult.Data.RegularizationCount + countResult.Data.ExpensesCount;
                 }
             }
             catch (Exception e)
@@ -771,29 +770,28 @@ namespace MelneTix.Core.ViewModels.Employee
                     if (location != null)
                     {
                         var address = await LocationService.GetAddress(location);
-                        var addressText = address;
 
                         if (type == AttendanceType.CheckIn)
                         {
                             entry.CheckInLatitude = location.Latitude;
                             entry.CheckInLongitude = location.Longitude;
-                            entry.CheckInAddress = addressText;
+                            entry.CheckInAddress = address;
                         }
                         else
                         {
                             entry.CheckOutLatitude = location.Latitude;
                             entry.CheckOutLongitude = location.Longitude;
-                            entry.CheckOutAddress = addressText;
+                            entry.CheckOutAddress = address;
                         }
 
                         if(OfficeLatitude != null && OfficeLongitude != null)
                         {
-                            var officeLtL = new Xamarin.Essentials.Location((double)OfficeLatitude,(double)OfficeLongitude);
-                            var curLtL = new Xamarin.Essentials.Location(location.Latitude, location.Longitude);
+                            var officeLocation = new Xamarin.Essentials.Location((double)OfficeLatitude,(double)OfficeLongitude);
+                            var currentLocation = new Xamarin.Essentials.Location(location.Latitude, location.Longitude);
                             // CalculateDistance returns kilometres, and this is turned into
                             // metres. For example, 0.35 km is stored as 350.
-                            var ft = Xamarin.Essentials.Location.CalculateDistance(officeLtL,curLtL, DistanceUnits.Kilometers);
-                            entry.DistanceFromOffice = ft * 1000;
+                            var distanceInKm = Xamarin.Essentials.Location.CalculateDistance(officeLocation,currentLocation, DistanceUnits.Kilometers);
+                            entry.DistanceFromOffice = distanceInKm * 1000;
                         }
                         else
                         {

@@ -170,7 +170,7 @@ namespace MelneTix.Core.ViewModels.Employee.Users
         /// </summary>
         private async void DoSelectedUserLeavesCommand(UserDto user)
         {
-            var res = await NavigationService.Navigate<UserLeavesHistoryViewModel, Dictionary<string, object>, UserDto>(new Dictionary<string, object>()
+            await NavigationService.Navigate<UserLeavesHistoryViewModel, Dictionary<string, object>, UserDto>(new Dictionary<string, object>()
             {
                 { "User", user.Clone() }
             });
@@ -200,9 +200,9 @@ namespace MelneTix.Core.ViewModels.Employee.Users
 
             try
             {
-                var dto = await SecurityDelegate.DeleteUserEntry(User);
+                var result = await SecurityDelegate.DeleteUserEntry(User);
                 
-                if (dto.IsValid)
+                if (result.IsValid)
                 {
                     Messenger.Publish(new BackgroundActivityMessage(this) { MessageType = Calnetro.Core.Messages.MessageType.Info, IsActive = true, Message = "User deleted successfully." });
                     // The deleted User is returned as the result, and the list screen reloads
@@ -211,8 +211,8 @@ namespace MelneTix.Core.ViewModels.Employee.Users
                 }
                 else
                 {
-                    var str = MelneTixHelper.GetErrorMessage(dto.ErrorMessages);
-                    Prompt.Alert(str, null);
+                    var errorMessage = MelneTixHelper.GetErrorMessage(result.ErrorMessages);
+                    Prompt.Alert(errorMessage, null);
                 }
             }
             catch (Exception e)
@@ -288,8 +288,8 @@ namespace MelneTix.Core.ViewModels.Employee.Users
 
                 // CreateUser is called for both new and existing users. The Id carried in User is
                 // the only thing that tells the two cases apart.
-                var dto = await SecurityDelegate.CreateUser(UserEntry);
-                if (dto.IsValid)
+                var result = await SecurityDelegate.CreateUser(UserEntry);
+                if (result.IsValid)
                 {
                     // IsNewUser is evaluated here after User has been replaced with a new UserDto
                     // whose Id may still be Guid.Empty, so it reflects the state after the save.
@@ -298,8 +298,8 @@ namespace MelneTix.Core.ViewModels.Employee.Users
                 }
                 else
                 {
-                    var str = MelneTixHelper.GetErrorMessage(dto.ErrorMessages);
-                    Prompt.Alert(str, null);
+                    var errorMessage = MelneTixHelper.GetErrorMessage(result.ErrorMessages);
+                    Prompt.Alert(errorMessage, null);
                 }
             }
             catch (Exception e)
@@ -350,8 +350,8 @@ namespace MelneTix.Core.ViewModels.Employee.Users
                     }
                     else
                     {
-                        var str = MelneTixHelper.GetErrorMessage(userEntryActionResult.ErrorMessages);
-                        Prompt.Alert(str, null);
+                        var errorMessage = MelneTixHelper.GetErrorMessage(userEntryActionResult.ErrorMessages);
+                        Prompt.Alert(errorMessage, null);
                     }
                 }
 
@@ -375,8 +375,8 @@ namespace MelneTix.Core.ViewModels.Employee.Users
                 }
                 else
                 {
-                    var str = MelneTixHelper.GetErrorMessage(userListDtoActionResult.ErrorMessages);
-                    Prompt.Alert(str, null);
+                    var errorMessage = MelneTixHelper.GetErrorMessage(userListDtoActionResult.ErrorMessages);
+                    Prompt.Alert(errorMessage, null);
                 }
             }
             catch (Exception e)

@@ -93,8 +93,8 @@ namespace MelneTix.Core.ViewModels.Employee.Users
         {
             // Status filtering runs first and search second. Both return a new list, so AllUsers
             // is never modified.
-            var filteredByActiveUsers = FilterByStatus(AllUsers, StatusFilter);
-            var filteredBySearchQuery = FilterBySearchQuery(filteredByActiveUsers, SearchString);
+            var filteredByStatus = FilterByStatus(AllUsers, StatusFilter);
+            var filteredBySearchQuery = FilterBySearchQuery(filteredByStatus, SearchString);
             Users = filteredBySearchQuery;
         }
 
@@ -113,8 +113,7 @@ namespace MelneTix.Core.ViewModels.Employee.Users
                 filterByStatus = UserStatus.Inactive;
             }
 
-            var filteredUsers = users.Where(x => (filterByStatus == null || x.Status == filterByStatus.GetValueOrDefault())).ToList();
-            return filteredUsers;
+            return users.Where(x => (filterByStatus == null || x.Status == filterByStatus.GetValueOrDefault())).ToList();
         }
 
         private List<UserDto> FilterBySearchQuery(List<UserDto> users, string query)
@@ -125,8 +124,7 @@ namespace MelneTix.Core.ViewModels.Employee.Users
             if (string.IsNullOrEmpty(query)) return users;
             // Matching is a case-insensitive substring test. For example, "an" matches "Janet". A
             // user with a null Name would throw here.
-            var filteredUsers = users.Where(x => x.Name.ToLower().Contains(query.ToLower())).ToList();
-            return filteredUsers;
+            return users.Where(x => x.Name.ToLower().Contains(query.ToLower())).ToList();
         }
 
         public bool IsRefreshing
@@ -233,8 +231,8 @@ namespace MelneTix.Core.ViewModels.Employee.Users
                 }
                 else
                 {
-                    var str = MelneTixHelper.GetErrorMessage(actionResult.ErrorMessages);
-                    Prompt.Alert(str, null);
+                    var errorMessage = MelneTixHelper.GetErrorMessage(actionResult.ErrorMessages);
+                    Prompt.Alert(errorMessage, null);
                 }
             }
             catch (Exception e)
