@@ -47,8 +47,7 @@ namespace MelneTix.Core
                 pictureName = id;
             }
             var fileHelper = Resolver.CurrentResolver.Resolve<IFileHelper>();
-            var path = fileHelper.FullPath(pictureName);
-            return path;
+            return fileHelper.FullPath(pictureName);
         }
 
         /// <summary>
@@ -57,8 +56,7 @@ namespace MelneTix.Core
         /// </summary>
         public static string GetExtension(string url)
         {
-            var extention = url.Substring(url.LastIndexOf('.'));
-            return extention;
+            return url.Substring(url.LastIndexOf('.'));
         }
 
         /// <summary>
@@ -66,8 +64,7 @@ namespace MelneTix.Core
         /// </summary>
         public static string GetFileName(string url)
         {
-            var fileName = url.Substring(url.LastIndexOf('/') + 1);
-            return fileName;
+            return url.Substring(url.LastIndexOf('/') + 1);
         }
         /// <summary>
         /// Turns symbol characters into " 0x" plus hex code text; letters, digits and whitespace
@@ -105,8 +102,7 @@ namespace MelneTix.Core
                         var array = key.ToString("X");
                         var unicodeValue = Int32.Parse(array, System.Globalization.NumberStyles.HexNumber);
 
-                        StringBuilder test = new StringBuilder();
-                        var emoji = test.AppendFormat(" 0x{0:X}", array);
+                        var emoji = new StringBuilder().AppendFormat(" 0x{0:X}", array);
 
 
                         // These ranges must match those in DecodeEmoji, or encoded text will not
@@ -359,8 +355,7 @@ namespace MelneTix.Core
             }
             // Leading zeros are lost in the conversion, and a length of 10 or more can overflow
             // int and throw.
-            var resultId = Convert.ToInt32(result);
-            return resultId;
+            return Convert.ToInt32(result);
         }
 
         /// <summary>
@@ -502,8 +497,7 @@ namespace MelneTix.Core
         {
             // Converts to local time first, e.g. "05 Mar 2021 (Fri)"; month and day names follow
             // the current culture.
-            string dtString = dt.ToLocalTime().ToString("dd MMM yyyy (ddd)");
-            return dtString;
+            return dt.ToLocalTime().ToString("dd MMM yyyy (ddd)");
         }
 
         /// <summary>

@@ -33,8 +33,7 @@ namespace MelneTix.Core.CommonBusiness
                 // A missing key and a failed read both return default(T), so callers cannot tell
                 // them apart.
                 if (dataObj == null) return default(T);
-                var obj = JsonConvert.DeserializeObject<T>(dataObj.Value);
-                return obj;
+                return JsonConvert.DeserializeObject<T>(dataObj.Value);
             }
             catch (Exception)
             {

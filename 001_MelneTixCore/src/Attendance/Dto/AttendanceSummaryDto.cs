@@ -58,8 +58,7 @@ namespace MelneTix.Core.Attendance.Dto
                     return "NA";
                 // AverageWorkingTime is in seconds, so 30600 gives "08:30". The hh component is
                 // 0-23, so whole days are dropped and 90000 seconds also shows "01:00".
-                var DisplayAvgWorkingTime = TimeSpan.FromSeconds(AverageWorkingTime).ToString(@"hh\:mm");
-                return DisplayAvgWorkingTime;
+                return TimeSpan.FromSeconds(AverageWorkingTime).ToString(@"hh\:mm");
             }
         }
         [JsonIgnore]
@@ -70,8 +69,7 @@ namespace MelneTix.Core.Attendance.Dto
                 // default(DateTime) marks an unset time, because these fields are not nullable.
                 if (InTime == default(DateTime))
                     return "NA";
-                var DisplayInTime = InTime.ToLocalTime().ToString("hh:mm tt");
-                return DisplayInTime;
+                return InTime.ToLocalTime().ToString("hh:mm tt");
             }
         }
         [JsonIgnore]
@@ -81,8 +79,7 @@ namespace MelneTix.Core.Attendance.Dto
             {
                 if (OutTime == default(DateTime))
                     return "NA";
-                var DisplayOutTime = OutTime.ToLocalTime().ToString("hh:mm tt");
-                return DisplayOutTime;
+                return OutTime.ToLocalTime().ToString("hh:mm tt");
             }
         }
     }
