@@ -454,7 +454,7 @@ namespace MelneTix.Core
                 return output;
             }
 
-            return (double?)null;
+            return null;
         }
 
         public static double? GetLongitudeValue(string valueLatLong)
@@ -462,7 +462,7 @@ namespace MelneTix.Core
             string[] values = valueLatLong.Split(';');
             if (values.Length != 2)
             {
-                return (double?)null;
+                return null;
             }
 
             double output;
@@ -472,7 +472,7 @@ namespace MelneTix.Core
                 return output;
             }
 
-            return (double?)null;
+            return null;
         }
 
         /// <summary>

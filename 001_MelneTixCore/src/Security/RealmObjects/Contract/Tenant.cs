@@ -58,9 +58,9 @@ namespace MelneTix.Core.Security.RealmObjects.Contract
         [Preserve]
         public int Status
         {
-            // The stored integer is cast back to int. Status uses 0 as its default, so with
+            // The stored integer is read back as an int. Status uses 0 as its default, so with
             // skipDefaults a status of 0 is never copied.
-            get { return IsManaged ? (int)GetRealmIntegerValue<int>("Status") : status; }
+            get { return IsManaged ? GetRealmIntegerValue<int>("Status") : status; }
             set
             {
                 if (IsManaged)
