@@ -1,6 +1,7 @@
 using Microsoft.Practices.EnterpriseLibrary.ExceptionHandling;
 using System;
 using System.Collections.Generic;
+using Calnetro.Core.ExceptionHandling;
 
 namespace MelneTix.Core.ExceptionHandling
 {
@@ -18,7 +19,7 @@ namespace MelneTix.Core.ExceptionHandling
                 {
                     new ExceptionPolicyEntry(typeof(Exception), PostHandlingAction.NotifyRethrow, handlers)
                 };
-            exceptions.Add(new ExceptionPolicyDefinition("ExceptionPolicy", allPolicyEntries));
+            exceptions.Add(new ExceptionPolicyDefinition(ExceptionHandler.PolicyName, allPolicyEntries));
             
 
             var exceptionManager = new ExceptionManager(exceptions);
