@@ -240,9 +240,9 @@ namespace MelneTix.Core.Attendance
             }
         }
 
-        public async Task<ActionResultDto<List<HolidayDto>>> GetOptionalLeaves(UserSearchDto request)
+        public async Task<ActionResultDto<List<HolidayDto>>> GetOptionalLeaves(UserSearchDto search)
         {
-            Result<ActionResultDto<List<HolidayDto>>> httpResponse = await JsonClient.RequestAsync<ActionResultDto<List<HolidayDto>>>(request, "Attendance.GetOptionalLeaves", Calnetro.Core.Network.Method.POST);
+            Result<ActionResultDto<List<HolidayDto>>> httpResponse = await JsonClient.RequestAsync<ActionResultDto<List<HolidayDto>>>(search, "Attendance.GetOptionalLeaves", Calnetro.Core.Network.Method.POST);
 
             if (httpResponse.HttpStatusCode == HttpStatusCode.OK)
             {
@@ -253,9 +253,9 @@ namespace MelneTix.Core.Attendance
                 throw new JsonClientException(httpResponse.TextData, httpResponse.HttpStatusCode);
             }
         }
-        public async Task<ActionResultDto<List<CalendarItemDto>>> GetUpcomingEvents(UserSearchDto request)
+        public async Task<ActionResultDto<List<CalendarItemDto>>> GetUpcomingEvents(UserSearchDto search)
         {
-            Result<ActionResultDto<List<CalendarItemDto>>> httpResponse = await JsonClient.RequestAsync<ActionResultDto<List<CalendarItemDto>>>(request, "Attendance.GetUpcomingEvents", Calnetro.Core.Network.Method.POST);
+            Result<ActionResultDto<List<CalendarItemDto>>> httpResponse = await JsonClient.RequestAsync<ActionResultDto<List<CalendarItemDto>>>(search, "Attendance.GetUpcomingEvents", Calnetro.Core.Network.Method.POST);
 
             if (httpResponse.HttpStatusCode == HttpStatusCode.OK)
             {

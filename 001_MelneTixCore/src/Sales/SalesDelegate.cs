@@ -97,9 +97,9 @@ namespace MelneTix.Core.Sales
         /// Takes a sales entry rather than an invoice; the server builds the invoice from the
         /// entry's weights and buyer.
         /// </summary>
-        public async Task<ActionResultDto<SalesInvoiceDto>> GenerateSalesInvoice(SalesEntryDto salesInvoice)
+        public async Task<ActionResultDto<SalesInvoiceDto>> GenerateSalesInvoice(SalesEntryDto sales)
         {   
-            var result = await JsonClient.RequestAsync<ActionResultDto<SalesInvoiceDto>>(salesInvoice, "Sales.GenerateSalesInvoice");
+            var result = await JsonClient.RequestAsync<ActionResultDto<SalesInvoiceDto>>(sales, "Sales.GenerateSalesInvoice");
             if (result.HttpStatusCode == HttpStatusCode.OK)
                 return result.Data;
             else
@@ -151,9 +151,9 @@ namespace MelneTix.Core.Sales
         /// The ticket photo travels as a string inside TicketDto, so the whole image is part of one
         /// JSON request.
         /// </summary>
-        public async Task<ActionResultDto<TicketDto>> ProcessTicketImage(TicketDto search)
+        public async Task<ActionResultDto<TicketDto>> ProcessTicketImage(TicketDto ticket)
         {   
-            var result = await JsonClient.RequestAsync<ActionResultDto<TicketDto>>(search, "Sales.ProcessTicketImage");
+            var result = await JsonClient.RequestAsync<ActionResultDto<TicketDto>>(ticket, "Sales.ProcessTicketImage");
             if (result.HttpStatusCode == HttpStatusCode.OK)
                 return result.Data;
             else

@@ -223,12 +223,11 @@ namespace MelneTix.Core.Security
         }
 
         /// <summary>
-        /// The parameter is named search, but it holds the user entry to create and is sent as the
-        /// request body.
+        /// The user entry to create is sent as the request body.
         /// </summary>
-        public async Task<ActionResultDto> CreateUser(UserEntryDto search)
+        public async Task<ActionResultDto> CreateUser(UserEntryDto userEntry)
         {
-            var result = await JsonClient.RequestAsync<ActionResultDto>(search, "User.CreateUser");
+            var result = await JsonClient.RequestAsync<ActionResultDto>(userEntry, "User.CreateUser");
             if (result.HttpStatusCode == HttpStatusCode.OK)
                 return result.Data;
 

@@ -12,9 +12,9 @@ namespace MelneTix.Core.Expense.Contract
     {     
         System.Threading.Tasks.Task<ActionResultDto<ExpenseRequestDto>> CreateExpenseRequest(ExpenseRequestDto request);
 
-        System.Threading.Tasks.Task<ActionResultDto<List<ExpenseRequestDto>>> GetUserExpenseRequests(ExpenseSearchDto request);
+        System.Threading.Tasks.Task<ActionResultDto<List<ExpenseRequestDto>>> GetUserExpenseRequests(ExpenseSearchDto search);
 
-        System.Threading.Tasks.Task<ActionResultDto<List<ExpenseRequestDto>>> GetManagerExpenseRequests(ExpenseSearchDto request);
+        System.Threading.Tasks.Task<ActionResultDto<List<ExpenseRequestDto>>> GetManagerExpenseRequests(ExpenseSearchDto search);
  
         System.Threading.Tasks.Task<ActionResultDto> UpdateExpenseRequest(ExpenseRequestDto request);
 

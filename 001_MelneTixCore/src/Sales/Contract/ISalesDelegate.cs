@@ -23,12 +23,12 @@ namespace MelneTix.Core.Sales.Contract
         /// <summary>
         /// Takes a sales entry rather than an invoice; the invoice is produced from that entry.
         /// </summary>
-        Task<ActionResultDto<SalesInvoiceDto>> GenerateSalesInvoice(SalesEntryDto salesInvoice);
+        Task<ActionResultDto<SalesInvoiceDto>> GenerateSalesInvoice(SalesEntryDto sales);
         Task<ActionResultDto<SalesInvoiceDto>> GetSalesInvoiceDetails(SalesSearchDto search);
         Task<ActionResultDto<List<VehicleDto>>> GetVehicles(UserSearchDto search);
         Task<ActionResultDto<VehicleDto>> UpdateVehicle(VehicleDto vehicle);
         Task<ActionResultDto<BuyerDto>> UpdateBuyer(BuyerDto buyer);
-        Task<ActionResultDto<TicketDto>> ProcessTicketImage(TicketDto search);
+        Task<ActionResultDto<TicketDto>> ProcessTicketImage(TicketDto ticket);
         /// <summary>
         /// Deletion returns the affected entry, which the status enum can mark as Deleted.
         /// </summary>

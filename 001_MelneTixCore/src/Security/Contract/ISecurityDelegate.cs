@@ -46,9 +46,9 @@ namespace MelneTix.Core.Security.Contract
         Task<ActionResultDto<List<DailyReportDto>>> GetTeamDailyReports(DailyReportSearchDto search);
         Task<ActionResultDto<List<UserDto>>> GetManagers(UserDto search);
         /// <summary>
-        /// Returns no payload; it takes a UserEntryDto even though the parameter is named search.
+        /// Returns no payload; it takes the UserEntryDto to create.
         /// </summary>
-        Task<ActionResultDto>CreateUser(UserEntryDto search);
+        Task<ActionResultDto>CreateUser(UserEntryDto userEntry);
         /// <summary>
         /// Looks up by a UserDto and returns the UserEntryDto form.
         /// </summary>
