@@ -99,10 +99,10 @@ namespace MelneTix.Core
 
                         var emojiText = System.Text.Encoding.Unicode.GetBytes(emojiComment);
                         var emojiChar = System.Text.Encoding.Unicode.GetChars(emojiText);
-                        var array = key.ToString("X");
-                        var unicodeValue = Int32.Parse(array, System.Globalization.NumberStyles.HexNumber);
+                        var hexCode = key.ToString("X");
+                        var unicodeValue = Int32.Parse(hexCode, System.Globalization.NumberStyles.HexNumber);
 
-                        var emoji = new StringBuilder().AppendFormat(" 0x{0:X}", array);
+                        var emoji = new StringBuilder().AppendFormat(" 0x{0:X}", hexCode);
 
 
                         // These ranges must match those in DecodeEmoji, or encoded text will not

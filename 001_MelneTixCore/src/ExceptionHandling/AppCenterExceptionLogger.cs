@@ -26,10 +26,10 @@ namespace MelneTix.Core.ExceptionHandling
                 // the crash report.
                 var deviceInfo = MelneTixHelper.GetDeviceInfo();
                 var fileData = "DeviceInfo: " + JsonConvert.SerializeObject(deviceInfo);
-                string addText = "\n------------------\n";
+                string separator = "\n------------------\n";
                 // exception is dereferenced here before the null check below, so a null exception
                 // ends in the catch.
-                fileData = fileData + "Stacktrace:\n" + addText + exception.StackTrace;
+                fileData = fileData + "Stacktrace:\n" + separator + exception.StackTrace;
 
                 if (exception != null && exception.Data.Count > 0)
                 {
@@ -39,7 +39,7 @@ namespace MelneTix.Core.ExceptionHandling
                         {
                             // Entries with a null value are skipped; any other value is written
                             // out with ToString.
-                            fileData = fileData + addText + key + ": " + exception.Data[key].ToString();
+                            fileData = fileData + separator + key + ": " + exception.Data[key].ToString();
                         }
                     }
                 }

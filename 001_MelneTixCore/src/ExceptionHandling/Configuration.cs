@@ -13,16 +13,16 @@ namespace MelneTix.Core.ExceptionHandling
     {
         public static void Configure()
         {
-            List<ExceptionPolicyDefinition> exceptions = new List<ExceptionPolicyDefinition>();
+            List<ExceptionPolicyDefinition> policies = new List<ExceptionPolicyDefinition>();
             IExceptionHandler[] handlers = { new AlneliaExceptionHandler() };
             var allPolicyEntries = new List<ExceptionPolicyEntry>()
                 {
                     new ExceptionPolicyEntry(typeof(Exception), PostHandlingAction.NotifyRethrow, handlers)
                 };
-            exceptions.Add(new ExceptionPolicyDefinition(ExceptionHandler.PolicyName, allPolicyEntries));
+            policies.Add(new ExceptionPolicyDefinition(ExceptionHandler.PolicyName, allPolicyEntries));
             
 
-            var exceptionManager = new ExceptionManager(exceptions);
+            var exceptionManager = new ExceptionManager(policies);
             // The second argument makes the manager throw if it is already set, so this should run
             // once at startup.
             ExceptionPolicy.SetExceptionManager(exceptionManager, true);

@@ -185,9 +185,9 @@ namespace MelneTix.Core.FilePicker
                 if (videoFile != null)
                 {
 
-                    using var imageStream = videoFile.GetStream();
+                    using var videoStream = videoFile.GetStream();
                     MemoryStream ms = new MemoryStream();
-                    imageStream.CopyTo(ms);
+                    videoStream.CopyTo(ms);
                     byte[] bytes = ms.ToArray();
                     fileDto.Bytes = bytes;
                     fileDto.Extension = MelneTixHelper.GetExtension(videoFile.Path);
@@ -244,9 +244,9 @@ namespace MelneTix.Core.FilePicker
 
                 if (videoFile != null)
                 {
-                    using var imageStream = videoFile.GetStream();
+                    using var videoStream = videoFile.GetStream();
                     MemoryStream ms = new MemoryStream();
-                    imageStream.CopyTo(ms);
+                    videoStream.CopyTo(ms);
                     byte[] bytes = ms.ToArray();
                     fileDto.Bytes = bytes;
                     fileDto.Extension = MelneTixHelper.GetExtension(videoFile.Path);
@@ -285,8 +285,8 @@ namespace MelneTix.Core.FilePicker
                 await mainThreadAsyncDispatcher.ExecuteOnMainThreadAsync(async () =>
                 {
                     //Action that needs to happen on the UI thread
-                    var result1 = await filePicker.PickFile();
-                    myTaskCompletionSource.SetResult(result1);
+                    var pickedFile = await filePicker.PickFile();
+                    myTaskCompletionSource.SetResult(pickedFile);
                 });
                 result = myTaskCompletionSource.Task.Result;
 
@@ -328,8 +328,8 @@ namespace MelneTix.Core.FilePicker
                 await mainThreadAsyncDispatcher.ExecuteOnMainThreadAsync(async () =>
                 {
                     //Action that needs to happen on the UI thread
-                    var result1 = await filePicker.PickFile(new string[] { "com.adobe.pdf", "application/pdf" });
-                    myTaskCompletionSource.SetResult(result1);
+                    var pickedFile = await filePicker.PickFile(new string[] { "com.adobe.pdf", "application/pdf" });
+                    myTaskCompletionSource.SetResult(pickedFile);
                 });
                 result = myTaskCompletionSource.Task.Result;
 
@@ -380,8 +380,8 @@ namespace MelneTix.Core.FilePicker
                 await mainThreadAsyncDispatcher.ExecuteOnMainThreadAsync(async () =>
                 {
                     //Action that needs to happen on the UI thread
-                    var result1 = await filePicker.PickFile();
-                    myTaskCompletionSource.SetResult(result1);
+                    var pickedFile = await filePicker.PickFile();
+                    myTaskCompletionSource.SetResult(pickedFile);
                 });
                 result = myTaskCompletionSource.Task.Result;
 
