@@ -15,7 +15,7 @@ namespace MelneTix.Core.Security.Contract.Dto
         /// <summary>
         /// This property indicates if the user is authorized or not
         /// </summary>
-        public bool IsAuthorized => Status == 0;
+        public bool IsAuthorized => Status == ResultStatus.OK;
 
         /// <summary>
         /// Specifies the Status of the operation result. ResultStatus value should be 0 if result is success.
