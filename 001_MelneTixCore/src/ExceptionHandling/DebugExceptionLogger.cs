@@ -93,7 +93,7 @@ namespace MelneTix.Core.ExceptionHandling
             {
                 parameters += string.Format("{0} - {1}{2}", item.Key, item.Value, Environment.NewLine);
             }
-            System.Console.Write($"{"Identify"}: {uid}{Environment.NewLine}{parameters}");
+            System.Console.Write($"Identify: {uid}{Environment.NewLine}{parameters}");
         }
     }
 }
