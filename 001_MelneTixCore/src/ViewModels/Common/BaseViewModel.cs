@@ -557,11 +557,10 @@ namespace MelneTix.Core.ViewModels.Common
         }
     }
     /// <summary>
-    /// Here "Dictionary" is the generic parameter name, but the interface and abstract method use
-    /// the concrete Dictionary&lt;string, object&gt;. Subclasses always receive a string-to-object
-    /// map.
+    /// The interface and abstract method use the concrete Dictionary&lt;string, object&gt;, whatever
+    /// TParameter is. Subclasses always receive a string-to-object map.
     /// </summary>
-    public abstract class BaseViewModel<Dictionary> : BaseViewModel, IMvxViewModel<Dictionary<string, object>>
+    public abstract class BaseViewModel<TParameter> : BaseViewModel, IMvxViewModel<Dictionary<string, object>>
     {
         protected abstract void PrepareImpl(Dictionary<string, object> parameters);
         /// <summary>
