@@ -77,9 +77,9 @@ namespace MelneTix.Droid
 
                 // The stored "CurrentUser" entry decides the route: when it is present the alert
                 // opens its feature screen, otherwise it may point to the sign-in screen.
-                var loginUserList = KeyDataService.Find<UserDto>("CurrentUser");
+                var loginUser = KeyDataService.Find<UserDto>("CurrentUser");
 
-                if (loginUserList != null)
+                if (loginUser != null)
                 {
                     // The click_action string must match the enum member name exactly, case
                     // included. A null, empty or unknown value matches no branch, so a signed-in

@@ -52,7 +52,7 @@ namespace MelneTix.Droid
                 // The stack is cleared only when the presentation values carry "clearStack"
                 // exactly equal to "true"; a missing dictionary, a missing key or any other value
                 // opens the update screen normally.
-                if (request.PresentationValues != null && request.PresentationValues.TryGetValue("clearStack", out string jumpback) && jumpback.Equals("true"))
+                if (request.PresentationValues != null && request.PresentationValues.TryGetValue("clearStack", out string clearStack) && clearStack.Equals("true"))
                 {
                     intent.AddFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask | ActivityFlags.ClearTask);
                 }

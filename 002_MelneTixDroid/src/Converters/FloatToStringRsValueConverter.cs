@@ -9,8 +9,8 @@ namespace MelneTix.Droid.Converters {
 
             // Grouped digits with no decimals in the thread's culture, so 1234.56 gives "Rs.1,235"
             // under en-US.
-            var span = String.Format("{0:0,##}",value);
-            return "Rs."+span;
+            var amount = String.Format("{0:0,##}",value);
+            return "Rs."+amount;
         }
     }
 }

@@ -50,11 +50,11 @@ namespace MelneTix.Droid.Location {
             var location = await Geolocation.GetLastKnownLocationAsync();
 
             if (location != null) {
-                var provider = location.Timestamp.DateTime.ToUTCKind();
+                var fixTime = location.Timestamp.DateTime.ToUTCKind();
                 var present = DateTime.UtcNow;
                 // For example, a fix 540 seconds old is reused, while one 660 seconds old leads to
                 // a new request with the default limit.
-                var ts = present - provider;
+                var ts = present - fixTime;
                 if (ts.TotalSeconds <= AllowedLocationAgeInSeconds) {
                     location = location;
                 }
@@ -92,10 +92,10 @@ namespace MelneTix.Droid.Location {
 
                 var placemarks = await Geocoding.GetPlacemarksAsync(latitude, longitude);
 
-                var placemarkFormattedAddress = placemarks?.FirstOrDefault();
+                var placemark = placemarks?.FirstOrDefault();
 
-                if (placemarkFormattedAddress != null) {
-                    address = placemarkFormattedAddress.SubLocality + ", " + placemarkFormattedAddress.Locality + ", " + placemarkFormattedAddress.PostalCode + ", " + placemarkFormattedAddress.AdminArea + ", " + placemarkFormattedAddress.CountryName;
+                if (placemark != null) {
+                    address = placemark.SubLocality + ", " + placemark.Locality + ", " + placemark.PostalCode + ", " + placemark.AdminArea + ", " + placemark.CountryName;
                 }
 
                 return address;

@@ -75,26 +75,26 @@ namespace MelneTix.Droid.Controls.Common
         {
             // Inflated without a parent, so the layout parameters are set here; Weight 1 splits
             // each row equally between its children.
-            var vie = Inflater.Inflate(Resource.Layout.row_home_module, null);
-            vie.LayoutParameters = new LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent)
+            var view = Inflater.Inflate(Resource.Layout.row_home_module, null);
+            view.LayoutParameters = new LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent)
             {
                 Weight = 1
             };
 
-            var tvcount = vie.FindViewById<TextView>(Resource.Id.tvCount);
-            var image = vie.FindViewById<ImageView>(Resource.Id.imgBtn);
-            var title = vie.FindViewById<TextView>(Resource.Id.tvTitle);
+            var tvcount = view.FindViewById<TextView>(Resource.Id.tvCount);
+            var image = view.FindViewById<ImageView>(Resource.Id.imgBtn);
+            var title = view.FindViewById<TextView>(Resource.Id.tvTitle);
             // The badge is hidden for a zero count, which is always the case for the team button
             // at creation.
             tvcount.Visibility = dto.Count == 0 ? ViewStates.Gone : ViewStates.Visible;
             tvcount.Text = dto.Count.ToString();
             image.SetImageResource(dto.Image);
             title.Text = dto.Name;
-            vie.Click += (s, e) =>
+            view.Click += (s, e) =>
             {
                 dto.Click();
             };
-            return vie;
+            return view;
         }
 
         void AddModuleButton(View view)

@@ -197,8 +197,8 @@ namespace MelneTix.Droid.Views.Common
             if (receivedIntent.Extras != null)
             {
                 // Setup has to be complete before CurrentUser resolves services below.
-                var vcMvxAndroidSetupSingleton = MvvmCross.Platforms.Android.Core.MvxAndroidSetupSingleton.EnsureSingletonAvailable(ApplicationContext);
-                vcMvxAndroidSetupSingleton.EnsureInitialized();
+                var setupSingleton = MvvmCross.Platforms.Android.Core.MvxAndroidSetupSingleton.EnsureSingletonAvailable(ApplicationContext);
+                setupSingleton.EnsureInitialized();
 
                 String objectId = "";
                 String action = "";

@@ -38,21 +38,21 @@ namespace MelneTix.Droid.Views.Employee.Adapters
         }
 
         /// <summary>
-        /// A null log returns early, so the recycled row keeps whatever it showed last.
+        /// A null task returns early, so the recycled row keeps whatever it showed last.
         /// </summary>
-        public void ConfigureViewHolder(DailyTaskDto log)
+        public void ConfigureViewHolder(DailyTaskDto task)
         {
-            if (log == null)
+            if (task == null)
                 return;
 
-            _txtTitle.Text = log.Title;
-            _txtDescription.Text = log.Description;
+            _txtTitle.Text = task.Title;
+            _txtDescription.Text = task.Description;
             // A null or empty description collapses the line, so the row shrinks instead of
             // leaving a blank gap.
-            _txtDescription.Visibility = string.IsNullOrEmpty(log.Description) ? ViewStates.Gone : ViewStates.Visible;
+            _txtDescription.Visibility = string.IsNullOrEmpty(task.Description) ? ViewStates.Gone : ViewStates.Visible;
             // Only Completed ticks the box. Every other status clears it, so a recycled row never
             // keeps an old tick.
-            _checkBox.Checked = log.Status == DailyTaskStatus.Completed;
+            _checkBox.Checked = task.Status == DailyTaskStatus.Completed;
         }
     }
 }
