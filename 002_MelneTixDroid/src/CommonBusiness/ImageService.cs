@@ -22,8 +22,7 @@ namespace MelneTix.Droid.CommonBusiness
                 System.IO.MemoryStream stream = new System.IO.MemoryStream();
                 // Quality 0 gives the smallest JPEG at the lowest visual quality.
                 bmp.Compress(Bitmap.CompressFormat.Jpeg, 0, stream);
-                byte[] bitmapdata = stream.ToArray();
-                return bitmapdata;
+                return stream.ToArray();
             }
             // Null when no frame could be extracted, for example for an unreadable path.
             return null;
@@ -59,14 +58,13 @@ namespace MelneTix.Droid.CommonBusiness
                         File.Delete(file.FilePath);
                     }
 
-                    var returnValue = new FileDto
+                    return new FileDto
                     {
                         Bytes = bytes,
                         Extension = file.Extension,
                         FilePath = newFilePath,
                         FileName = DateTime.Now.ToString("yyyyMMddHHmmss") + file.Extension
                     };
-                    return returnValue;
                 }
                 catch (Exception)
                 {

@@ -7,14 +7,12 @@ namespace MelneTix.Droid.Converters {
         protected override string Convert(double value, Type targetType, object parameter, CultureInfo culture) {
             // Zero shows as an empty field. Formatting uses the thread's culture, not the culture
             // argument.
-            var result = value == 0 ? "" : value.ToString();
-            return result;
+            return value == 0 ? "" : value.ToString();
         }
 
         protected override double ConvertBack(string value, Type targetType, object parameter, CultureInfo culture) {
             // Empty input gives 0. Text that does not parse in the thread's culture throws.
-            var result = string.IsNullOrWhiteSpace(value) ? 0 : Double.Parse(value);
-            return result;
+            return string.IsNullOrWhiteSpace(value) ? 0 : Double.Parse(value);
         }
     }
 }

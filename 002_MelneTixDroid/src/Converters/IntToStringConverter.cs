@@ -8,14 +8,12 @@ namespace MelneTix.Droid.Converters {
         /// Zero shows as an empty field, and an empty or whitespace entry binds back as zero.
         /// </summary>
         protected override string Convert(int value, Type targetType, object parameter, CultureInfo culture) {
-            var result = value == 0 ? "" : value.ToString();
-            return result;
+            return value == 0 ? "" : value.ToString();
         }
 
         protected override int ConvertBack(string value, Type targetType, object parameter, CultureInfo culture) {
             // Text that is not an integer makes Int32.Parse throw.
-            var result = string.IsNullOrWhiteSpace(value) ? 0 : Int32.Parse(value);
-            return result;
+            return string.IsNullOrWhiteSpace(value) ? 0 : Int32.Parse(value);
         }
     }
 }

@@ -9,7 +9,6 @@ namespace MelneTix.Droid.Converters {
             // SpecifyKind relabels the stored time as UTC without shifting it, so even a Local
             // value is converted as if it were UTC.
             var theTime = DateTime.SpecifyKind(value, DateTimeKind.Utc);
-            var kind=theTime.Kind;
 
             DateTime givenTime = theTime.ToLocalTime();
             TimeSpan difference = (DateTime.Now).Subtract(givenTime);

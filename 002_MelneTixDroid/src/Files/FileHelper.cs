@@ -14,12 +14,10 @@ namespace MelneTix.Droid.Files {
         /// </summary>
         public string FullPath(string path) {
             var folder = Utilities.Helper.CurrentActivity.GetExternalFilesDir(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
-            var result = Path.Combine(folder, path);
-            return result;
+            return Path.Combine(folder, path);
         }
         public string GetFolderRootPath() {
-            var folder = Utilities.Helper.CurrentActivity.GetExternalFilesDir(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
-            return folder;
+            return Utilities.Helper.CurrentActivity.GetExternalFilesDir(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
         }
     }
 }

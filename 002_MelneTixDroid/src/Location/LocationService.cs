@@ -71,13 +71,11 @@ namespace MelneTix.Droid.Location {
             if (location == null)
                 return null;
 
-            var auditInfo = new AuditInfoDto {
+            return new AuditInfoDto {
                 Latitude = Convert.ToDouble(location.Latitude),
                 Longitude = Convert.ToDouble(location.Longitude),
                 Date = location.Timestamp.LocalDateTime.ToUTCKind(),
             };
-
-            return auditInfo;
         }
 
         /// <summary>

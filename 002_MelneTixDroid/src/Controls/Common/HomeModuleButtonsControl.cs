@@ -127,8 +127,7 @@ namespace MelneTix.Droid.Controls.Common
                 }
             };
             var viewTeam = CreateModuleButton(dtoTeam);
-            var tvCount = viewTeam.FindViewById<TextView>(Resource.Id.tvCount);
-            TeamButtonCount = tvCount;
+            TeamButtonCount = viewTeam.FindViewById<TextView>(Resource.Id.tvCount);
             AddModuleButton(viewTeam);
 
         }

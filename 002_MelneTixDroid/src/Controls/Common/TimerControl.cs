@@ -120,8 +120,7 @@ namespace MelneTix.Droid.Controls.Common
         public string GetTime(int duration)
         {
             var t = TimeSpan.FromSeconds(_totalDuration);
-            var time = string.Format("{0:D2}:{1:D2}:{2:D2}", t.Hours, t.Minutes, t.Seconds);
-            return time;
+            return string.Format("{0:D2}:{1:D2}:{2:D2}", t.Hours, t.Minutes, t.Seconds);
         }
     }
 }

@@ -170,8 +170,7 @@ namespace MelneTix.Droid.Views.Common
             {
                 // Read from the key data store on every access; null means no user is stored,
                 // which sends the tap to the login screen.
-                var clonedUser = KeyDataService.Find<MelneTix.Core.Security.Contract.Dto.UserDto>("CurrentUser");
-                return clonedUser;
+                return KeyDataService.Find<MelneTix.Core.Security.Contract.Dto.UserDto>("CurrentUser");
             }
         }
         protected override void OnCreate(Bundle bundle)

@@ -29,8 +29,7 @@ namespace MelneTix.Droid.Views.Employee.Adapters
             var bindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
             // The holder gets no view model or activity, so notification rows carry no click
             // handling here.
-            var viewHolder = new NotificationViewHolder(InflateViewForHolder(parent, viewType, bindingContext), bindingContext);
-            return viewHolder;
+            return new NotificationViewHolder(InflateViewForHolder(parent, viewType, bindingContext), bindingContext);
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
