@@ -72,8 +72,8 @@ namespace MelneTix.Droid.Location {
                 return null;
 
             return new AuditInfoDto {
-                Latitude = Convert.ToDouble(location.Latitude),
-                Longitude = Convert.ToDouble(location.Longitude),
+                Latitude = location.Latitude,
+                Longitude = location.Longitude,
                 Date = location.Timestamp.LocalDateTime.ToUTCKind(),
             };
         }
