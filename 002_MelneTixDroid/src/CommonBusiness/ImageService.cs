@@ -33,7 +33,7 @@ namespace MelneTix.Droid.CommonBusiness
         public async Task<FileDto> CompressVideo(FileDto file, bool deleteOldFile = false)
         {
             // API level 19 is the minimum here; on older devices the input is returned unchanged.
-            if ((int) Android.OS.Build.VERSION.SdkInt >= 19)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Kitkat)
             {
                 try
                 {
