@@ -106,9 +106,9 @@ namespace MelneTix.Droid.Views.Common
 
             // Bytes from the view model win over the URL; the URL is only loaded when no bytes
             // were given.
-            byte[] _PictureBytes = ViewModel.PictureBytes;
+            byte[] pictureBytes = ViewModel.PictureBytes;
 
-            if (_PictureBytes != null)
+            if (pictureBytes != null)
             {
                 // InSampleSize 2 decodes at half width and half height, a quarter of the pixels:
                 // 4000x3000 becomes 2000x1500. This keeps large photos within memory.
@@ -116,7 +116,7 @@ namespace MelneTix.Droid.Views.Common
                 {
                     InSampleSize = 2
                 };
-                Bitmap bmp = BitmapFactory.DecodeByteArray(_PictureBytes, 0, _PictureBytes.Length, options);
+                Bitmap bmp = BitmapFactory.DecodeByteArray(pictureBytes, 0, pictureBytes.Length, options);
                 _photoView.SetImageBitmap(bmp);
             }
             else

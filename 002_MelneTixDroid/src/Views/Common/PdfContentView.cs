@@ -39,9 +39,9 @@ namespace MelneTix.Droid.Views.Common
 
             // Cache file name is the hash of the whole URL, so different URLs ending in the same
             // name keep a cached file each.
-            String _fileName = Resolver.CurrentResolver.Resolve<Calnetro.Core.Security.ICryptoProvider>().ComputeHash(ViewModel.Url) + ".pdf";
+            String fileName = Resolver.CurrentResolver.Resolve<Calnetro.Core.Security.ICryptoProvider>().ComputeHash(ViewModel.Url) + ".pdf";
             // Same folder as _pdfPath, which the download handler creates when it is missing.
-            _pdfFilePath = System.IO.Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/PDFView", _fileName);
+            _pdfFilePath = System.IO.Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/PDFView", fileName);
             GetReferences();
             uriString = ViewModel.Url;
             DownloadPdfDocument(uriString);
