@@ -50,11 +50,11 @@ namespace MelneTix.Droid.Location {
             var location = await Geolocation.GetLastKnownLocationAsync();
 
             if (location != null) {
-                var provider = location.Timestamp.DateTime.ToUTCKind();
+                var fixTime = location.Timestamp.DateTime.ToUTCKind();
                 var present = DateTime.UtcNow;
                 // For example, a fix 540 seconds old is reused, while one 660 seconds old leads to
                 // a new request with the default limit.
-                var ts = present - provider;
+                var ts = present - fixTime;
                 if (ts.TotalSeconds <= AllowedLocationAgeInSeconds) {
                     location = location;
                 }
@@ -71,13 +71,11 @@ namespace MelneTix.Droid.Location {
             if (location == null)
                 return null;
 
-            var auditInfo = new AuditInfoDto {
-                Latitude = Convert.ToDouble(location.Latitude),
-                Longitude = Convert.ToDouble(location.Longitude),
+            return new AuditInfoDto {
+                Latitude = location.Latitude,
+                Longitude = location.Longitude,
                 Date = location.Timestamp.LocalDateTime.ToUTCKind(),
             };
-
-            return auditInfo;
         }
 
         /// <summary>
@@ -92,10 +90,10 @@ namespace MelneTix.Droid.Location {
 
                 var placemarks = await Geocoding.GetPlacemarksAsync(latitude, longitude);
 
-                var placemarkFormattedAddress = placemarks?.FirstOrDefault();
+                var placemark = placemarks?.FirstOrDefault();
 
-                if (placemarkFormattedAddress != null) {
-                    address = placemarkFormattedAddress.SubLocality + ", " + placemarkFormattedAddress.Locality + ", " + placemarkFormattedAddress.PostalCode + ", " + placemarkFormattedAddress.AdminArea + ", " + placemarkFormattedAddress.CountryName;
+                if (placemark != null) {
+                    address = placemark.SubLocality + ", " + placemark.Locality + ", " + placemark.PostalCode + ", " + placemark.AdminArea + ", " + placemark.CountryName;
                 }
 
                 return address;
